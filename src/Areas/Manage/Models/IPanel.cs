@@ -1,0 +1,10 @@
+namespace LANDETRO.WebMonitor.UI.Areas.Manage.Models
+{
+    /// <summary>
+    /// Implemented by panels that report whether they have content.
+    /// </summary>
+    public interface IPanel
+    {
+        bool IsEmpty();
+    }
+}

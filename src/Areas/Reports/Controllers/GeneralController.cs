@@ -1,0 +1,113 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Web;
+using System.Web.Mvc;
+using LANDETRO.WebMonitor.UI.Areas.Reports.Models;
+using LANDETRO.WebMonitor.UI.Common.Extensions;
+using LANDETRO.WebMonitor.UI.Infrastructure;
+using LANDETRO.WebMonitor.UI.Services;
+using Telerik.Web.Mvc;
+using ReportBase = LANDETRO.WebMonitor.UI.Services.Models.ReportBase;
+using ServiceReportType = LANDETRO.WebMonitor.UI.Services.Models.ReportType;
+
+namespace LANDETRO.WebMonitor.UI.Areas.Reports.Controllers
+{
+    [ViewReportsAuthorize]
+    public class GeneralController : Infrastructure.ControllerBase
+    {
+        [AjaxOnly]
+        [EditReportsAuthorize]
+        public ActionResult SetReportFavourite(string reportId, bool favourite)
+        {
+            var result = ReportSettingsService.SetFavorite(reportId, favourite);
+            return Json(new { Success = result });
+        }
+
+        [AjaxOnly]
+        [EditReportsAuthorize]
+        public ActionResult RemoveReport(string reportId)
+        {
+            var result = ReportSettingsService.RemoveReport(reportId);
+            return Json(new { Success = result });
+        }
+
+        public ActionResult LoadFromDisk(string path, ExportType exportType)
+        {
+            if (!string.IsNullOrEmpty(path) && System.IO.File.Exists(path))
+            {
+                string format = string.Empty;
+                switch (exportType)
+                {
+                    case ExportType.PDF:
+                        format = "application/pdf";
+                        break;
+                    case ExportType.XLS:
+                        format = "application/vnd.ms-excel";
+                        break;
+                    case ExportType.DOC:
+                        format = "application/msword";
+                        break;
+
+                    default:
+                        break;
+                }
+
+                var fileName = path.Split('\\');
+                var attachname = fileName[fileName.Length - 1];
+
+                Response.AddHeader("content-disposition",
+                                   string.Format("attachment; filename=\"{0}\"",attachname));
+                return File(path, format);
+            }
+            throw new HttpException(404, "File not found");        
+        }
+
+        [GridAction]
+        public ActionResult GetReports(GridCommand command, Models.ReportType reportType)
+        {
+            IEnumerable<Models.ReportBase> result = null;
+            switch (reportType)
+            {
+                case Models.ReportType.Starred:
+                    result = ReportSettingsService.GetReportEntries(ServiceReportType.Starred).Select(r => Conversion.ConvertReportBase(r));
+                    break;
+                case Models.ReportType.Bandwidth:
+                    result = ReportSettingsService.GetReportEntries(ServiceReportType.Bandwidth).Select(r => Conversion.ConvertReportBase(r));
+                    break;
+                case Models.ReportType.Activity:
+                    result = ReportSettingsService.GetReportEntries(ServiceReportType.Activity).Select(r => Conversion.ConvertReportBase(r));
+                    break;
+                case Models.ReportType.Security:
+                    result = ReportSettingsService.GetReportEntries(ServiceReportType.Security).Select(r => Conversion.ConvertReportBase(r));
+                    break;
+                default:
+                    break;
+            }
+
+            return PartialView(
+                new GridModel
+                    {
+                        Data = result,
+                    });
+        }
+
+        public ActionResult GetWebsiteCategories()
+        {
+            return Json(ReportSettingsService.GetWebsiteCategories().AddOne("WebMonitor Updates"));
+        }
+
+        public ActionResult GetPolicyNames()
+        {
+            return Json(PolicySettingsService.GetOtherPolicyNames(System.Guid.Empty));
+        }
+
+
+        public ActionResult GetSearchEngines()
+        {
+            var engines = new []{"Yahoo", "Google", "Bing", "Lycos"};
+
+            return Json(engines);            
+        }
+    }
+}

@@ -1,0 +1,15 @@
+using LANDETRO.WebMonitor.UI.Infrastructure;
+using System.Web.Mvc;
+
+namespace LANDETRO.WebMonitor.UI.Areas.Settings.Controllers
+{
+    [ViewSettingsAuthorize]
+    public class AdminCredentialsController : ControllerBase
+    {
+        [HttpGet]
+        public ActionResult Index()
+        {
+            return PartialView();
+        }
+    }
+}

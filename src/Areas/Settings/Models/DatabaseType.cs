@@ -1,0 +1,11 @@
+namespace LANDETRO.WebMonitor.UI.Areas.Settings.Models
+{
+    /// <summary>
+    /// Where the data is stored. The numbers are explicit.
+    /// </summary>
+    public enum DatabaseType
+    {
+        Embeded = 0,
+        SQLServer = 1
+    }
+}

@@ -1,0 +1,12 @@
+namespace LANDETRO.WebMonitor.UI.Infrastructure
+{
+    using System;
+
+    public interface IFileInfo
+    {
+        /// <summary>
+        /// Abstracted so file timestamps can be substituted in tests.
+        /// </summary>
+        DateTime GetFileLastWriteTimeStamp(string filename);
+    }
+}

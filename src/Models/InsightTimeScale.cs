@@ -1,0 +1,13 @@
+namespace LANDETRO.WebMonitor.UI.Models
+{
+    /// <summary>
+    /// Time granularity for insight charts.
+    /// </summary>
+    public enum InsightTimeScale
+    {
+        Hourly,
+        Daily,
+        Weekly,
+        Monthly
+    }
+}
