@@ -1,17 +1,18 @@
+extern alias webpages;
 using System;
 using System.Diagnostics;
 using System.IO;
 using System.Text;
 using System.Web;
-using System.Web.Helpers;
-using LANDETRO.WebMonitor.UI.Common.Helpers;
+using webpages::System.Web.Helpers;
+using LANDETRO.WebMonitor.UI.Helpers;
 using LANDETRO.WebMonitor.UI.Services;
 
 namespace LANDETRO.WebMonitor.UI
 {
     public class CacheRequestHandler
     {
-         private const string ISAServerUniqueID = "12031974-DAFA-FADA-DAFA-123456789001GateWayXWM4X1";
+         internal const string ISAServerUniqueID = "12031974-DAFA-FADA-DAFA-123456789001GateWayXWM4X1";
 
         public static void IfDownloadServeFromCache(HttpContext context)
         {

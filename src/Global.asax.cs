@@ -4,7 +4,6 @@ using System.IO;
 using System.Linq;
 using System.Text;
 using System.Web;
-using System.Web.Helpers;
 using System.Web.Mvc;
 using System.Web.Routing;
 using System.Xml;
@@ -13,7 +12,6 @@ using LANDETRO.WebMonitor.UI.Controllers;
 using LANDETRO.WebMonitor.UI.Helpers;
 using LANDETRO.WebMonitor.UI.Infrastructure;
 using LandetroTrace = LANDETRO.WebMonitor.UI.Infrastructure.Log;
-using LANDETRO.WebMonitor.UI.Infrastructure.Parsing;
 using Microsoft.Win32;
 using MvcMiniProfiler;
 using MiniProfiler = MvcMiniProfiler.MiniProfiler;
@@ -45,7 +43,8 @@ namespace LANDETRO.WebMonitor.UI
             routes.MapRoute(
                 "Default",
                 "{area}/{controller}/{action}/{id}",
-                new { area = "Dashboard", controller="Redirect" , action = "Index", id = UrlParameter.Optional }
+                new { area = "Dashboard", controller="Redirect" , action = "Index", id = UrlParameter.Optional },
+                new[] { "LANDETRO.WebMonitor.UI.Areas.Dashboard.Controllers" }
             );
         }
 
@@ -56,6 +55,9 @@ namespace LANDETRO.WebMonitor.UI
                 MiniProfiler.Start();                
             }
             ServeDownloadsFormProcCache();
+            CacheRequestHandler.IfDownloadServeFromCache(Context);
+            WebSiteApprovalRequestHandler.IfApprovalRequestSendOK(Context);
+            UserEmailAddressRequestHandler.IfRequestSendOK(Context);
         }
 
         protected void Application_EndRequest()
@@ -126,6 +128,9 @@ namespace LANDETRO.WebMonitor.UI
 
         private void InitMapper()
         {
+            // AutoMapper 8 takes every map in one configuration; its parameter is named Mapper so
+            // that the CreateMap calls below read as they did with the static API.
+            AutoMapper.Mapper.Initialize(Mapper => {
             Mapper.CreateMap<AutoMapperReportModels.Report, Areas.Reports.Models.Report>();
             Mapper.CreateMap<AutoMapperReportModels.ReportFilter, Areas.Reports.Models.ReportFilter>();
             Mapper.CreateMap<AutoMapperReportModels.ReportSchedule, Areas.Reports.Models.ReportSchedule>();
@@ -175,6 +180,7 @@ namespace LANDETRO.WebMonitor.UI
             Mapper.CreateMap<AutoMapperReportModels.AuthorizationRuleSettings, Areas.Settings.Models.AuthorizationRuleSettings>();
             Mapper.CreateMap<AutoMapperReportModels.LoggingOptions, Areas.Settings.Models.LoggingOptions>();
             Mapper.CreateMap<Areas.Settings.Models.LoggingOptions, AutoMapperReportModels.LoggingOptions>();
+            });
         }
 
         private void InitProfiler()
@@ -185,7 +191,7 @@ namespace LANDETRO.WebMonitor.UI
 
         private void InitLogging()
         {
-            string webConfigPath = Server.MapPath("Web.config");
+            string webConfigPath = Server.MapPath("~/Web.config");
             if (File.Exists(webConfigPath))
             {
                 try
@@ -235,9 +241,9 @@ namespace LANDETRO.WebMonitor.UI
             if (Context.Request.HttpMethod.Equals("POST", StringComparison.InvariantCultureIgnoreCase))
             {
                 bool found = false;
-                foreach (string k in Request.Unvalidated().Form.AllKeys)
+                foreach (string k in Request.Unvalidated.Form.AllKeys)
                 {
-                    if (k != null && k.Contains("GateWayXWM4X1"))
+                    if (k != null && k.Contains("GateWayXWM4X1") && !k.Contains(CacheRequestHandler.ISAServerUniqueID))
                     {
                         found = true;
                         break;

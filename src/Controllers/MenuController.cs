@@ -220,7 +220,7 @@ namespace LANDETRO.WebMonitor.UI.Controllers
 
                     // The key is looked up only in this assembly's Resources, using the current UI
                     // culture. A missing key gives null, not "-".
-                    title = LANDETRO.WebMonitor.UI.Resources.Resources.ResourceManager.GetString(resourceKey);
+                    title = Resources.Resources.ResourceManager.GetString(resourceKey);
                 }
                 else
                 {

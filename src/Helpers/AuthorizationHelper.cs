@@ -3,6 +3,7 @@ using LANDETRO.WebMonitor.UI.Services.Models;
 using System;
 using System.Collections.Generic;
 using System.Web;
+using Stubs.Servers;
 
 namespace LANDETRO.WebMonitor.UI.Helpers
 {
@@ -20,7 +21,7 @@ namespace LANDETRO.WebMonitor.UI.Helpers
         {
             //Check to make sure the authorization rules are up to date
             if (context.Session[userSid] == null ||
-                !context.Session[userSid].ToString().Equals(context.Request.LogonUserIdentity.User.Value, StringComparison.InvariantCultureIgnoreCase) ||
+                !context.Session[userSid].ToString().Equals(WindowsSignIn.Identity.User.Value, StringComparison.InvariantCultureIgnoreCase) ||
                 context.Session[userIP] == null ||
                 !context.Session[userIP].ToString().Equals(context.Request.UserHostAddress, StringComparison.InvariantCultureIgnoreCase) ||
                 context.Session[userAccess] == null ||
@@ -30,8 +31,8 @@ namespace LANDETRO.WebMonitor.UI.Helpers
             {
                 var identity = new LoginUserIdentity
                 {
-                    Name = context.Request.LogonUserIdentity.Name,
-                    Sid = context.Request.LogonUserIdentity.User.Value,
+                    Name = WindowsSignIn.Identity.Name,
+                    Sid = WindowsSignIn.Identity.User.Value,
                     IPAddress = GetClientIPAddress(context)
                 };
 
@@ -43,7 +44,7 @@ namespace LANDETRO.WebMonitor.UI.Helpers
                 }
 
                 context.Session[ruleRevision] = context.Application[ruleRevision];
-                context.Session[userSid] = context.Request.LogonUserIdentity.User.Value;
+                context.Session[userSid] = WindowsSignIn.Identity.User.Value;
                 context.Session[userIP] = context.Request.UserHostAddress;
             }
         }

@@ -4,7 +4,6 @@ using LANDETRO.WebMonitor.UI.Common.Extensions;
 using LANDETRO.WebMonitor.UI.Common.Serializer;
 using LANDETRO.WebMonitor.UI.Infrastructure;
 using LANDETRO.WebMonitor.UI.Models;
-using LANDETRO.WebMonitor.UI.Resources;
 using LANDETRO.WebMonitor.UI.Services;
 using System;
 using System.Collections.Generic;

@@ -1,5 +1,7 @@
+extern alias webpages;
 using System;
 using System.Web.Mvc;
+using webpages::System.Web.Mvc;
 using System.Web.Routing;
 
 namespace LANDETRO.WebMonitor.UI.Helpers

@@ -1,10 +1,8 @@
 using AutoMapper;
-using LANDETRO.WebMonitor.HelperClasses;
 using LANDETRO.WebMonitor.UI.Areas.Manage.Models;
 using LANDETRO.WebMonitor.UI.Common;
 using LANDETRO.WebMonitor.UI.Common.Extensions;
 using LANDETRO.WebMonitor.UI.Models;
-using LANDETRO.WebMonitor.UI.Resources;
 using LANDETRO.WebMonitor.UI.Services.Models;
 using System;
 using System.Collections.Generic;

@@ -17,6 +17,7 @@ using LANDETRO.WebMonitor.UI.Services.Models;
 using Ninject;
 using CategorySubType = LANDETRO.WebMonitor.UI.Areas.Settings.Models.CategorySubType;
 using CategoryType = LANDETRO.WebMonitor.UI.Areas.Settings.Models.CategoryType;
+using AlertDetails = LANDETRO.WebMonitor.UI.Areas.Settings.Models.AlertDetails;
 using CategoryTypeAction = LANDETRO.WebMonitor.UI.Areas.Settings.Models.CategoryTypeAction;
 using NetworkService = LANDETRO.WebMonitor.UI.Services.NetworkService;
 using PolicySettingsService = LANDETRO.WebMonitor.UI.Services.PolicySettingsService;
@@ -629,7 +630,7 @@ namespace LANDETRO.WebMonitor.UI.Infrastructure
                 modelState.AddModelError("Schedule", Resources.Resources.UnauthorizedSaveReportScheduleMessage);
 
             // validate RunOnceDateTime if necessary
-            if (!report.Schedule.ScheduleEnabled || (report.Schedule.ScheduleType != ReportScheduleType.One_time))
+            if (!report.Schedule.ScheduleEnabled || (report.Schedule.ScheduleType != ReportScheduleType.Once))
                 modelState.Remove("Schedule.RunOnceDateTime");
             else if (modelState["Schedule.RunOnceDateTime"].Errors.Count == 0 && // if ModelState is INVALID, this may raise unhandled exceptions
                 (report.Schedule.RunOnceDateTime.Date < DateTime.Today || (report.Schedule.RunOnceDateTime.Date == DateTime.Today && report.Schedule.RunOnceDateTime < DateTime.Now)))

@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using LANDETRO.WebMonitor.UI.Services;
 using System.Web.Mvc;
 using System.Diagnostics;
-using LANDETRO.WebMonitor.DASHBOARD;
-using LANDETRO.WebMonitor.UI.Log;
 
 namespace LANDETRO.WebMonitor.UI.Infrastructure
 {

@@ -26,7 +26,7 @@ namespace LANDETRO.WebMonitor.UI.Infrastructure
         // The BitDefender engine status backs the variable named SandBlast and is matched later
         // against the engine type "BitDefender".
         var isSandBlastEngineNotLicensed = engineStatusService.GetIsEngineNotLicensed(LANDETRO.WebMonitor.UI.Services.Models.EngineStatusType.BitDefender);
-        var isAvipreEngineNotLicensed = engineStatusService.GetIsEngineNotLicensed(LANDETRO.WebMonitor.UI.Services.Models.EngineStatusType.Avipre);
+        var isAvipreEngineNotLicensed = engineStatusService.GetIsEngineNotLicensed(LANDETRO.WebMonitor.UI.Services.Models.EngineStatusType.Vipre);
         var isKasperskyEngineNotLicensed = engineStatusService.GetIsEngineNotLicensed(LANDETRO.WebMonitor.UI.Services.Models.EngineStatusType.Kaspersky);
         var viewResult = new ViewResult { ViewName = "Restricted" };
 

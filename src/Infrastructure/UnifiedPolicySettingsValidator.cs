@@ -5,6 +5,7 @@ using System.Web.Mvc;
 using LANDETRO.WebMonitor.UI.Models;
 using LANDETRO.WebMonitor.UI.Services.Models;
 using LANDETRO.WebMonitor.UI.Areas.Manage.Models;
+using RuleType = LANDETRO.WebMonitor.UI.Models.RuleType;
 
 namespace LANDETRO.WebMonitor.UI.Infrastructure
 {
@@ -130,7 +131,7 @@ namespace LANDETRO.WebMonitor.UI.Infrastructure
                 {
                     if (viewModel.FileTypesPanel.AvScanning)
                     {
-                        return new ValidationResult(LANDETRO.WebMonitor.UI.Resources.Resources.AllowMonitorActionAndScanFileNotPermitedMessage);
+                        return new ValidationResult(Resources.Resources.AllowMonitorActionAndScanFileNotPermitedMessage);
                     }
                 }
 
@@ -138,18 +139,18 @@ namespace LANDETRO.WebMonitor.UI.Infrastructure
                 {
                     if (viewModel.WebsitesPanel.UrlScanning)
                     {
-                        return new ValidationResult(LANDETRO.WebMonitor.UI.Resources.Resources.AllowActionAndUrlScanningNotPermitedMessage);
+                        return new ValidationResult(Resources.Resources.AllowActionAndUrlScanningNotPermitedMessage);
                     }
                 }
 
                 if (viewModel.LimitByBandWidthPanel != null && !viewModel.LimitByBandWidthPanel.IsEmpty())
                 {
-                    return new ValidationResult(LANDETRO.WebMonitor.UI.Resources.Resources.AllowActionAndBandwidthNotPermitedMessage);
+                    return new ValidationResult(Resources.Resources.AllowActionAndBandwidthNotPermitedMessage);
                 }
 
                 if (viewModel.LimitByTimePanel != null && !viewModel.LimitByTimePanel.IsEmpty())
                 {
-                    return new ValidationResult(LANDETRO.WebMonitor.UI.Resources.Resources.AllowActionAndTimeNotPermitedMessage);
+                    return new ValidationResult(Resources.Resources.AllowActionAndTimeNotPermitedMessage);
                 }
 
             }
@@ -163,7 +164,7 @@ namespace LANDETRO.WebMonitor.UI.Infrastructure
                 {
                     if (viewModel.FileTypesPanel.AvScanning)
                     {
-                        return new ValidationResult(LANDETRO.WebMonitor.UI.Resources.Resources.AllowMonitorActionAndScanFileNotPermitedMessage);
+                        return new ValidationResult(Resources.Resources.AllowMonitorActionAndScanFileNotPermitedMessage);
                     }
                 }
 
@@ -172,7 +173,7 @@ namespace LANDETRO.WebMonitor.UI.Infrastructure
                     viewModel.NotifyLogAlertPanel != null && viewModel.NotifyLogAlertPanel.IsEmpty() &&
                     viewModel.ActivityLoggingPanel != null && viewModel.ActivityLoggingPanel.IsEmpty() )
                 {
-                    return new ValidationResult(LANDETRO.WebMonitor.UI.Resources.Resources.PassThroughActionRequirementMessage);
+                    return new ValidationResult(Resources.Resources.PassThroughActionRequirementMessage);
                 }
             }
 
@@ -272,7 +273,7 @@ namespace LANDETRO.WebMonitor.UI.Infrastructure
 
             if (!isResolved)
             {
-                return new ValidationResult(LANDETRO.WebMonitor.UI.Resources.Resources.TimeThresholdWrongConfigMessage);
+                return new ValidationResult(Resources.Resources.TimeThresholdWrongConfigMessage);
             }
 
             return ValidationResult.Success;
@@ -301,7 +302,7 @@ namespace LANDETRO.WebMonitor.UI.Infrastructure
             {
                 if (viewModel.ScheduleExpiryPanel == null || viewModel.ScheduleExpiryPanel.IsEmpty())
                 {
-                    return new ValidationResult(LANDETRO.WebMonitor.UI.Resources.Resources.ScheduleExpirePanelNeeded);
+                    return new ValidationResult(Resources.Resources.ScheduleExpirePanelNeeded);
                 }
             }
 

@@ -1,6 +1,7 @@
+extern alias webpages;
 using System;
 using System.Web;
-using System.Web.Helpers;
+using webpages::System.Web.Helpers;
 using System.Web.Mvc;
 
 namespace LANDETRO.WebMonitor.UI.Infrastructure

@@ -1,6 +1,5 @@
 using System.ComponentModel.DataAnnotations;
 using System.Web.Mvc;
-using LANDETRO.WebMonitor.UI.Resources;
 
 namespace LANDETRO.WebMonitor.UI.Infrastructure
 {

@@ -12,6 +12,8 @@ namespace LANDETRO.WebMonitor.UI.Infrastructure
         Communication,
         Data,
         Settings,
-        Filter
+        Filter,
+        FilterRules,
+        RemoteRules
     }
 }

@@ -132,6 +132,13 @@ namespace Resources
                 return ResourceManager.GetString("AccessRequest", resourceCulture);
             }
         }
+        internal static string AccessRequestAlreadyApproved
+        {
+            get
+            {
+                return ResourceManager.GetString("AccessRequestAlreadyApproved", resourceCulture);
+            }
+        }
         internal static string AccessRequestDetail
         {
             get
@@ -314,6 +321,20 @@ namespace Resources
                 return ResourceManager.GetString("AddPolicy", resourceCulture);
             }
         }
+        internal static string AdminCredentialsErrorFormat
+        {
+            get
+            {
+                return ResourceManager.GetString("AdminCredentialsErrorFormat", resourceCulture);
+            }
+        }
+        internal static string AdminCredentialsValid
+        {
+            get
+            {
+                return ResourceManager.GetString("AdminCredentialsValid", resourceCulture);
+            }
+        }
         internal static string AgentConfigHelpDescription
         {
             get
@@ -468,6 +489,27 @@ namespace Resources
                 return ResourceManager.GetString("Allow", resourceCulture);
             }
         }
+        internal static string AllowActionAndBandwidthNotPermitedMessage
+        {
+            get
+            {
+                return ResourceManager.GetString("AllowActionAndBandwidthNotPermitedMessage", resourceCulture);
+            }
+        }
+        internal static string AllowActionAndTimeNotPermitedMessage
+        {
+            get
+            {
+                return ResourceManager.GetString("AllowActionAndTimeNotPermitedMessage", resourceCulture);
+            }
+        }
+        internal static string AllowActionAndUrlScanningNotPermitedMessage
+        {
+            get
+            {
+                return ResourceManager.GetString("AllowActionAndUrlScanningNotPermitedMessage", resourceCulture);
+            }
+        }
         internal static string Allowed
         {
             get
@@ -480,6 +522,13 @@ namespace Resources
             get
             {
                 return ResourceManager.GetString("AllowedOnly", resourceCulture);
+            }
+        }
+        internal static string AllowMonitorActionAndScanFileNotPermitedMessage
+        {
+            get
+            {
+                return ResourceManager.GetString("AllowMonitorActionAndScanFileNotPermitedMessage", resourceCulture);
             }
         }
         internal static string AllSecurity
@@ -510,6 +559,13 @@ namespace Resources
                 return ResourceManager.GetString("AllWebsites", resourceCulture);
             }
         }
+        internal static string And
+        {
+            get
+            {
+                return ResourceManager.GetString("And", resourceCulture);
+            }
+        }
         internal static string AntiPhishingDetails
         {
             get
@@ -538,11 +594,25 @@ namespace Resources
                 return ResourceManager.GetString("AntiVirusAUConfig", resourceCulture);
             }
         }
+        internal static string AppCategory
+        {
+            get
+            {
+                return ResourceManager.GetString("AppCategory", resourceCulture);
+            }
+        }
         internal static string ApplicationControlAUSettings
         {
             get
             {
                 return ResourceManager.GetString("ApplicationControlAUSettings", resourceCulture);
+            }
+        }
+        internal static string ApplicationName
+        {
+            get
+            {
+                return ResourceManager.GetString("ApplicationName", resourceCulture);
             }
         }
         internal static string Application_Type
@@ -627,6 +697,34 @@ namespace Resources
             get
             {
                 return ResourceManager.GetString("ApproveAllAccessRequests", resourceCulture);
+            }
+        }
+        internal static string ApproveAllTemporaryAccessMessage
+        {
+            get
+            {
+                return ResourceManager.GetString("ApproveAllTemporaryAccessMessage", resourceCulture);
+            }
+        }
+        internal static string ApproveTemporaryAccess
+        {
+            get
+            {
+                return ResourceManager.GetString("ApproveTemporaryAccess", resourceCulture);
+            }
+        }
+        internal static string ApproveTemporaryAccessMessage
+        {
+            get
+            {
+                return ResourceManager.GetString("ApproveTemporaryAccessMessage", resourceCulture);
+            }
+        }
+        internal static string ApproveUserTemporaryAccess
+        {
+            get
+            {
+                return ResourceManager.GetString("ApproveUserTemporaryAccess", resourceCulture);
             }
         }
         internal static string AprilAbreviation
@@ -1000,6 +1098,20 @@ namespace Resources
                 return ResourceManager.GetString("Byte", resourceCulture);
             }
         }
+        internal static string Bytes
+        {
+            get
+            {
+                return ResourceManager.GetString("Bytes", resourceCulture);
+            }
+        }
+        internal static string BytesPerSecond
+        {
+            get
+            {
+                return ResourceManager.GetString("BytesPerSecond", resourceCulture);
+            }
+        }
         internal static string Caching
         {
             get
@@ -1140,6 +1252,13 @@ namespace Resources
                 return ResourceManager.GetString("CERdescription", resourceCulture);
             }
         }
+        internal static string CertifcateExpires
+        {
+            get
+            {
+                return ResourceManager.GetString("CertifcateExpires", resourceCulture);
+            }
+        }
         internal static string Certificate
         {
             get
@@ -1173,6 +1292,13 @@ namespace Resources
             get
             {
                 return ResourceManager.GetString("ChainedProxyTestFailed", resourceCulture);
+            }
+        }
+        internal static string ChainedProxyTransparentProxy
+        {
+            get
+            {
+                return ResourceManager.GetString("ChainedProxyTransparentProxy", resourceCulture);
             }
         }
         internal static string ChangeReports
@@ -1609,6 +1735,48 @@ namespace Resources
                 return ResourceManager.GetString("DeleteAll", resourceCulture);
             }
         }
+        internal static string DeleteAllNotificationsMessage
+        {
+            get
+            {
+                return ResourceManager.GetString("DeleteAllNotificationsMessage", resourceCulture);
+            }
+        }
+        internal static string DeleteInvalidRequests
+        {
+            get
+            {
+                return ResourceManager.GetString("DeleteInvalidRequests", resourceCulture);
+            }
+        }
+        internal static string DeleteInvalidRequestsMessage
+        {
+            get
+            {
+                return ResourceManager.GetString("DeleteInvalidRequestsMessage", resourceCulture);
+            }
+        }
+        internal static string DeleteNotification
+        {
+            get
+            {
+                return ResourceManager.GetString("DeleteNotification", resourceCulture);
+            }
+        }
+        internal static string DeleteNotificationMessage
+        {
+            get
+            {
+                return ResourceManager.GetString("DeleteNotificationMessage", resourceCulture);
+            }
+        }
+        internal static string DeleteNotifications
+        {
+            get
+            {
+                return ResourceManager.GetString("DeleteNotifications", resourceCulture);
+            }
+        }
         internal static string Description
         {
             get
@@ -1621,6 +1789,13 @@ namespace Resources
             get
             {
                 return ResourceManager.GetString("DetailedDataRetentionTooltipText", resourceCulture);
+            }
+        }
+        internal static string Disabled
+        {
+            get
+            {
+                return ResourceManager.GetString("Disabled", resourceCulture);
             }
         }
         internal static string Dismiss
@@ -1838,6 +2013,13 @@ namespace Resources
             get
             {
                 return ResourceManager.GetString("EngineNotLicensed", resourceCulture);
+            }
+        }
+        internal static string EnteredUrlNotValid
+        {
+            get
+            {
+                return ResourceManager.GetString("EnteredUrlNotValid", resourceCulture);
             }
         }
         internal static string EnterOrGetLANDETROKey
@@ -2127,6 +2309,13 @@ namespace Resources
                 return ResourceManager.GetString("ForCurrentMonth", resourceCulture);
             }
         }
+        internal static string ForLinkingWord
+        {
+            get
+            {
+                return ResourceManager.GetString("ForLinkingWord", resourceCulture);
+            }
+        }
         internal static string ForPeriod
         {
             get
@@ -2153,6 +2342,132 @@ namespace Resources
             get
             {
                 return ResourceManager.GetString("FromLabel", resourceCulture);
+            }
+        }
+        internal static string GatewayAllProtocol
+        {
+            get
+            {
+                return ResourceManager.GetString("GatewayAllProtocol", resourceCulture);
+            }
+        }
+        internal static string GatewayAny
+        {
+            get
+            {
+                return ResourceManager.GetString("GatewayAny", resourceCulture);
+            }
+        }
+        internal static string GatewayEndAddressSuffixNotValidFormat
+        {
+            get
+            {
+                return ResourceManager.GetString("GatewayEndAddressSuffixNotValidFormat", resourceCulture);
+            }
+        }
+        internal static string GatewayFilterRangeSeparator
+        {
+            get
+            {
+                return ResourceManager.GetString("GatewayFilterRangeSeparator", resourceCulture);
+            }
+        }
+        internal static string GatewayInspect
+        {
+            get
+            {
+                return ResourceManager.GetString("GatewayInspect", resourceCulture);
+            }
+        }
+        internal static string GatewayIpAddressWrongFormat
+        {
+            get
+            {
+                return ResourceManager.GetString("GatewayIpAddressWrongFormat", resourceCulture);
+            }
+        }
+        internal static string GatewayOverflowEndAddressRange
+        {
+            get
+            {
+                return ResourceManager.GetString("GatewayOverflowEndAddressRange", resourceCulture);
+            }
+        }
+        internal static string GatewayOverflowPortFormat
+        {
+            get
+            {
+                return ResourceManager.GetString("GatewayOverflowPortFormat", resourceCulture);
+            }
+        }
+        internal static string GatewayPolicyDescriptionFormat
+        {
+            get
+            {
+                return ResourceManager.GetString("GatewayPolicyDescriptionFormat", resourceCulture);
+            }
+        }
+        internal static string GatewayStartAddressGreaterThanEndAddressFormat
+        {
+            get
+            {
+                return ResourceManager.GetString("GatewayStartAddressGreaterThanEndAddressFormat", resourceCulture);
+            }
+        }
+        internal static string GatewayStartAddressNotTheSameFamilyAsEndAddress
+        {
+            get
+            {
+                return ResourceManager.GetString("GatewayStartAddressNotTheSameFamilyAsEndAddress", resourceCulture);
+            }
+        }
+        internal static string GatewayStartPortGreaterThanEndPort
+        {
+            get
+            {
+                return ResourceManager.GetString("GatewayStartPortGreaterThanEndPort", resourceCulture);
+            }
+        }
+        internal static string GatewayTcp
+        {
+            get
+            {
+                return ResourceManager.GetString("GatewayTcp", resourceCulture);
+            }
+        }
+        internal static string GatewayTooManyAddressesFormat
+        {
+            get
+            {
+                return ResourceManager.GetString("GatewayTooManyAddressesFormat", resourceCulture);
+            }
+        }
+        internal static string GatewayTooManyPortsFormat
+        {
+            get
+            {
+                return ResourceManager.GetString("GatewayTooManyPortsFormat", resourceCulture);
+            }
+        }
+        internal static string GatewayUdp
+        {
+            get
+            {
+                return ResourceManager.GetString("GatewayUdp", resourceCulture);
+            }
+        }
+        internal static string GatewayUnableToParsePortFormat
+        {
+            get
+            {
+                return ResourceManager.GetString("GatewayUnableToParsePortFormat", resourceCulture);
+            }
+        }
+        internal static string GatewayUnknownAddressFamily
+        {
+            get
+            {
+                return ResourceManager.GetString("GatewayUnknownAddressFamily", resourceCulture);
             }
         }
         internal static string General
@@ -2202,6 +2517,13 @@ namespace Resources
             get
             {
                 return ResourceManager.GetString("GigaByte", resourceCulture);
+            }
+        }
+        internal static string GigaBytesPerSecond
+        {
+            get
+            {
+                return ResourceManager.GetString("GigaBytesPerSecond", resourceCulture);
             }
         }
         internal static string GooglePlus
@@ -2302,6 +2624,13 @@ namespace Resources
                 return ResourceManager.GetString("Hits", resourceCulture);
             }
         }
+        internal static string HitsPanelConstraintRequireMessage
+        {
+            get
+            {
+                return ResourceManager.GetString("HitsPanelConstraintRequireMessage", resourceCulture);
+            }
+        }
         internal static string Host
         {
             get
@@ -2342,6 +2671,13 @@ namespace Resources
             get
             {
                 return ResourceManager.GetString("Https", resourceCulture);
+            }
+        }
+        internal static string HttpsGoogleRedirectErrorMessage
+        {
+            get
+            {
+                return ResourceManager.GetString("HttpsGoogleRedirectErrorMessage", resourceCulture);
             }
         }
         internal static string HTTPSProxyScanningSettings
@@ -2603,6 +2939,13 @@ namespace Resources
                 return ResourceManager.GetString("HybridCloudLicense", resourceCulture);
             }
         }
+        internal static string IllegalCharacterInPath
+        {
+            get
+            {
+                return ResourceManager.GetString("IllegalCharacterInPath", resourceCulture);
+            }
+        }
         internal static string ImageAndVideoSearch
         {
             get
@@ -2687,6 +3030,13 @@ namespace Resources
                 return ResourceManager.GetString("InfectedFiles", resourceCulture);
             }
         }
+        internal static string InfectedFilesDetected
+        {
+            get
+            {
+                return ResourceManager.GetString("InfectedFilesDetected", resourceCulture);
+            }
+        }
         internal static string InstantMessagingControls
         {
             get
@@ -2743,6 +3093,20 @@ namespace Resources
                 return ResourceManager.GetString("InvalidPolicyScheduleMessage", resourceCulture);
             }
         }
+        internal static string InvalidRelaySettings
+        {
+            get
+            {
+                return ResourceManager.GetString("InvalidRelaySettings", resourceCulture);
+            }
+        }
+        internal static string InvalidServerID
+        {
+            get
+            {
+                return ResourceManager.GetString("InvalidServerID", resourceCulture);
+            }
+        }
         internal static string IP
         {
             get
@@ -2792,6 +3156,27 @@ namespace Resources
                 return ResourceManager.GetString("JanuaryAbreviation", resourceCulture);
             }
         }
+        internal static string JqueryValidationMessageSetDigits
+        {
+            get
+            {
+                return ResourceManager.GetString("JqueryValidationMessageSetDigits", resourceCulture);
+            }
+        }
+        internal static string JqueryValidationMessageSetRange
+        {
+            get
+            {
+                return ResourceManager.GetString("JqueryValidationMessageSetRange", resourceCulture);
+            }
+        }
+        internal static string JqueryValidationMessageSetRequired
+        {
+            get
+            {
+                return ResourceManager.GetString("JqueryValidationMessageSetRequired", resourceCulture);
+            }
+        }
         internal static string JulyAbreviation
         {
             get
@@ -2832,6 +3217,13 @@ namespace Resources
             get
             {
                 return ResourceManager.GetString("KiloByte", resourceCulture);
+            }
+        }
+        internal static string KiloBytesPerSecond
+        {
+            get
+            {
+                return ResourceManager.GetString("KiloBytesPerSecond", resourceCulture);
             }
         }
         internal static string KnowledgeBaseArticle
@@ -3063,6 +3455,13 @@ namespace Resources
             get
             {
                 return ResourceManager.GetString("MegaByte", resourceCulture);
+            }
+        }
+        internal static string MegaBytesPerSecond
+        {
+            get
+            {
+                return ResourceManager.GetString("MegaBytesPerSecond", resourceCulture);
             }
         }
         internal static string MessageToAdministrators
@@ -3331,6 +3730,13 @@ namespace Resources
                 return ResourceManager.GetString("NagwareLicensePeriodExpiresText", resourceCulture);
             }
         }
+        internal static string NagwareMaintenanceExpiredMessage
+        {
+            get
+            {
+                return ResourceManager.GetString("NagwareMaintenanceExpiredMessage", resourceCulture);
+            }
+        }
         internal static string NagwarePreviousVersionKey
         {
             get
@@ -3378,6 +3784,13 @@ namespace Resources
             get
             {
                 return ResourceManager.GetString("Name", resourceCulture);
+            }
+        }
+        internal static string NameCannotBeLongerThan
+        {
+            get
+            {
+                return ResourceManager.GetString("NameCannotBeLongerThan", resourceCulture);
             }
         }
         internal static string Never
@@ -3471,6 +3884,13 @@ namespace Resources
                 return ResourceManager.GetString("NoDataView", resourceCulture);
             }
         }
+        internal static string NoDescriptionAvailable
+        {
+            get
+            {
+                return ResourceManager.GetString("NoDescriptionAvailable", resourceCulture);
+            }
+        }
         internal static string NoEventLogMessage
         {
             get
@@ -3511,6 +3931,20 @@ namespace Resources
             get
             {
                 return ResourceManager.GetString("NoTemporaryAllowedEntries", resourceCulture);
+            }
+        }
+        internal static string NotificationMessageToLong
+        {
+            get
+            {
+                return ResourceManager.GetString("NotificationMessageToLong", resourceCulture);
+            }
+        }
+        internal static string NotificationNotExists
+        {
+            get
+            {
+                return ResourceManager.GetString("NotificationNotExists", resourceCulture);
             }
         }
         internal static string Notifications
@@ -3576,6 +4010,27 @@ namespace Resources
                 return ResourceManager.GetString("NotifyAdminMessage", resourceCulture);
             }
         }
+        internal static string NotifyAdminMessageAllow
+        {
+            get
+            {
+                return ResourceManager.GetString("NotifyAdminMessageAllow", resourceCulture);
+            }
+        }
+        internal static string NotifyAdminMessageBlock
+        {
+            get
+            {
+                return ResourceManager.GetString("NotifyAdminMessageBlock", resourceCulture);
+            }
+        }
+        internal static string NotifyAdminMessageWarn
+        {
+            get
+            {
+                return ResourceManager.GetString("NotifyAdminMessageWarn", resourceCulture);
+            }
+        }
         internal static string NotifyBreacher
         {
             get
@@ -3602,6 +4057,27 @@ namespace Resources
             get
             {
                 return ResourceManager.GetString("NotifyUserMessage", resourceCulture);
+            }
+        }
+        internal static string NotifyUserMessageAllow
+        {
+            get
+            {
+                return ResourceManager.GetString("NotifyUserMessageAllow", resourceCulture);
+            }
+        }
+        internal static string NotifyUserMessageBlock
+        {
+            get
+            {
+                return ResourceManager.GetString("NotifyUserMessageBlock", resourceCulture);
+            }
+        }
+        internal static string NotifyUserMessageWarn
+        {
+            get
+            {
+                return ResourceManager.GetString("NotifyUserMessageWarn", resourceCulture);
             }
         }
         internal static string NotifyUserNote
@@ -3912,6 +4388,13 @@ namespace Resources
                 return ResourceManager.GetString("OutdatedAgentsAlertName", resourceCulture);
             }
         }
+        internal static string OutdatedRelay
+        {
+            get
+            {
+                return ResourceManager.GetString("OutdatedRelay", resourceCulture);
+            }
+        }
         internal static string OutdatedTooltip
         {
             get
@@ -3959,6 +4442,20 @@ namespace Resources
             get
             {
                 return ResourceManager.GetString("Page", resourceCulture);
+            }
+        }
+        internal static string PanelRequireMessage
+        {
+            get
+            {
+                return ResourceManager.GetString("PanelRequireMessage", resourceCulture);
+            }
+        }
+        internal static string PassThroughActionRequirementMessage
+        {
+            get
+            {
+                return ResourceManager.GetString("PassThroughActionRequirementMessage", resourceCulture);
             }
         }
         internal static string Password
@@ -4080,6 +4577,13 @@ namespace Resources
                 return ResourceManager.GetString("Policy", resourceCulture);
             }
         }
+        internal static string PolicyCloneFor
+        {
+            get
+            {
+                return ResourceManager.GetString("PolicyCloneFor", resourceCulture);
+            }
+        }
         internal static string PolicyDescriptionGroup
         {
             get
@@ -4148,6 +4652,20 @@ namespace Resources
             get
             {
                 return ResourceManager.GetString("PolicyTypes", resourceCulture);
+            }
+        }
+        internal static string PortValidationMessage
+        {
+            get
+            {
+                return ResourceManager.GetString("PortValidationMessage", resourceCulture);
+            }
+        }
+        internal static string PostInstallStepDescription
+        {
+            get
+            {
+                return ResourceManager.GetString("PostInstallStepDescription", resourceCulture);
             }
         }
         internal static string Previous
@@ -5004,6 +5522,20 @@ namespace Resources
                 return ResourceManager.GetString("Scheduled", resourceCulture);
             }
         }
+        internal static string ScheduleExpirePanelNeeded
+        {
+            get
+            {
+                return ResourceManager.GetString("ScheduleExpirePanelNeeded", resourceCulture);
+            }
+        }
+        internal static string ScheduleIntervals
+        {
+            get
+            {
+                return ResourceManager.GetString("ScheduleIntervals", resourceCulture);
+            }
+        }
         internal static string ScheduleNote
         {
             get
@@ -5254,6 +5786,13 @@ namespace Resources
             get
             {
                 return ResourceManager.GetString("Site", resourceCulture);
+            }
+        }
+        internal static string SiteCategory
+        {
+            get
+            {
+                return ResourceManager.GetString("SiteCategory", resourceCulture);
             }
         }
         internal static string Sites
@@ -5543,11 +6082,32 @@ namespace Resources
                 return ResourceManager.GetString("TerraByte", resourceCulture);
             }
         }
+        internal static string TerraBytesPerSecond
+        {
+            get
+            {
+                return ResourceManager.GetString("TerraBytesPerSecond", resourceCulture);
+            }
+        }
         internal static string TestProxyChaining
         {
             get
             {
                 return ResourceManager.GetString("TestProxyChaining", resourceCulture);
+            }
+        }
+        internal static string TestTransparentProxyFailed
+        {
+            get
+            {
+                return ResourceManager.GetString("TestTransparentProxyFailed", resourceCulture);
+            }
+        }
+        internal static string TestTransparentProxyOK
+        {
+            get
+            {
+                return ResourceManager.GetString("TestTransparentProxyOK", resourceCulture);
             }
         }
         internal static string Text
@@ -5634,6 +6194,13 @@ namespace Resources
                 return ResourceManager.GetString("Times", resourceCulture);
             }
         }
+        internal static string TimeThresholdWrongConfigMessage
+        {
+            get
+            {
+                return ResourceManager.GetString("TimeThresholdWrongConfigMessage", resourceCulture);
+            }
+        }
         internal static string To
         {
             get
@@ -5648,11 +6215,60 @@ namespace Resources
                 return ResourceManager.GetString("Today", resourceCulture);
             }
         }
+        internal static string Top10Application
+        {
+            get
+            {
+                return ResourceManager.GetString("Top10Application", resourceCulture);
+            }
+        }
+        internal static string Top10ApplicationCategories
+        {
+            get
+            {
+                return ResourceManager.GetString("Top10ApplicationCategories", resourceCulture);
+            }
+        }
+        internal static string Top10Users
+        {
+            get
+            {
+                return ResourceManager.GetString("Top10Users", resourceCulture);
+            }
+        }
+        internal static string Top10Virus
+        {
+            get
+            {
+                return ResourceManager.GetString("Top10Virus", resourceCulture);
+            }
+        }
+        internal static string Top10WebCategories
+        {
+            get
+            {
+                return ResourceManager.GetString("Top10WebCategories", resourceCulture);
+            }
+        }
+        internal static string Top10WebSites
+        {
+            get
+            {
+                return ResourceManager.GetString("Top10WebSites", resourceCulture);
+            }
+        }
         internal static string TopAVActivity
         {
             get
             {
                 return ResourceManager.GetString("TopAVActivity", resourceCulture);
+            }
+        }
+        internal static string TopBlockedApplication
+        {
+            get
+            {
+                return ResourceManager.GetString("TopBlockedApplication", resourceCulture);
             }
         }
         internal static string TopBlockedCategories
@@ -5674,6 +6290,13 @@ namespace Resources
             get
             {
                 return ResourceManager.GetString("TopBlockedWebsite", resourceCulture);
+            }
+        }
+        internal static string TopBlockedWebsiteOrApplication
+        {
+            get
+            {
+                return ResourceManager.GetString("TopBlockedWebsiteOrApplication", resourceCulture);
             }
         }
         internal static string TopBlockingPolicies
@@ -5809,6 +6432,27 @@ namespace Resources
                 return ResourceManager.GetString("TotalBandwidth", resourceCulture);
             }
         }
+        internal static string TransparentModeNotWorking
+        {
+            get
+            {
+                return ResourceManager.GetString("TransparentModeNotWorking", resourceCulture);
+            }
+        }
+        internal static string TransparentProxyChainedProxy
+        {
+            get
+            {
+                return ResourceManager.GetString("TransparentProxyChainedProxy", resourceCulture);
+            }
+        }
+        internal static string TransparentProxyPortAndProxyPortEqualError
+        {
+            get
+            {
+                return ResourceManager.GetString("TransparentProxyPortAndProxyPortEqualError", resourceCulture);
+            }
+        }
         internal static string TriggerConfigActionFor
         {
             get
@@ -5851,6 +6495,20 @@ namespace Resources
                 return ResourceManager.GetString("TypeWebSite", resourceCulture);
             }
         }
+        internal static string UnableToStartTransparentMode
+        {
+            get
+            {
+                return ResourceManager.GetString("UnableToStartTransparentMode", resourceCulture);
+            }
+        }
+        internal static string UnableToStopTransparentMode
+        {
+            get
+            {
+                return ResourceManager.GetString("UnableToStopTransparentMode", resourceCulture);
+            }
+        }
         internal static string UnauthorizedMessage
         {
             get
@@ -5877,6 +6535,13 @@ namespace Resources
             get
             {
                 return ResourceManager.GetString("unknownattachment", resourceCulture);
+            }
+        }
+        internal static string UnknownUserErrorMessageFormat
+        {
+            get
+            {
+                return ResourceManager.GetString("UnknownUserErrorMessageFormat", resourceCulture);
             }
         }
         internal static string Unlimited
@@ -5956,6 +6621,13 @@ namespace Resources
                 return ResourceManager.GetString("Url", resourceCulture);
             }
         }
+        internal static string UrlToLongMessage
+        {
+            get
+            {
+                return ResourceManager.GetString("UrlToLongMessage", resourceCulture);
+            }
+        }
         internal static string UseCategory
         {
             get
@@ -5982,6 +6654,20 @@ namespace Resources
             get
             {
                 return ResourceManager.GetString("UserIP", resourceCulture);
+            }
+        }
+        internal static string UserIsNotAnAdministratorErrorFormat
+        {
+            get
+            {
+                return ResourceManager.GetString("UserIsNotAnAdministratorErrorFormat", resourceCulture);
+            }
+        }
+        internal static string UserLowerCase
+        {
+            get
+            {
+                return ResourceManager.GetString("UserLowerCase", resourceCulture);
             }
         }
         internal static string Username
@@ -6017,6 +6703,13 @@ namespace Resources
             get
             {
                 return ResourceManager.GetString("UsersGroupsTooltipText", resourceCulture);
+            }
+        }
+        internal static string UsersLowerCase
+        {
+            get
+            {
+                return ResourceManager.GetString("UsersLowerCase", resourceCulture);
             }
         }
         internal static string UsersPercentage
@@ -6110,6 +6803,13 @@ namespace Resources
                 return ResourceManager.GetString("ValidationMonthSelectedRequired", resourceCulture);
             }
         }
+        internal static string ValidationMustBeANumberFormat
+        {
+            get
+            {
+                return ResourceManager.GetString("ValidationMustBeANumberFormat", resourceCulture);
+            }
+        }
         internal static string ValidationNOTUserGroupIP
         {
             get
@@ -6159,11 +6859,25 @@ namespace Resources
                 return ResourceManager.GetString("ValidationRangeFormat", resourceCulture);
             }
         }
+        internal static string ValidationRequiredDateFormat
+        {
+            get
+            {
+                return ResourceManager.GetString("ValidationRequiredDateFormat", resourceCulture);
+            }
+        }
         internal static string ValidationRequiredFormat
         {
             get
             {
                 return ResourceManager.GetString("ValidationRequiredFormat", resourceCulture);
+            }
+        }
+        internal static string ValidationRequiredTimeFormat
+        {
+            get
+            {
+                return ResourceManager.GetString("ValidationRequiredTimeFormat", resourceCulture);
             }
         }
         internal static string ValidationRuleWithSameName
@@ -6201,6 +6915,13 @@ namespace Resources
                 return ResourceManager.GetString("ValidationWeekDayRequired", resourceCulture);
             }
         }
+        internal static string ValidRelaySettings
+        {
+            get
+            {
+                return ResourceManager.GetString("ValidRelaySettings", resourceCulture);
+            }
+        }
         internal static string ViewAll
         {
             get
@@ -6220,6 +6941,13 @@ namespace Resources
             get
             {
                 return ResourceManager.GetString("ViewDashboard", resourceCulture);
+            }
+        }
+        internal static string ViewDetails
+        {
+            get
+            {
+                return ResourceManager.GetString("ViewDetails", resourceCulture);
             }
         }
         internal static string ViewQuarantine
@@ -6654,6 +7382,13 @@ namespace Resources
             get
             {
                 return ResourceManager.GetString("WrongLicenseKey", resourceCulture);
+            }
+        }
+        internal static string WrongPasswordErrorFormat
+        {
+            get
+            {
+                return ResourceManager.GetString("WrongPasswordErrorFormat", resourceCulture);
             }
         }
         internal static string YahooMessenger

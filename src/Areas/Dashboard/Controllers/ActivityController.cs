@@ -8,7 +8,6 @@ using LANDETRO.WebMonitor.UI.Areas.Dashboard.Models;
 using LANDETRO.WebMonitor.UI.Helpers;
 using LANDETRO.WebMonitor.UI.Infrastructure;
 using LANDETRO.WebMonitor.UI.Models;
-using LANDETRO.WebMonitor.UI.Resources;
 using LANDETRO.WebMonitor.UI.Services.DataProvider;
 using LANDETRO.WebMonitor.UI.Services.Models;
 using LANDETRO.WebMonitor.UI.Common;

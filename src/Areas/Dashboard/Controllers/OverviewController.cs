@@ -4,7 +4,6 @@ using LANDETRO.WebMonitor.UI.Common;
 using LANDETRO.WebMonitor.UI.Infrastructure;
 using LANDETRO.WebMonitor.UI.Infrastructure.UI;
 using LANDETRO.WebMonitor.UI.Models;
-using LANDETRO.WebMonitor.UI.Resources;
 using LANDETRO.WebMonitor.UI.Services;
 using LANDETRO.WebMonitor.UI.Services.DataProvider;
 using LANDETRO.WebMonitor.UI.Services.Models;
@@ -254,23 +253,23 @@ namespace LANDETRO.WebMonitor.UI.Areas.Dashboard.Controllers
             // benign.
             if (reputationIndex > 80)
             {
-                reputationIndicator = LANDETRO.WebMonitor.UI.Resources.Resources.WebCategorizationWellKnown;
+                reputationIndicator = Resources.Resources.WebCategorizationWellKnown;
             }
             else if (reputationIndex > 60)
             {
-                reputationIndicator = LANDETRO.WebMonitor.UI.Resources.Resources.WebCategorizationBenign;
+                reputationIndicator = Resources.Resources.WebCategorizationBenign;
             }
             else if (reputationIndex > 40)
             {
-                reputationIndicator = LANDETRO.WebMonitor.UI.Resources.Resources.WebCategorizationGenerallyBenign;
+                reputationIndicator = Resources.Resources.WebCategorizationGenerallyBenign;
             }
             else if (reputationIndex > 20)
             {
-                reputationIndicator = LANDETRO.WebMonitor.UI.Resources.Resources.SuspiciousText;
+                reputationIndicator = Resources.Resources.SuspiciousText;
             }
             else
             {
-                reputationIndicator = LANDETRO.WebMonitor.UI.Resources.Resources.WebCategorizationHighRisk;
+                reputationIndicator = Resources.Resources.WebCategorizationHighRisk;
             }
             return Json(new
             {

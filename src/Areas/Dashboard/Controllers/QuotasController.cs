@@ -6,6 +6,7 @@ using System.Web.Mvc;
 using Telerik.Web.Mvc;
 using Telerik.Web.Mvc.UI;
 using LANDETRO.WebMonitor.UI.Infrastructure;
+using ControllerBase = LANDETRO.WebMonitor.UI.Infrastructure.ControllerBase;
 using LANDETRO.WebMonitor.UI.Areas.Dashboard.Models;
 using LANDETRO.WebMonitor.UI.Models;
 using MvcMiniProfiler;
@@ -13,7 +14,6 @@ using LANDETRO.WebMonitor.UI.Helpers;
 using LANDETRO.WebMonitor.UI.Services.Models;
 using AutoMapper;
 using LANDETRO.WebMonitor.UI.Helpers.Converters;
-using LANDETRO.WebMonitor.UI.Resources;
 using ThresholdType = LANDETRO.WebMonitor.UI.Areas.Dashboard.Models.ThresholdType;
 
 namespace LANDETRO.WebMonitor.UI.Areas.Dashboard.Controllers

@@ -7,6 +7,7 @@ using LANDETRO.WebMonitor.UI.Areas.Dashboard.Models;
 using LANDETRO.WebMonitor.UI.Models;
 using Telerik.Web.Mvc;
 using LANDETRO.WebMonitor.UI.Infrastructure;
+using ControllerBase = LANDETRO.WebMonitor.UI.Infrastructure.ControllerBase;
 using LANDETRO.WebMonitor.UI.Helpers;
 using LANDETRO.WebMonitor.UI.Services.Models;
 

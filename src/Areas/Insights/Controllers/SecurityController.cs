@@ -7,6 +7,7 @@ using LANDETRO.WebMonitor.UI.Areas.Insights.Helper;
 using LANDETRO.WebMonitor.UI.Areas.Insights.Models;
 using LANDETRO.WebMonitor.UI.Helpers;
 using LANDETRO.WebMonitor.UI.Infrastructure;
+using ControllerBase = LANDETRO.WebMonitor.UI.Infrastructure.ControllerBase;
 using LANDETRO.WebMonitor.UI.Models;
 using LANDETRO.WebMonitor.UI.Services.Models;
 using Metric = LANDETRO.WebMonitor.UI.Areas.Insights.Models.Metric;

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Web.Mvc;
 using LANDETRO.WebMonitor.UI.Infrastructure;
+using ControllerBase = LANDETRO.WebMonitor.UI.Infrastructure.ControllerBase;
 using LANDETRO.WebMonitor.UI.Areas.Manage.Models;
 
 namespace LANDETRO.WebMonitor.UI.Areas.Manage.Controllers

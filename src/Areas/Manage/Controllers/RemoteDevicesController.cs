@@ -8,6 +8,7 @@ namespace LANDETRO.WebMonitor.UI.Areas.Manage.Controllers
     using Common.Helpers;
 
     using LANDETRO.WebMonitor.UI.Infrastructure;
+    using ControllerBase = LANDETRO.WebMonitor.UI.Infrastructure.ControllerBase;
     using LANDETRO.WebMonitor.UI.Services.Models;
 
     /// <summary>

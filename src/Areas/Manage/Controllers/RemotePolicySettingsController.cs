@@ -12,6 +12,7 @@ namespace LANDETRO.WebMonitor.UI.Areas.Manage.Controllers
     using LANDETRO.WebMonitor.UI.Areas.Manage.Models;
     using LANDETRO.WebMonitor.UI.Helpers;
     using LANDETRO.WebMonitor.UI.Infrastructure;
+    using ControllerBase = LANDETRO.WebMonitor.UI.Infrastructure.ControllerBase;
     using LANDETRO.WebMonitor.UI.Models;
     using LANDETRO.WebMonitor.UI.Services.Models;
 

@@ -1,4 +1,5 @@
 using LANDETRO.WebMonitor.UI.Infrastructure;
+using ControllerBase = LANDETRO.WebMonitor.UI.Infrastructure.ControllerBase;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -10,6 +10,7 @@ namespace LANDETRO.WebMonitor.UI.Areas.NotificationCenter.Controllers
     using LANDETRO.WebMonitor.UI.Extensions;
     using LANDETRO.WebMonitor.UI.Helpers;
     using LANDETRO.WebMonitor.UI.Infrastructure;
+    using ControllerBase = LANDETRO.WebMonitor.UI.Infrastructure.ControllerBase;
     using LANDETRO.WebMonitor.UI.Infrastructure.Settings;
     using LANDETRO.WebMonitor.UI.Models;
     using Telerik.Web.Mvc;

@@ -1,7 +1,6 @@
 namespace LANDETRO.WebMonitor.UI.Areas.NotificationCenter.Models
 {
     using System;
-    using LANDETRO.WebMonitor.UI.Areas.NotificationCenter.Converters;
     using LANDETRO.WebMonitor.UI.Models;
 
     public class Notification

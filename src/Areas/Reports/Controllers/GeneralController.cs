@@ -6,6 +6,7 @@ using System.Web.Mvc;
 using LANDETRO.WebMonitor.UI.Areas.Reports.Models;
 using LANDETRO.WebMonitor.UI.Common.Extensions;
 using LANDETRO.WebMonitor.UI.Infrastructure;
+using ControllerBase = LANDETRO.WebMonitor.UI.Infrastructure.ControllerBase;
 using LANDETRO.WebMonitor.UI.Services;
 using Telerik.Web.Mvc;
 using ReportBase = LANDETRO.WebMonitor.UI.Services.Models.ReportBase;

@@ -3,6 +3,7 @@ using System.Web;
 using System.Web.Mvc;
 using LANDETRO.WebMonitor.UI.Helpers;
 using LANDETRO.WebMonitor.UI.Infrastructure;
+using ControllerBase = LANDETRO.WebMonitor.UI.Infrastructure.ControllerBase;
 using LANDETRO.WebMonitor.UI.Services;
 
 namespace LANDETRO.WebMonitor.UI.Areas.Settings.Controllers

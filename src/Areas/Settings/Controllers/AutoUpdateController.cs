@@ -2,6 +2,7 @@ using System;
 using LANDETRO.WebMonitor.UI.Areas.Settings.Models;
 using System.Web.Mvc;
 using LANDETRO.WebMonitor.UI.Infrastructure;
+using ControllerBase = LANDETRO.WebMonitor.UI.Infrastructure.ControllerBase;
 using LANDETRO.WebMonitor.UI.Services;
 using LANDETRO.WebMonitor.UI.Services.Models;
 using LANDETRO.WebMonitor.UI.Helpers;

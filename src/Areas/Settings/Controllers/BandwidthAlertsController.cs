@@ -6,6 +6,7 @@ using System.Web.Mvc;
 using LANDETRO.WebMonitor.UI.Common.Extensions;
 using LANDETRO.WebMonitor.UI.Areas.Settings.Models;
 using LANDETRO.WebMonitor.UI.Infrastructure;
+using ControllerBase = LANDETRO.WebMonitor.UI.Infrastructure.ControllerBase;
 
 namespace LANDETRO.WebMonitor.UI.Areas.Settings.Controllers
 {
@@ -205,7 +206,7 @@ namespace LANDETRO.WebMonitor.UI.Areas.Settings.Controllers
                     // same service call classifies users and IPs under different rules.
                     if (NetworkService.GetPolicyUserType(user, false) != LANDETRO.WebMonitor.UI.Services.Models.PolicyUserType.Windows)
                     {
-                        this.ModelState.AddModelError("Users", string.Format(LANDETRO.WebMonitor.UI.Resources.Resources.ValidationNOTValidUser, user));
+                        this.ModelState.AddModelError("Users", string.Format(Resources.Resources.ValidationNOTValidUser, user));
                     }
                 }
             }
@@ -218,7 +219,7 @@ namespace LANDETRO.WebMonitor.UI.Areas.Settings.Controllers
                     var ipType = NetworkService.GetPolicyUserType(ip, true);
                     if (ipType != LANDETRO.WebMonitor.UI.Services.Models.PolicyUserType.IpAddress && ipType != LANDETRO.WebMonitor.UI.Services.Models.PolicyUserType.SubnetIpAddress)
                     {
-                        this.ModelState.AddModelError("Ips", string.Format(LANDETRO.WebMonitor.UI.Resources.Resources.ValidationNOTValidIP, ip));
+                        this.ModelState.AddModelError("Ips", string.Format(Resources.Resources.ValidationNOTValidIP, ip));
                     }
                 }
             }

@@ -8,7 +8,6 @@ using LANDETRO.WebMonitor.UI.Common.Extensions;
 using LANDETRO.WebMonitor.UI.Common.Settings;
 using LANDETRO.WebMonitor.UI.Helpers;
 using LANDETRO.WebMonitor.UI.Infrastructure;
-using LANDETRO.WebMonitor.UI.Resources;
 using LANDETRO.WebMonitor.UI.Services;
 using LANDETRO.WebMonitor.UI.Services.Models;
 using LANDETRO.WebMonitor.UI.Services.PolicySettings;

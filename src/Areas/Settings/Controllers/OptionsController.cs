@@ -5,6 +5,7 @@ using System.Web.Mvc;
 using LANDETRO.WebMonitor.UI.Areas.Settings.Models;
 using LANDETRO.WebMonitor.UI.Helpers;
 using LANDETRO.WebMonitor.UI.Infrastructure;
+using ControllerBase = LANDETRO.WebMonitor.UI.Infrastructure.ControllerBase;
 
 namespace LANDETRO.WebMonitor.UI.Areas.Settings.Controllers
 {

@@ -11,8 +11,8 @@ namespace LANDETRO.WebMonitor.UI.Areas.Settings.Controllers
     using LANDETRO.WebMonitor.UI.Common;
     using LANDETRO.WebMonitor.UI.Common.Helpers;
     using LANDETRO.WebMonitor.UI.Infrastructure;
+    using ControllerBase = LANDETRO.WebMonitor.UI.Infrastructure.ControllerBase;
     using LANDETRO.WebMonitor.UI.Infrastructure.Log;
-    using LANDETRO.WebMonitor.UI.Resources;
     using LANDETRO.WebMonitor.UI.Services;
     using LANDETRO.WebMonitor.UI.Services.Models;
 

@@ -6,7 +6,7 @@ using LANDETRO.WebMonitor.UI.Areas.Settings.Models;
 using LANDETRO.WebMonitor.UI.Common;
 using LANDETRO.WebMonitor.UI.Helpers;
 using LANDETRO.WebMonitor.UI.Infrastructure;
-using LANDETRO.WebMonitor.UI.Resources;
+using ControllerBase = LANDETRO.WebMonitor.UI.Infrastructure.ControllerBase;
 using LANDETRO.WebMonitor.UI.Services.PolicySettings;
 using LANDETRO.WebMonitor.UI.Services.Exceptions;
 

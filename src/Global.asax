@@ -1,0 +1,1 @@
+<%@ Application Codebehind="Global.asax.cs" Inherits="LANDETRO.WebMonitor.UI.MvcApplication" Language="C#" %>

@@ -1,0 +1,23 @@
+-- Schema of the embedded database (SQLite): the console's settings and definitions, and the
+-- data the gateway engine logs for the console to read.
+
+CREATE TABLE IF NOT EXISTS SchemaVersion (Version INTEGER NOT NULL);
+INSERT INTO SchemaVersion (Version) VALUES (1);
+
+-- Plain settings objects, XML-serialized, by name.
+CREATE TABLE IF NOT EXISTS Settings (Name TEXT PRIMARY KEY, Value TEXT NOT NULL);
+
+-- Access rules of the console (Settings > Access Control); Data is the XML-serialized rule.
+CREATE TABLE IF NOT EXISTS AuthorizationRules (Id TEXT PRIMARY KEY, Name TEXT NOT NULL, Enabled INTEGER NOT NULL, Data TEXT NOT NULL);
+
+-- Policies, alerts and report definitions; Data is the XML-serialized definition.
+CREATE TABLE IF NOT EXISTS Policies (Id TEXT PRIMARY KEY, Name TEXT NOT NULL, Position INTEGER NOT NULL DEFAULT 0, Data TEXT);
+CREATE TABLE IF NOT EXISTS Alerts (Id INTEGER PRIMARY KEY AUTOINCREMENT, Name TEXT NOT NULL, Data TEXT);
+CREATE TABLE IF NOT EXISTS Reports (Id TEXT PRIMARY KEY, Name TEXT NOT NULL, Data TEXT);
+
+-- Website categories of the engine, grouped.
+CREATE TABLE IF NOT EXISTS CategoryGroups (Id INTEGER PRIMARY KEY, Name TEXT NOT NULL);
+CREATE TABLE IF NOT EXISTS Categories (Id INTEGER PRIMARY KEY, Name TEXT NOT NULL, GroupId INTEGER NOT NULL REFERENCES CategoryGroups (Id));
+
+-- Users the gateway has logged traffic for.
+CREATE TABLE IF NOT EXISTS Users (Id INTEGER PRIMARY KEY AUTOINCREMENT, Name TEXT NOT NULL UNIQUE, Sid TEXT);

@@ -1,0 +1,30 @@
+using System;
+using LANDETRO.WebMonitor.UI.Services.Models;
+using Stubs.Servers;
+
+namespace LANDETRO.WebMonitor.UI.Services
+{
+    /// <summary>
+    /// The product licence, as the licence server reports it.
+    /// </summary>
+    public class LicensingService
+    {
+        /// <summary>
+        /// The current licence: status, key and what it covers.
+        /// </summary>
+        public LicenseInformation GetLicenseInformation()
+        {
+            var status = (LicensingStatus)Enum.Parse(typeof(LicensingStatus), LicenseServer.Status);
+            bool isEvaluation = status == LicensingStatus.Evaluation;
+            return new LicenseInformation
+            {
+                LicenseKey = string.Empty,
+                Status = status,
+                IsStandaloneVersion = LicenseServer.IsStandaloneEdition,
+                EvaluationDaysRemaining = LicenseServer.EvaluationDaysRemaining,
+                IsWebFilteringActive = isEvaluation,
+                IsWebSecurityActive = isEvaluation
+            };
+        }
+    }
+}

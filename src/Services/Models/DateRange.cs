@@ -1,0 +1,13 @@
+using System;
+
+namespace LANDETRO.WebMonitor.UI.Services.Models
+{
+    /// <summary>
+    /// A period of time, from StartDate to EndDate.
+    /// </summary>
+    public class DateRange
+    {
+        public DateTime StartDate { get; set; }
+        public DateTime EndDate { get; set; }
+    }
+}

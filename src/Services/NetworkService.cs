@@ -1,0 +1,56 @@
+using LANDETRO.WebMonitor.UI.Services.Models;
+using Stubs.Servers;
+
+namespace LANDETRO.WebMonitor.UI.Services
+{
+    /// <summary>
+    /// Users, groups and addresses of the network, as the directory knows them.
+    /// </summary>
+    public class NetworkService
+    {
+        /// <summary>
+        /// The e-mail address of a directory user; empty when there is none.
+        /// </summary>
+        public string GetUserEmailAddress(string userName)
+        {
+            var account = DirectoryServer.Find(userName);
+            return account == null || account.IsGroup ? string.Empty : account.Email;
+        }
+
+        /// <summary>
+        /// True when the directory knows the user.
+        /// </summary>
+        public bool ValidateUser(string userName)
+        {
+            var account = DirectoryServer.Find(userName);
+            return account != null && !account.IsGroup;
+        }
+
+        /// <summary>
+        /// Whether a policy entry is a known user or group (groups only when users are not wanted
+        /// alone); anything else is invalid.
+        /// </summary>
+        public PolicyUserType GetPolicyUserType(string userOrGroup, bool includeUsers)
+        {
+            var account = DirectoryServer.Find(userOrGroup);
+            if (account == null)
+            {
+                return PolicyUserType.InvalidOrDuplicateInput;
+            }
+            return account.IsGroup ? PolicyUserType.KnownGroup : PolicyUserType.KnownUser;
+        }
+
+        /// <summary>
+        /// Whether a report filter entry is a known user or group; anything else is invalid.
+        /// </summary>
+        public ReportUserType GetReportUserType(string userOrGroup)
+        {
+            var account = DirectoryServer.Find(userOrGroup);
+            if (account == null)
+            {
+                return ReportUserType.InvalidOrDuplicateInput;
+            }
+            return account.IsGroup ? ReportUserType.KnownGroup : ReportUserType.KnownUser;
+        }
+    }
+}

@@ -1,0 +1,9 @@
+namespace LANDETRO.WebMonitor.UI.Services
+{
+    /// <summary>
+    /// State of the product's services.
+    /// </summary>
+    public class ProductStatusService
+    {
+    }
+}

@@ -1,0 +1,34 @@
+using System.Collections.Generic;
+using System.Linq;
+using LANDETRO.WebMonitor.UI.Services.Dal;
+using LANDETRO.WebMonitor.UI.Services.Models;
+
+namespace LANDETRO.WebMonitor.UI.Services
+{
+    /// <summary>
+    /// The stored report definitions.
+    /// </summary>
+    public class ReportSettingsService
+    {
+        /// <summary>
+        /// Names of every report but the given one.
+        /// </summary>
+        public IEnumerable<string> GetOtherReportNames(string reportId)
+        {
+            return Database.Query("SELECT Name FROM Reports WHERE Id <> @p0", r => r.GetString(0), reportId ?? string.Empty);
+        }
+
+        /// <summary>
+        /// The stored definition of a report, or null when there is none.
+        /// </summary>
+        public Report GetReportData(string reportId)
+        {
+            var xml = Database.Query("SELECT Data FROM Reports WHERE Id = @p0", r => r.GetString(0), reportId).FirstOrDefault();
+            if (xml == null)
+            {
+                return null;
+            }
+            return SettingsStore.FromXml<Report>(xml);
+        }
+    }
+}

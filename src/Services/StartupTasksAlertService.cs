@@ -1,0 +1,9 @@
+namespace LANDETRO.WebMonitor.UI.Services
+{
+    /// <summary>
+    /// Tasks the administrator is reminded of after setup.
+    /// </summary>
+    public class StartupTasksAlertService
+    {
+    }
+}

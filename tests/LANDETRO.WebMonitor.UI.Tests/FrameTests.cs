@@ -1,0 +1,234 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Web;
+using System.Web.Mvc;
+using System.Web.Routing;
+using LANDETRO.WebMonitor.UI.Controllers;
+using LANDETRO.WebMonitor.UI.Infrastructure;
+using LANDETRO.WebMonitor.UI.Models;
+using LANDETRO.WebMonitor.UI.Services.Dal;
+using Ninject;
+using Stubs.Servers;
+using Xunit;
+using DashboardRedirect = LANDETRO.WebMonitor.UI.Areas.Dashboard.Controllers.RedirectController;
+using OptionsController = LANDETRO.WebMonitor.UI.Areas.Settings.Controllers.OptionsController;
+
+namespace LANDETRO.WebMonitor.UI.Tests
+{
+    /// <summary>
+    /// The program's frame: entry redirect, menu, licence banner, help, block-page requests,
+    /// error pages, script strings and the licence and rights gates.
+    /// </summary>
+    public class FrameTests
+    {
+        public FrameTests()
+        {
+            TestHost.Reset();
+        }
+
+        [Fact]
+        public void RootGoesToTheDashboardRedirectWhichSendsToTheOverview()
+        {
+            var routes = new RouteCollection();
+            MvcApplication.RegisterRoutes(routes);
+            var context = new FakeHttpContext();
+
+            var route = (Route)routes.Cast<RouteBase>().Single(r => r.GetRouteData(context) != null);
+            var data = route.GetRouteData(context);
+
+            Assert.Equal("Redirect", data.Values["controller"]);
+            Assert.Equal(new[] { typeof(DashboardRedirect).Namespace }, (string[])route.DataTokens["Namespaces"]);
+            var result = (RedirectToRouteResult)new DashboardRedirect().Index();
+            Assert.True(result.Permanent);
+            Assert.Equal("Overview", result.RouteValues["controller"]);
+            Assert.Equal("Dashboard", result.RouteValues["area"]);
+        }
+
+        [Fact]
+        public void MenuHidesTheItemsTheViewerMayNotSee()
+        {
+            var everything = (PartialViewResult)TestHost.Controller<MenuController>(null, "Help", "Index").Index();
+            StoreRule(new Services.Models.AuthorizationAccess { ViewReports = true }, TestHost.AdminSid);
+            var reportsOnly = (PartialViewResult)TestHost.Controller<MenuController>(null, "Help", "Index").Index();
+
+            var all = ((MenuItemModel[])((System.Collections.Generic.IEnumerable<MenuItemModel>)everything.Model).ToArray()).Select(m => m.Area).ToList();
+            var shown = ((System.Collections.Generic.IEnumerable<MenuItemModel>)reportsOnly.Model).Select(m => m.Area).ToList();
+            Assert.Contains("Dashboard", all);
+            Assert.Contains("Settings", all);
+            Assert.DoesNotContain("Dashboard", shown);
+            Assert.DoesNotContain("Settings", shown);
+            Assert.Contains("Reports", shown);
+        }
+
+        [Fact]
+        public void BannerShowsTheEvaluationOncePerSessionAndBuyNowCallsHome()
+        {
+            var context = new FakeHttpContext();
+            var first = TestHost.Controller<NagwareController>(null, "Nagware", "Index", context).Index() as PartialViewResult;
+            var second = TestHost.Controller<NagwareController>(null, "Nagware", "Index", context).Index() as PartialViewResult;
+            int clicks = PurchaseServer.BuyClicks;
+            TestHost.Controller<NagwareController>(null, "Nagware", "BuyNow", context).BuyNow();
+
+            Assert.IsType<NagwareViewModel>(first.Model);
+            Assert.Null(second);
+            Assert.Equal(clicks + 1, PurchaseServer.BuyClicks);
+        }
+
+        [Fact]
+        public void HelpShowsTheStandaloneEditionsHelp()
+        {
+            var result = (ViewResult)TestHost.Controller<HelpController>(null, "Help", "Index").Index();
+
+            Assert.Equal(true, result.Model);
+        }
+
+        [Fact]
+        public void StaticPagesAnswerWithTheirViews()
+        {
+            Assert.IsType<ViewResult>(new BrowserNotCompatibleController().Index());
+            Assert.Equal("NoScript", ((PartialViewResult)new NoScriptController().Index()).ViewName);
+            Assert.Equal(string.Empty, ((ContentResult)new WebSiteStatusController().Index()).Content);
+            Assert.IsType<ViewResult>(new ErrorController().Index_404());
+        }
+
+        [Fact]
+        public void ApprovalRequestIsAcknowledged()
+        {
+            var result = new ApprovalRequestController().Index("http://blocked.example/", "Block all", "x@y.example");
+
+            Assert.Equal("The URL approval request was succesfully sent.", ((ResponceJson<string>)result.Data).Message);
+        }
+
+        [Fact]
+        public void ActionErrorsShowTheErrorPageWithTheRootCause()
+        {
+            var controller = TestHost.Controller<HelpController>(null, "Help", "Index");
+            var context = new ExceptionContext(controller.ControllerContext, new InvalidOperationException("outer", new IOException("disk")));
+            var viewEngine = new RecordingViewEngine();
+            ViewEngines.Engines.Insert(0, viewEngine);
+            try
+            {
+                typeof(Infrastructure.ControllerBase).GetMethod("OnException", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                    .Invoke(controller, new object[] { context });
+            }
+            finally
+            {
+                ViewEngines.Engines.Remove(viewEngine);
+            }
+
+            Assert.True(context.ExceptionHandled);
+            Assert.Equal("Error", viewEngine.LastViewName);
+            Assert.IsType<IOException>(((WebMonitorException)viewEngine.LastModel).InnerException);
+        }
+
+        [Fact]
+        public void ScriptStringsAreWrittenForTheCurrentCulture()
+        {
+            // A System.Web.HttpContext turns the process's configuration into ASP.NET's, so the
+            // handler runs in an application domain of its own.
+            var domain = AppDomain.CreateDomain("script-strings", null, AppDomain.CurrentDomain.SetupInformation);
+            try
+            {
+                var runner = (ScriptStringsRunner)domain.CreateInstanceAndUnwrap(typeof(ScriptStringsRunner).Assembly.FullName, typeof(ScriptStringsRunner).FullName);
+                string output = runner.Run();
+
+                Assert.StartsWith("application/x-javascript\n", output);
+                Assert.Contains("Globalize.addCultureInfo( \"", output);
+                Assert.EndsWith("}});", output);
+            }
+            finally
+            {
+                AppDomain.Unload(domain);
+            }
+        }
+
+        public class ScriptStringsRunner : MarshalByRefObject
+        {
+            public string Run()
+            {
+                var output = new StringWriter();
+                var context = new HttpContext(new System.Web.Hosting.SimpleWorkerRequest("/", TestHost.WebRoot, "ScriptResources.axd", string.Empty, output));
+                new JsonResourcesHandler().ProcessRequest(context);
+                context.Response.Flush();
+                return context.Response.ContentType + "\n" + output;
+            }
+        }
+
+        [Fact]
+        public void SettingsAreaButLicensingShowsTheRestrictedPageWithoutAKey()
+        {
+            var options = Executing("Settings", "Options");
+            var licensing = Executing("Settings", "Licensing");
+
+            new RestrictedAttribute().OnActionExecuting(options);
+            new RestrictedAttribute().OnActionExecuting(licensing);
+
+            var restricted = (ViewResult)options.Result;
+            Assert.Equal("Restricted", restricted.ViewName);
+            Assert.Equal(new System.Resources.ResourceManager("Resources.Resources", System.Reflection.Assembly.Load("App_GlobalResources")).GetString("NagwareLicenseKeyRequired"),
+                         (string)restricted.ViewBag.ViewTitle);
+            Assert.Null(licensing.Result);
+            Assert.False(new Services.LicensingService().GetLicenseInformation().Status == Services.Models.LicensingStatus.Active);
+        }
+
+        [Fact]
+        public void ViewerWithoutRightsGetsTheNotAuthorizedPage()
+        {
+            StoreRule(new Services.Models.AuthorizationAccess { ViewQuotas = true }, TestHost.AdminSid);
+            var controller = TestHost.Controller<HelpController>(null, "Help", "Index");
+            var filter = TestHost.CreateKernel().Get<ViewHelpAuthorizeAttribute>();
+            var context = new AuthorizationContext(controller.ControllerContext, new ReflectedControllerDescriptor(typeof(HelpController)).FindAction(controller.ControllerContext, "Index"));
+
+            filter.OnAuthorization(context);
+
+            Assert.Equal("NotAuthorized", ((ViewResult)context.Result).ViewName);
+        }
+
+        internal static void StoreRule(Services.Models.AuthorizationAccess access, string sid)
+        {
+            var rule = new Services.Models.AuthorizationRuleSettings
+            {
+                Id = Guid.NewGuid(),
+                Name = "rule",
+                Enabled = true,
+                ApplyTo = new[] { new Services.Models.WindowsAccount { Sid = sid } },
+                AuthorizationAccess = access
+            };
+            Database.Execute("INSERT INTO AuthorizationRules (Id, Name, Enabled, Data) VALUES (@p0, @p1, 1, @p2)",
+                             rule.Id.ToString(), rule.Name, SettingsStore.ToXml(rule));
+        }
+
+        private static ActionExecutingContext Executing(string area, string controller)
+        {
+            var instance = TestHost.Controller<OptionsController>(area, controller, "Index");
+            return new ActionExecutingContext { Controller = instance, HttpContext = instance.HttpContext, RouteData = instance.RouteData, ActionParameters = new System.Collections.Generic.Dictionary<string, object>() };
+        }
+
+        private class RecordingViewEngine : IViewEngine, IView
+        {
+            public string LastViewName;
+            public object LastModel;
+
+            public ViewEngineResult FindPartialView(ControllerContext controllerContext, string partialViewName, bool useCache)
+            {
+                return FindView(controllerContext, partialViewName, null, useCache);
+            }
+
+            public ViewEngineResult FindView(ControllerContext controllerContext, string viewName, string masterName, bool useCache)
+            {
+                LastViewName = viewName;
+                return new ViewEngineResult(this, this);
+            }
+
+            public void ReleaseView(ControllerContext controllerContext, IView view)
+            {
+            }
+
+            public void Render(ViewContext viewContext, System.IO.TextWriter writer)
+            {
+                LastModel = viewContext.ViewData.Model;
+            }
+        }
+    }
+}
