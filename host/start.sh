@@ -1,11 +1,14 @@
 #!/usr/bin/env bash
 # Builds the console and starts it on http://127.0.0.1:8080/: mono-fastcgi-server4 runs the
 # ASP.NET application in src/, nginx (config: host/nginx.conf) serves it. Logs and pid files go
-# to $WEBMON_RUN_DIR (default /tmp/webmonitor). Stop it with host/stop.sh.
+# to $WEBMON_RUN_DIR (default /tmp/webmonitor); $WEBMON_PORT (8080) and $WEBMON_FASTCGI_PORT
+# (9000) change the ports. Stop it with host/stop.sh.
 set -euo pipefail
 root=$(cd "$(dirname "$0")/.." && pwd)
 run=${WEBMON_RUN_DIR:-/tmp/webmonitor}
 web=$root/src
+port=${WEBMON_PORT:-8080}
+fcgi=${WEBMON_FASTCGI_PORT:-9000}
 mkdir -p "$run/logs" "$run/scanning" "$web/App_Data"
 
 dotnet build "$web/LANDETRO.WebMonitor.UI.csproj" -nologo -v q
@@ -28,18 +31,18 @@ XML
 fi
 
 export MONO_IOMAP=all
-fastcgi-mono-server4 /applications=/:"$web/" /socket=tcp:127.0.0.1:9000 \
+fastcgi-mono-server4 /applications=/:"$web/" /socket=tcp:127.0.0.1:$fcgi \
     /logfile="$run/fastcgi.log" /loglevels=Standard > "$run/fastcgi.out" 2>&1 &
 echo $! > "$run/fastcgi.pid"
 
-sed -e "s|@WEBROOT@|$web|g" -e "s|@RUNDIR@|$run|g" -e "s|@FASTCGI@|127.0.0.1:9000|g" \
+sed -e "s|@WEBROOT@|$web|g" -e "s|@RUNDIR@|$run|g" -e "s|@FASTCGI@|127.0.0.1:$fcgi|g" -e "s|@PORT@|$port|g" \
     "$root/host/nginx.conf" > "$run/nginx.conf"
 nginx -c "$run/nginx.conf"
 
 # The first request compiles the views; wait until the application answers.
 for i in $(seq 1 120); do
-    if curl -sf -o /dev/null -m 60 http://127.0.0.1:8080/WebSiteStatus/Index; then
-        echo "WebMonitor UI: http://127.0.0.1:8080/"
+    if curl -sf -o /dev/null -m 60 http://127.0.0.1:$port/WebSiteStatus/Index; then
+        echo "WebMonitor UI: http://127.0.0.1:$port/"
         exit 0
     fi
     sleep 1

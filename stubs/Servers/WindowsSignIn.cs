@@ -14,16 +14,18 @@ namespace Stubs.Servers
 
     public static class WindowsSignIn
     {
+        // Read once: a change of Web.config restarts the application anyway.
+        private static readonly string accountName = ConfigurationManager.AppSettings["WindowsSignInAccount"];
+
         /// <summary>The signed-in account; its SID is null when the directory does not know it.</summary>
         public static SignedInIdentity Identity
         {
             get
             {
-                string name = ConfigurationManager.AppSettings["WindowsSignInAccount"];
-                DirectoryAccount account = DirectoryServer.Find(name);
+                DirectoryAccount account = DirectoryServer.Find(accountName);
                 return new SignedInIdentity
                 {
-                    Name = name,
+                    Name = accountName,
                     User = account == null || account.Sid == null ? null : new SecurityIdentifier(account.Sid)
                 };
             }

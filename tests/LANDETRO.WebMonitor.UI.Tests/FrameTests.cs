@@ -185,6 +185,22 @@ namespace LANDETRO.WebMonitor.UI.Tests
             Assert.Equal("NotAuthorized", ((ViewResult)context.Result).ViewName);
         }
 
+        [Fact]
+        public void ViewHelpersEncodeTheSearchTextOfACopy()
+        {
+            var filter = new SearchFilter { SearchText = "a b&c" };
+
+            var encoded = new Helpers.General(null).EncodeSearchText(filter);
+
+            Assert.Equal("a+b%26c", encoded.SearchText);
+            Assert.Equal("a b&c", filter.SearchText);
+        }
+
+        public class SearchFilter
+        {
+            public string SearchText { get; set; }
+        }
+
         internal static void StoreRule(Services.Models.AuthorizationAccess access, string sid)
         {
             var rule = new Services.Models.AuthorizationRuleSettings

@@ -45,6 +45,9 @@ namespace LANDETRO.WebMonitor.UI.Tests
         /// </summary>
         public static void Reset()
         {
+            // The sign-in stand-in reads its account before any System.Web call turns the
+            // process's configuration into ASP.NET's, which has no such setting outside a host.
+            Stubs.Servers.WindowsSignIn.Identity.ToString();
             using (var key = Microsoft.Win32.Registry.LocalMachine.CreateSubKey(@"SOFTWARE\LANDETRO\WebMonitor"))
             {
                 if (key.GetValue("ScanningDirectory") == null)
