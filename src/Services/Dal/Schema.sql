@@ -21,3 +21,8 @@ CREATE TABLE IF NOT EXISTS Categories (Id INTEGER PRIMARY KEY, Name TEXT NOT NUL
 
 -- Users the gateway has logged traffic for.
 CREATE TABLE IF NOT EXISTS Users (Id INTEGER PRIMARY KEY AUTOINCREMENT, Name TEXT NOT NULL UNIQUE, Sid TEXT);
+
+-- Temporary allowances (Settings > Temporary allowed; approved access requests of the
+-- notification centre): who (UserType is the PolicyUserType name: Username, Ip4 or Ip6), which
+-- site, until when (EndTime, ISO 8601).
+CREATE TABLE IF NOT EXISTS TemporaryWhitelist (Id INTEGER PRIMARY KEY AUTOINCREMENT, UserType TEXT NOT NULL, UserValue TEXT NOT NULL, Site TEXT, EndTime TEXT NOT NULL);
