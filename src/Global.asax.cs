@@ -180,6 +180,7 @@ namespace LANDETRO.WebMonitor.UI
             Mapper.CreateMap<AutoMapperReportModels.AuthorizationRuleSettings, Areas.Settings.Models.AuthorizationRuleSettings>();
             Mapper.CreateMap<AutoMapperReportModels.LoggingOptions, Areas.Settings.Models.LoggingOptions>();
             Mapper.CreateMap<Areas.Settings.Models.LoggingOptions, AutoMapperReportModels.LoggingOptions>();
+            Mapper.CreateMap<AutoMapperReportModels.Notification, Areas.NotificationCenter.Models.Notification>();
             });
         }
 

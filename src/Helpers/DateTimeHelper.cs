@@ -1,6 +1,7 @@
 namespace LANDETRO.WebMonitor.UI.Helpers
 {
    using System;
+   using System.Globalization;
    using System.Web;
 
    using LANDETRO.WebMonitor.UI.Infrastructure;
@@ -109,6 +110,17 @@ namespace LANDETRO.WebMonitor.UI.Helpers
          }
 
          return date;
+      }
+
+      /// <summary>
+      /// Converts a date (and time) chosen on the client, such as "12/31/2026 18:00" or
+      /// "2026-12-31T18:00", to DateTime.
+      /// </summary>
+      /// <param name="dateTimeString">Date string in month/day/year or ISO 8601 format.</param>
+      /// <returns>Converted date.</returns>
+      public static DateTime ParseDate(string dateTimeString)
+      {
+         return DateTime.Parse(dateTimeString, CultureInfo.InvariantCulture);
       }
    }
 }

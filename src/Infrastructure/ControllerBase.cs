@@ -133,6 +133,9 @@ namespace LANDETRO.WebMonitor.UI.Infrastructure
         [Inject]
         public AgentsInfoService AgentsInfoService { get; set; }
 
+        [Inject]
+        public NotificationCenterService NotificationCenterService { get; set; }
+
         
         #endregion
 

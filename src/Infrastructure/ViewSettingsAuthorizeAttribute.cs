@@ -8,12 +8,12 @@ namespace LANDETRO.WebMonitor.UI.Infrastructure
     /// <summary>
     /// Authorizes users to be able to view the settings of the Web Monitor Application.
     /// </summary>
-    [AttributeUsage(AttributeTargets.Class)]
+    [AttributeUsage(AttributeTargets.Class | AttributeTargets.Method)]
     public class ViewSettingsAuthorizeAttribute : WebMonitorAuthorizationAttribute
     {
         protected override bool AuthorizeCore(HttpContextBase httpContext)
         {
-            // Applies to whole controllers, guarding every settings action.
+            // Applies to whole controllers, guarding every settings action, or to single actions.
             return AuthorizationHelper.CanViewSettings(httpContext, AuthorizationService);
         }
 

@@ -26,3 +26,9 @@ CREATE TABLE IF NOT EXISTS Users (Id INTEGER PRIMARY KEY AUTOINCREMENT, Name TEX
 -- notification centre): who (UserType is the PolicyUserType name: Username, Ip4 or Ip6), which
 -- site, until when (EndTime, ISO 8601).
 CREATE TABLE IF NOT EXISTS TemporaryWhitelist (Id INTEGER PRIMARY KEY AUTOINCREMENT, UserType TEXT NOT NULL, UserValue TEXT NOT NULL, Site TEXT, EndTime TEXT NOT NULL);
+
+-- Notifications the gateway raises for the notification centre: Type is the NotificationType
+-- name (Warning, TemporaryAllowRequest, ...), DateTime ISO 8601; a temporary-access request
+-- names the requesting user (account name or IP address) and the site, and is marked approved
+-- once it became a temporary allowance.
+CREATE TABLE IF NOT EXISTS Notifications (Id INTEGER PRIMARY KEY AUTOINCREMENT, DateTime TEXT NOT NULL, Type TEXT NOT NULL, Message TEXT, Details TEXT, IsApproved INTEGER NOT NULL DEFAULT 0, UserName TEXT, Site TEXT);

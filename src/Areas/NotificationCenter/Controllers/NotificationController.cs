@@ -5,13 +5,10 @@ namespace LANDETRO.WebMonitor.UI.Areas.NotificationCenter.Controllers
     using System.Linq;
     using System.Web;
     using System.Web.Mvc;
-    using LANDETRO.WebMonitor.UI.Areas.NotificationCenter.Converters;
     using LANDETRO.WebMonitor.UI.Areas.NotificationCenter.Models;
-    using LANDETRO.WebMonitor.UI.Extensions;
     using LANDETRO.WebMonitor.UI.Helpers;
     using LANDETRO.WebMonitor.UI.Infrastructure;
     using ControllerBase = LANDETRO.WebMonitor.UI.Infrastructure.ControllerBase;
-    using LANDETRO.WebMonitor.UI.Infrastructure.Settings;
     using LANDETRO.WebMonitor.UI.Models;
     using Telerik.Web.Mvc;
     using Resources = Resources.Resources;

@@ -1,0 +1,12 @@
+namespace LANDETRO.WebMonitor.UI.Services.Models
+{
+    /// <summary>
+    /// The column a list is ordered by.
+    /// </summary>
+    public enum SortColumn
+    {
+        DateTime,
+        Type,
+        Message
+    }
+}

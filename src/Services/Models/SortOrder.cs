@@ -1,0 +1,12 @@
+namespace LANDETRO.WebMonitor.UI.Services.Models
+{
+    /// <summary>
+    /// Direction of a list's order.
+    /// </summary>
+    public enum SortOrder
+    {
+        Ascending,
+        Descending,
+        NoSort
+    }
+}
