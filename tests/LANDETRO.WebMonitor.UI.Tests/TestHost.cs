@@ -155,4 +155,37 @@ namespace LANDETRO.WebMonitor.UI.Tests
             set { values[name] = value; }
         }
     }
+
+    /// <summary>The AutoMapper maps as Application_Start makes them (once: AutoMapper refuses a second time).</summary>
+    public static class TestMapper
+    {
+        private static bool initialized;
+
+        public static void Init()
+        {
+            if (!initialized)
+            {
+                typeof(MvcApplication).GetMethod("InitMapper", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(new MvcApplication(), null);
+                initialized = true;
+            }
+        }
+    }
+
+    /// <summary>A request whose response takes (and ignores) cache settings.</summary>
+    public class CachingHttpContext : FakeHttpContext
+    {
+        private readonly CachingHttpResponse response = new CachingHttpResponse();
+        public override HttpResponseBase Response { get { return response; } }
+    }
+
+    public class CachingHttpResponse : FakeHttpResponse
+    {
+        private readonly HttpCachePolicyBase cache = new IgnoredCachePolicy();
+        public override HttpCachePolicyBase Cache { get { return cache; } }
+    }
+
+    public class IgnoredCachePolicy : HttpCachePolicyBase
+    {
+        public override void SetNoStore() { }
+    }
 }
