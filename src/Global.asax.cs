@@ -180,6 +180,14 @@ namespace LANDETRO.WebMonitor.UI
             Mapper.CreateMap<AutoMapperReportModels.AuthorizationRuleSettings, Areas.Settings.Models.AuthorizationRuleSettings>();
             Mapper.CreateMap<AutoMapperReportModels.LoggingOptions, Areas.Settings.Models.LoggingOptions>();
             Mapper.CreateMap<Areas.Settings.Models.LoggingOptions, AutoMapperReportModels.LoggingOptions>();
+
+            Mapper.CreateMap<AutoMapperReportModels.CustomFileType, Areas.Manage.Models.CustomFileType>();
+            Mapper.CreateMap<Areas.Manage.Models.CustomFileType, AutoMapperReportModels.CustomFileType>();
+            Mapper.CreateMap<AutoMapperReportModels.PolicyBlocks, Areas.Manage.Models.Blocks>();
+            Mapper.CreateMap<AutoMapperReportModels.PolicyAppliesTo, Areas.Manage.Models.AppliesTo>();
+            Mapper.CreateMap<AutoMapperReportModels.PolicyThresholds, Areas.Manage.Models.Thresholds>();
+            Mapper.CreateMap<AutoMapperReportModels.PolicyExceptions, Areas.Manage.Models.Exceptions>();
+            Mapper.CreateMap<AutoMapperReportModels.PolicyNotify, Areas.Manage.Models.Notify>();
             });
         }
 

@@ -24,5 +24,29 @@ namespace LANDETRO.WebMonitor.UI.Common.Extensions
         {
             return !source.Any();
         }
+
+        /// <summary>
+        /// The sequence with one more item at its end.
+        /// </summary>
+        public static IEnumerable<T> AddOne<T>(this IEnumerable<T> source, T item)
+        {
+            return source.Concat(new[] { item });
+        }
+
+        /// <summary>
+        /// The items for which the predicate is false.
+        /// </summary>
+        public static IEnumerable<T> Exclude<T>(this IEnumerable<T> source, Func<T, bool> predicate)
+        {
+            return source.Where(item => !predicate(item));
+        }
+
+        /// <summary>
+        /// Each item passed through the decoding function; null for a null sequence.
+        /// </summary>
+        public static IEnumerable<string> Decode(this IEnumerable<string> source, Func<string, string> decode)
+        {
+            return source == null ? null : source.Select(decode).ToList();
+        }
     }
 }

@@ -14,6 +14,7 @@ using System.Text.RegularExpressions;
 using System.Web;
 using System.Web.Mvc;
 using System.Web.Routing;
+using DayOfWeek = System.DayOfWeek;
 
 namespace LANDETRO.WebMonitor.UI.Helpers
 {

@@ -15,7 +15,7 @@ namespace LANDETRO.WebMonitor.UI.Helpers
         /// 21-80. Both 0-0 and 0-100 mean the full range, and any pair not listed is returned
         /// unchanged.
         /// </summary>
-        public static ReputationIndexRange ConvertViewModelReputationIndexRange(RepIndexRange policyViewModelRepIndexRange)
+        public static ReputationIndexRange ConvertViewModelReputationIndexRange(this RepIndexRange policyViewModelRepIndexRange)
         {
             var repStartRange = policyViewModelRepIndexRange.Start;
             var repEndRange = policyViewModelRepIndexRange.End;
@@ -91,7 +91,7 @@ namespace LANDETRO.WebMonitor.UI.Helpers
         /// 61-80 and comes back as 25-50. Policy 0-0 comes back as the full 0-100 range, and
         /// unlisted pairs pass through unchanged.
         /// </summary>
-        public static RepIndexRange ConvertPolicyReputationIndexRange(ReputationIndexRange policyReputation)
+        public static RepIndexRange ConvertPolicyReputationIndexRange(this ReputationIndexRange policyReputation)
         {
             var repStartRange = policyReputation.Start;
             var repEndRange = policyReputation.End;

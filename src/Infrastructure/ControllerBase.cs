@@ -966,5 +966,159 @@ namespace LANDETRO.WebMonitor.UI.Infrastructure
                     }).ToList()
                 }).ToList();
         }
+
+        #region Unified policies
+
+        [Inject]
+        public FilterRuleSettingsService FilterRuleSettingsService { get; set; }
+
+        [Inject]
+        public RemoteRulesSettingsService RemoteRulesSettingsService { get; set; }
+
+        [Inject]
+        public FileTypeSettingsService FileTypeSettingsService { get; set; }
+
+        [Inject]
+        public ApplicationsSettingsService ApplicationsSettingsService { get; set; }
+
+        /// <summary>
+        /// Validates a unified policy beyond its attributes, as ValidateInternetPolicy does an
+        /// internet policy: the name is not another policy's of the same kind, the users and
+        /// groups are known ones (remote policies take no remote ones; a standalone gateway
+        /// without web or transparent proxy authentication enforces none on a local policy), the administrators'
+        /// addresses are e-mail addresses. The errors of the panels the policy does not use are
+        /// dropped first: they still post their fields (an unused limit holds 0, below its least
+        /// value of 1; an unused expiry has no date).
+        /// </summary>
+        protected void ValidateUnifiedPolicy(LANDETRO.WebMonitor.UI.Areas.Manage.Models.UnifiedPolicySettingsViewModel policy, ModelStateDictionary modelState, bool isRemote)
+        {
+            foreach (var property in policy.GetType().GetProperties().Where(p => typeof(LANDETRO.WebMonitor.UI.Areas.Manage.Models.IPanel).IsAssignableFrom(p.PropertyType)))
+            {
+                var panel = (LANDETRO.WebMonitor.UI.Areas.Manage.Models.IPanel)property.GetValue(policy, null);
+                if (panel == null || panel.IsEmpty())
+                {
+                    foreach (var key in modelState.Keys.Where(k => k.StartsWith(property.Name + ".")).ToList())
+                    {
+                        modelState.Remove(key);
+                    }
+                }
+            }
+
+            if (!string.IsNullOrWhiteSpace(policy.PolicyName))
+            {
+                var service = isRemote ? this.RemoteRulesSettingsService : this.FilterRuleSettingsService;
+                var otherPolicies = service.GetAllUnifiedPolicy().Where(p => p.ID != policy.Id).Select(p => p.Name);
+                if (otherPolicies.Contains(policy.PolicyName, StringComparer.InvariantCultureIgnoreCase))
+                {
+                    modelState.AddModelError("PolicyName", Resources.Resources.DuplicatePolicyNameWarning);
+                }
+            }
+
+            if (policy.UsersPanel != null)
+            {
+                var licenseInfo = this.LicensingService.GetLicenseInformation();
+                var proxySettings = this.ProxySettingsService.GetProxySettings();
+                var transparentProxySettings = this.ProxySettingsService.GetTransparentProxySettings();
+                bool isAuthenticating = proxySettings.ProxyAuthenticationEnabled || (transparentProxySettings.Enabled && transparentProxySettings.AuthenticationEnabled);
+                var entries = (policy.UsersPanel.IncludedADUsers ?? Enumerable.Empty<string>()).Select(u => Tuple.Create("UsersPanel.ADUserToAdd", u))
+                    .Concat((policy.UsersPanel.IncludedADGroups ?? Enumerable.Empty<string>()).Select(g => Tuple.Create("UsersPanel.ADGroupToAdd", g)));
+                foreach (var entry in entries)
+                {
+                    var userOrGroup = HttpUtility.HtmlDecode(entry.Item2);
+                    var userType = this.NetworkService.GetPolicyUserType(userOrGroup, includeUsers: false);
+                    if (userType == PolicyUserType.InvalidOrDuplicateInput ||
+                        (isRemote && (userType == PolicyUserType.RemoteUser || userType == PolicyUserType.RemoteGroup)))
+                    {
+                        modelState.AddModelError(entry.Item1, string.Format(isRemote ? Resources.Resources.ValidationInvalidGroupOrUser : Resources.Resources.ValidationInvalidGroupUserIP, userOrGroup));
+                    }
+                    else if (!isRemote && licenseInfo.IsStandaloneVersion && !isAuthenticating &&
+                        (userType == PolicyUserType.KnownUser || userType == PolicyUserType.KnownGroup))
+                    {
+                        modelState.AddModelError(entry.Item1, Resources.Resources.ValidationEnforceAuthentication);
+                    }
+                }
+            }
+
+            if (policy.NotifyAdministratorsPanel != null && policy.NotifyAdministratorsPanel.IsConfigured && policy.NotifyAdministratorsPanel.IncludedEmails != null)
+            {
+                foreach (var email in policy.NotifyAdministratorsPanel.IncludedEmails.Select(e => HttpUtility.HtmlDecode(e)))
+                {
+                    if (!EmailHelper.ValidateEmail(email))
+                    {
+                        modelState.AddModelError("NotifyAdministratorsPanel.IncludedEmails", string.Format(Resources.Resources.ValidationEmailAddressInvalid, email));
+                    }
+                }
+            }
+        }
+
+        /// <summary>
+        /// Turns off the web-browsing limits (bandwidth, surf time) that a policy does not set:
+        /// a limit panel holding no value is dropped, so the policy is saved without that limit.
+        /// </summary>
+        protected void DisableNotConfiguredWBRule(LANDETRO.WebMonitor.UI.Areas.Manage.Models.UnifiedPolicySettingsViewModel policy)
+        {
+            if (policy.LimitByBandWidthPanel != null && policy.LimitByBandWidthPanel.IsEmpty())
+            {
+                policy.LimitByBandWidthPanel = null;
+            }
+            if (policy.LimitByTimePanel != null && policy.LimitByTimePanel.IsEmpty())
+            {
+                policy.LimitByTimePanel = null;
+            }
+        }
+
+        protected bool IsStandaloneVersion()
+        {
+            return this.LicensingService.GetLicenseInformation().IsStandaloneVersion;
+        }
+
+        /// <summary>
+        /// Whether each antivirus engine a policy can scan with is turned on and licensed.
+        /// </summary>
+        protected Dictionary<AutoUpdateEntity, LANDETRO.WebMonitor.UI.Areas.Manage.Models.AvStatus> GetEnginesStatus()
+        {
+            return new Dictionary<AutoUpdateEntity, LANDETRO.WebMonitor.UI.Areas.Manage.Models.AvStatus>
+            {
+                { AutoUpdateEntity.BitDefender, new LANDETRO.WebMonitor.UI.Areas.Manage.Models.AvStatus { IsEnabled = this.EngineStatusService.GetIsEngineEnabled(EngineStatusType.BitDefender), IsLicensed = !this.EngineStatusService.GetIsEngineNotLicensed(EngineStatusType.BitDefender) } },
+                { AutoUpdateEntity.Kaspersky, new LANDETRO.WebMonitor.UI.Areas.Manage.Models.AvStatus { IsEnabled = this.EngineStatusService.GetIsEngineEnabled(EngineStatusType.Kaspersky), IsLicensed = !this.EngineStatusService.GetIsEngineNotLicensed(EngineStatusType.Kaspersky) } }
+            };
+        }
+
+        /// <summary>
+        /// Names of the applications the gateway recognizes.
+        /// </summary>
+        protected IEnumerable<string> GetApplications()
+        {
+            return this.ApplicationsSettingsService.GetAllApplications(0, int.MaxValue).Select(a => a.Name);
+        }
+
+        protected IEnumerable<string> GetApplicationsCategory()
+        {
+            return this.ApplicationsSettingsService.GetApplicationsCategory();
+        }
+
+        /// <summary>
+        /// Names of the file types the scanning engine recognizes.
+        /// </summary>
+        protected IEnumerable<string> GetFileTypes()
+        {
+            return this.FileTypeSettingsService.GetScanningFileCategories().CategoriesList.SelectMany(c => c.FileTypes).Select(t => t.Name);
+        }
+
+        protected IEnumerable<string> GetFileTypeCategories()
+        {
+            return this.FileTypeSettingsService.GetScanningFileCategories().CategoriesList.Select(c => c.Name);
+        }
+
+        /// <summary>
+        /// True when the name is one of the website categories a policy can take (those the
+        /// category lookup offers, "WebMonitor Updates" among them).
+        /// </summary>
+        protected bool IsValidWebCategory(string category)
+        {
+            return this.ReportSettingsService.GetWebsiteCategories().AddOne("WebMonitor Updates").Contains(category);
+        }
+
+        #endregion
     }
 }

@@ -6,6 +6,7 @@ using LANDETRO.WebMonitor.UI.Models;
 using LANDETRO.WebMonitor.UI.Services.Models;
 using LANDETRO.WebMonitor.UI.Areas.Manage.Models;
 using RuleType = LANDETRO.WebMonitor.UI.Models.RuleType;
+using SurfTimeUnits = LANDETRO.WebMonitor.UI.Models.SurfTimeUnits;
 
 namespace LANDETRO.WebMonitor.UI.Infrastructure
 {

@@ -1,3 +1,4 @@
+using LANDETRO.WebMonitor.UI.Services.Dal;
 using LANDETRO.WebMonitor.UI.Services.Models;
 
 namespace LANDETRO.WebMonitor.UI.Services
@@ -14,6 +15,15 @@ namespace LANDETRO.WebMonitor.UI.Services
         {
             var license = new LicensingService().GetLicenseInformation();
             return !license.IsWebSecurityActive;
+        }
+
+        /// <summary>
+        /// Whether the engine is turned on (setting "EngineState.&lt;engine&gt;"); engines are on
+        /// until turned off.
+        /// </summary>
+        public bool GetIsEngineEnabled(EngineStatusType engine)
+        {
+            return SettingsStore.Get<bool?>("EngineState." + engine) ?? true;
         }
     }
 }

@@ -1,3 +1,6 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
 using LANDETRO.WebMonitor.UI.Services.Dal;
 using LANDETRO.WebMonitor.UI.Services.Models;
 
@@ -43,6 +46,45 @@ namespace LANDETRO.WebMonitor.UI.Services
         {
             var stored = SettingsStore.Get<SettingsOptions>(SettingsOptionsName);
             return password != null && password == (isFirstPassword ? stored.Password1 : stored.Password2);
+        }
+
+        public WarningModalShowFlags GetWarningModalShowFlags()
+        {
+            return SettingsStore.Get<WarningModalShowFlags>("WarningModalShowFlags");
+        }
+
+        /// <summary>
+        /// Stores the whole set of flags.
+        /// </summary>
+        public void SetWarningModalShowFlags(WarningModalShowFlags flags)
+        {
+            SettingsStore.Set("WarningModalShowFlags", flags);
+        }
+
+        public IEnumerable<SearchEngine> GetSearchEngines()
+        {
+            return Database.Query("SELECT Name FROM SearchEngines", r => new SearchEngine { Name = r.GetString(0) });
+        }
+
+        /// <summary>
+        /// The engine's category and 0..100 reputation index of the site of the URL: of its host,
+        /// else of the nearest parent domain the engine knows; an empty category and 0 for a site
+        /// it does not know.
+        /// </summary>
+        public Tuple<string, int> GetWebsiteCategoryAndReputationIndex(string url)
+        {
+            Uri uri;
+            string host = Uri.TryCreate(url.Contains("://") ? url : "http://" + url, UriKind.Absolute, out uri) ? uri.Host : url;
+            for (var domain = host; domain.Length > 0; domain = domain.Contains(".") ? domain.Substring(domain.IndexOf('.') + 1) : string.Empty)
+            {
+                var found = Database.Query("SELECT Category, ReputationIndex FROM SiteCategorization WHERE Site = @p0 COLLATE NOCASE",
+                    r => Tuple.Create(r.GetString(0), r.GetInt32(1)), domain).FirstOrDefault();
+                if (found != null)
+                {
+                    return found;
+                }
+            }
+            return Tuple.Create(string.Empty, 0);
         }
     }
 }

@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+using System.Linq;
 using LANDETRO.WebMonitor.UI.Services.Models;
 using Stubs.Servers;
 
@@ -51,6 +53,30 @@ namespace LANDETRO.WebMonitor.UI.Services
                 return ReportUserType.InvalidOrDuplicateInput;
             }
             return account.IsGroup ? ReportUserType.KnownGroup : ReportUserType.KnownUser;
+        }
+
+        /// <summary>
+        /// Names of the directory's users.
+        /// </summary>
+        public IEnumerable<string> GetNetworkUsers()
+        {
+            return DirectoryServer.All().Where(a => !a.IsGroup).Select(a => a.Name).ToList();
+        }
+
+        /// <summary>
+        /// The e-mail addresses of the directory's users.
+        /// </summary>
+        public IEnumerable<string> GetNetworkEmails()
+        {
+            return DirectoryServer.All().Where(a => !a.IsGroup && a.Email.Length > 0).Select(a => a.Email).ToList();
+        }
+
+        /// <summary>
+        /// Names of the directory's groups.
+        /// </summary>
+        public IEnumerable<string> GetNetworkGroups()
+        {
+            return DirectoryServer.All().Where(a => a.IsGroup).Select(a => a.Name).ToList();
         }
     }
 }

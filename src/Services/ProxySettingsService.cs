@@ -12,5 +12,10 @@ namespace LANDETRO.WebMonitor.UI.Services
         {
             return SettingsStore.Get<ProxySettings>("ProxySettings");
         }
+
+        public TransparentProxySettingsData GetTransparentProxySettings()
+        {
+            return SettingsStore.Get<TransparentProxySettingsData>("TransparentProxySettings");
+        }
     }
 }

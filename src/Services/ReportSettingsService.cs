@@ -30,5 +30,25 @@ namespace LANDETRO.WebMonitor.UI.Services
             }
             return SettingsStore.FromXml<Report>(xml);
         }
+
+        /// <summary>
+        /// Names of the website categories.
+        /// </summary>
+        public IEnumerable<string> GetWebsiteCategories()
+        {
+            return Database.Query("SELECT Name FROM Categories ORDER BY Name", r => r.GetString(0));
+        }
+
+        /// <summary>
+        /// The website categories by group.
+        /// </summary>
+        public IEnumerable<FilterRuleSettings.CategoryType> GetWebsiteCategoryGroups()
+        {
+            return new PolicySettingsService().GetWebsiteContentCategories().Select(g => new FilterRuleSettings.CategoryType
+            {
+                Name = g.Name,
+                Categories = g.Subtypes.Select(c => new FilterRuleSettings.Category { Name = c.Name }).ToList()
+            }).ToList();
+        }
     }
 }

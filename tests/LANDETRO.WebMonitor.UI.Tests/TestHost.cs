@@ -93,6 +93,35 @@ namespace LANDETRO.WebMonitor.UI.Tests
             ((FakeHttpRequest)requestContext.HttpContext.Request).Context = requestContext;
             return requestContext;
         }
+
+        private static bool mapperInitialized;
+
+        /// <summary>AutoMapper with the program's maps (Global.asax InitMapper), made once per run.</summary>
+        public static void InitMapper()
+        {
+            if (!mapperInitialized)
+            {
+                typeof(MvcApplication).GetMethod("InitMapper", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(new MvcApplication(), null);
+                mapperInitialized = true;
+            }
+        }
+
+        /// <summary>
+        /// The action parameter of type T bound and validated from the posted form, as MVC does,
+        /// into the controller's ModelState.
+        /// </summary>
+        public static T Bind<T>(Controller controller, string parameterName, NameValueCollection form)
+        {
+            var context = new ModelBindingContext
+            {
+                ModelMetadata = ModelMetadataProviders.Current.GetMetadataForType(null, typeof(T)),
+                ModelName = parameterName,
+                FallbackToEmptyPrefix = true,
+                ModelState = controller.ModelState,
+                ValueProvider = new NameValueCollectionValueProvider(form, System.Globalization.CultureInfo.InvariantCulture)
+            };
+            return (T)ModelBinders.Binders.GetBinder(typeof(T)).BindModel(controller.ControllerContext, context);
+        }
     }
 
     public class FakeHttpContext : HttpContextBase

@@ -11,7 +11,9 @@ CREATE TABLE IF NOT EXISTS Settings (Name TEXT PRIMARY KEY, Value TEXT NOT NULL)
 CREATE TABLE IF NOT EXISTS AuthorizationRules (Id TEXT PRIMARY KEY, Name TEXT NOT NULL, Enabled INTEGER NOT NULL, Data TEXT NOT NULL);
 
 -- Policies, alerts and report definitions; Data is the XML-serialized definition.
-CREATE TABLE IF NOT EXISTS Policies (Id TEXT PRIMARY KEY, Name TEXT NOT NULL, Position INTEGER NOT NULL DEFAULT 0, Data TEXT);
+-- Policies: Kind 'Local' are the gateway's unified policies, 'Remote' the remote agents' ones;
+-- Position is a unified policy's place in the order of its kind, Data the policy as JSON.
+CREATE TABLE IF NOT EXISTS Policies (Id TEXT PRIMARY KEY, Name TEXT NOT NULL, Position INTEGER NOT NULL DEFAULT 0, Data TEXT, Kind TEXT);
 CREATE TABLE IF NOT EXISTS Alerts (Id INTEGER PRIMARY KEY AUTOINCREMENT, Name TEXT NOT NULL, Data TEXT);
 CREATE TABLE IF NOT EXISTS Reports (Id TEXT PRIMARY KEY, Name TEXT NOT NULL, Data TEXT);
 
@@ -26,3 +28,15 @@ CREATE TABLE IF NOT EXISTS Users (Id INTEGER PRIMARY KEY AUTOINCREMENT, Name TEX
 -- notification centre): who (UserType is the PolicyUserType name: Username, Ip4 or Ip6), which
 -- site, until when (EndTime, ISO 8601).
 CREATE TABLE IF NOT EXISTS TemporaryWhitelist (Id INTEGER PRIMARY KEY AUTOINCREMENT, UserType TEXT NOT NULL, UserValue TEXT NOT NULL, Site TEXT, EndTime TEXT NOT NULL);
+
+-- What the gateway engine recognizes, for the policy editor's pickers: applications with their
+-- category, file types by category, search engines, and the category and 0..100 reputation
+-- index of each site (SiteCategorization, by host name).
+CREATE TABLE IF NOT EXISTS Applications (Id INTEGER PRIMARY KEY AUTOINCREMENT, Name TEXT NOT NULL, Category TEXT NOT NULL);
+CREATE TABLE IF NOT EXISTS FileTypeCategories (Id INTEGER PRIMARY KEY, Name TEXT NOT NULL);
+CREATE TABLE IF NOT EXISTS FileTypes (Id INTEGER PRIMARY KEY, Name TEXT NOT NULL, CategoryId INTEGER NOT NULL REFERENCES FileTypeCategories (Id));
+CREATE TABLE IF NOT EXISTS SearchEngines (Id INTEGER PRIMARY KEY AUTOINCREMENT, Name TEXT NOT NULL);
+CREATE TABLE IF NOT EXISTS SiteCategorization (Site TEXT PRIMARY KEY, Category TEXT NOT NULL, ReputationIndex INTEGER NOT NULL);
+
+-- Content (MIME) types the administrator added for the policies' file-types panel.
+CREATE TABLE IF NOT EXISTS CustomFileTypes (Id INTEGER PRIMARY KEY AUTOINCREMENT, Name TEXT, MimeTypeReported TEXT NOT NULL, Description TEXT);

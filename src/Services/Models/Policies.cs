@@ -1,7 +1,8 @@
 namespace LANDETRO.WebMonitor.UI.Services.Models
 {
     /// <summary>
-    /// Kind of a policy rule; members match LANDETRO.WebMonitor.UI.Models.RuleType by name.
+    /// Kind of a policy rule; the first five match LANDETRO.WebMonitor.UI.Models.RuleType by name,
+    /// the others are the system lists and the remote department rules.
     /// </summary>
     public enum RuleType
     {
@@ -9,7 +10,10 @@ namespace LANDETRO.WebMonitor.UI.Services.Models
         Default,
         AlwaysAllow,
         AlwaysBlock,
-        TemporaryAllowAccess
+        TemporaryAllowAccess,
+        Whitelist,
+        Blacklist,
+        DepartmentRule
     }
 
     /// <summary>
@@ -20,7 +24,9 @@ namespace LANDETRO.WebMonitor.UI.Services.Models
         Allow,
         Block,
         Warn,
-        PassThrough
+        PassThrough,
+        /// <summary>The deny action of access-request rules: the same value as Block.</summary>
+        AtionDeny = Block
     }
 
     /// <summary>

@@ -19,6 +19,7 @@ namespace LANDETRO.WebMonitor.UI.Areas.Manage.Controllers
     using Resources;
 
     using RuleType = LANDETRO.WebMonitor.UI.Models.RuleType;
+    using PolicySummary = LANDETRO.WebMonitor.UI.Areas.Manage.Models.PolicySummary;
 
     /// <summary>
     /// Every action here requires the settings-view authorization. The actions work on local
