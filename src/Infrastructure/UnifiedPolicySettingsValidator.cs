@@ -227,8 +227,8 @@ namespace LANDETRO.WebMonitor.UI.Infrastructure
                                     }
                                 case ThresholdTimeInterval.Month:
                                     {
-                                        // 302400 minutes is 30 weeks of 10080 minutes.
-                                        isResolved = (viewModel.TimeThresholdValue <= 302400);
+                                        // A month counts as 30 days of 1440 minutes.
+                                        isResolved = (viewModel.TimeThresholdValue <= 43200);
                                         break;
                                     }
                             }
@@ -257,9 +257,9 @@ namespace LANDETRO.WebMonitor.UI.Infrastructure
                                     }
                                 case ThresholdTimeInterval.Month:
                                     {
-                                        // 5040 hours is 30 weeks of 168 hours. A unit or scale not
+                                        // A month counts as 30 days of 24 hours. A unit or scale not
                                         // listed in these cases also leaves the setting rejected.
-                                        isResolved = (viewModel.TimeThresholdValue <= 5040);
+                                        isResolved = (viewModel.TimeThresholdValue <= 720);
                                         break;
                                     }
                             }

@@ -544,6 +544,9 @@ namespace LANDETRO.WebMonitor.UI.Tests
             Assert.True(valid(24, UI.Models.SurfTimeUnits.Hours, UI.Models.ThresholdTimeInterval.Day));
             Assert.False(valid(25, UI.Models.SurfTimeUnits.Hours, UI.Models.ThresholdTimeInterval.Day));
             Assert.False(valid(1, UI.Models.SurfTimeUnits.Hours, UI.Models.ThresholdTimeInterval.Hour));
+            Assert.True(valid(43200, UI.Models.SurfTimeUnits.Minutes, UI.Models.ThresholdTimeInterval.Month));
+            Assert.False(valid(43201, UI.Models.SurfTimeUnits.Minutes, UI.Models.ThresholdTimeInterval.Month));
+            Assert.False(valid(721, UI.Models.SurfTimeUnits.Hours, UI.Models.ThresholdTimeInterval.Month));
         }
 
         private static IEnumerable<string> Json(ActionResult result)
