@@ -985,10 +985,10 @@ namespace LANDETRO.WebMonitor.UI.Infrastructure
         /// Validates a unified policy beyond its attributes, as ValidateInternetPolicy does an
         /// internet policy: the name is not another policy's of the same kind, the users and
         /// groups are known ones (remote policies take no remote ones; a standalone gateway
-        /// without web or transparent proxy authentication enforces none on a local policy), the administrators'
-        /// addresses are e-mail addresses. The errors of the panels the policy does not use are
-        /// dropped first: they still post their fields (an unused limit holds 0, below its least
-        /// value of 1; an unused expiry has no date).
+        /// without web or transparent proxy authentication enforces none on a local policy),
+        /// the administrators' addresses are e-mail addresses. The errors of the panels the
+        /// policy does not use are dropped first: they still post their fields (an unused limit
+        /// holds 0, below its least value of 1; an unused expiry has no date).
         /// </summary>
         protected void ValidateUnifiedPolicy(LANDETRO.WebMonitor.UI.Areas.Manage.Models.UnifiedPolicySettingsViewModel policy, ModelStateDictionary modelState, bool isRemote)
         {
