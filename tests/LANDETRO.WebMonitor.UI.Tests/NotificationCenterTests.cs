@@ -26,7 +26,7 @@ namespace LANDETRO.WebMonitor.UI.Tests
         public NotificationCenterTests()
         {
             TestHost.Reset();
-            TestMapper.Init();
+            TestHost.InitMapper();
         }
 
         [Fact]
