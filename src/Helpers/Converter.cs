@@ -9,6 +9,7 @@ namespace LANDETRO.WebMonitor.UI.Helpers
    using LANDETRO.WebMonitor.UI.Models;
    using LANDETRO.WebMonitor.UI.Services.Models;
    using LANDETRO.WebMonitor.UI.Services.PolicySettings;
+   using TimeScale = LANDETRO.WebMonitor.UI.Services.PolicySettings.TimeScale;
 
    /// <summary>
    /// Helper class for converting data to readable format.
@@ -337,6 +338,12 @@ namespace LANDETRO.WebMonitor.UI.Helpers
             case AutoUpdateEntity.StreamingBlocking:
                return EngineType.StreamingBlocking;
 
+            case AutoUpdateEntity.ProductUpdates:
+               return EngineType.ProductUpdates;
+
+            case AutoUpdateEntity.ScriptDefenses:
+               return EngineType.ScriptDefenses;
+
             default:
                throw new ArgumentOutOfRangeException();
          }
@@ -375,6 +382,12 @@ namespace LANDETRO.WebMonitor.UI.Helpers
 
             case EngineType.StreamingBlocking:
                return AutoUpdateEntity.StreamingBlocking;
+
+            case EngineType.ProductUpdates:
+               return AutoUpdateEntity.ProductUpdates;
+
+            case EngineType.ScriptDefenses:
+               return AutoUpdateEntity.ScriptDefenses;
 
             default:
                throw new ArgumentOutOfRangeException();

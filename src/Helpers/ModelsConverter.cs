@@ -33,10 +33,9 @@ namespace LANDETRO.WebMonitor.UI.Helpers
                 case Services.Models.EngineType.ThreatTrackDatabase:
                     return Models.AutoUpdateEntity.ThreatTrack;
 
-                // Any engine type without a case, including one added to the service enum later,
-                // throws rather than mapping silently.
+                // The other engines map as Converter maps them; it throws for a type it does not know.
                 default:
-                    throw new ArgumentOutOfRangeException();
+                    return Converter.ToAutoUpdateEntity(type);
             }
         }
 
@@ -66,10 +65,9 @@ namespace LANDETRO.WebMonitor.UI.Helpers
                 case Models.AutoUpdateEntity.WebGrade:
                     return Services.Models.EngineType.WebGrade;
 
-                // An unmapped or out-of-range entity value throws instead of falling back to a
-                // default engine.
+                // The other engines map as Converter maps them; it throws for a value it does not know.
                 default:
-                    throw new ArgumentOutOfRangeException();
+                    return Converter.ToEngineType(entity);
             }
         }
     }

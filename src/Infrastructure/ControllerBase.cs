@@ -966,5 +966,46 @@ namespace LANDETRO.WebMonitor.UI.Infrastructure
                     }).ToList()
                 }).ToList();
         }
+
+        [Inject]
+        public AutoUpdateService AutoUpdateService { get; set; }
+
+        [Inject]
+        public SecurityEnginesSettingsService SecurityEnginesSettingsService { get; set; }
+
+        /// <summary>
+        /// The update settings and the last update request of an engine, or of the product updates.
+        /// </summary>
+        protected EngineDetails GetEngineUpdateStatus(AutoUpdateEntity entity)
+        {
+            return EngineDetails.FromEngineData(AutoUpdateSettingsService.GetAutoUpdateSettings(entity.ToEngineType()));
+        }
+
+        /// <summary>
+        /// Whether the licence covers the engine, as RestrictedAttribute decides it: each anti-virus
+        /// engine by its own licence, the web-filtering engines by web filtering, the other security
+        /// engines by web security; product updates always.
+        /// </summary>
+        protected bool IsAutoUpdateEntityLicensed(AutoUpdateEntity entity)
+        {
+            var license = LicensingService.GetLicenseInformation();
+            switch (entity)
+            {
+                case AutoUpdateEntity.BitDefender:
+                    return license.IsWebSecurityActive && !EngineStatusService.GetIsEngineNotLicensed(EngineStatusType.BitDefender);
+                case AutoUpdateEntity.Vipre:
+                    return license.IsWebSecurityActive && !EngineStatusService.GetIsEngineNotLicensed(EngineStatusType.Vipre);
+                case AutoUpdateEntity.Kaspersky:
+                    return license.IsWebSecurityActive && !EngineStatusService.GetIsEngineNotLicensed(EngineStatusType.Kaspersky);
+                case AutoUpdateEntity.WebGrade:
+                case AutoUpdateEntity.IMBlocking:
+                case AutoUpdateEntity.StreamingBlocking:
+                    return license.IsWebFilteringActive;
+                case AutoUpdateEntity.ProductUpdates:
+                    return true;
+                default:
+                    return license.IsWebSecurityActive;
+            }
+        }
     }
 }

@@ -251,6 +251,8 @@ namespace LANDETRO.WebMonitor.UI.Models
         AntiPhishing,
         ThreatTrack,
         IMBlocking,
-        StreamingBlocking
+        StreamingBlocking,
+        ProductUpdates,
+        ScriptDefenses
     }
 }

@@ -15,8 +15,8 @@ namespace LANDETRO.WebMonitor.UI.Services
         /// <summary>
         /// The rights of the account. With no enabled rule stored, access control is not set up
         /// and every account has full access; otherwise an account has the rights of the rules
-        /// that name it or one of its groups, and sees the data of the users those rules name
-        /// (no user named: all users).
+        /// that name it, one of its groups or the address its request comes from, and sees the
+        /// data of the users those rules name (no user named: all users).
         /// </summary>
         public AuthorizationRule GetAuthorizationData(LoginUserIdentity identity)
         {
@@ -37,7 +37,7 @@ namespace LANDETRO.WebMonitor.UI.Services
 
             var sids = new HashSet<string>(DirectoryServer.GroupsOf(identity.Name).Select(g => g.Sid), StringComparer.OrdinalIgnoreCase);
             sids.Add(identity.Sid);
-            var matching = rules.Where(rule => rule.ApplyTo != null && rule.ApplyTo.Any(a => sids.Contains(a.Sid))).ToList();
+            var matching = rules.Where(rule => rule.ApplyTo != null && rule.ApplyTo.Any(a => sids.Contains(a.Sid) || a.Name == identity.IPAddress)).ToList();
 
             var access = new AuthorizationAccess
             {

@@ -1,4 +1,5 @@
 using LANDETRO.WebMonitor.UI.Services.Models;
+using Stubs.Servers;
 
 namespace LANDETRO.WebMonitor.UI.Services
 {
@@ -14,6 +15,24 @@ namespace LANDETRO.WebMonitor.UI.Services
         {
             var license = new LicensingService().GetLicenseInformation();
             return !license.IsWebSecurityActive;
+        }
+
+        /// <summary>
+        /// Asks the gateway engine to update the engine now.
+        /// </summary>
+        public void StartUpdateForEngine(EngineType engine)
+        {
+            EngineUpdates.Start(engine.ToString());
+        }
+
+        /// <summary>
+        /// The engine's last update request and its time; the local version stays 0 (unknown),
+        /// as the engine reports none.
+        /// </summary>
+        public EngineUpdateStatus GetEngineUpdateStatus(EngineType engine)
+        {
+            var request = EngineUpdates.Status(engine.ToString());
+            return request == null ? new EngineUpdateStatus() : new EngineUpdateStatus { State = request.State, RequestedAt = request.RequestedAt };
         }
     }
 }

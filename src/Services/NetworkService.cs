@@ -1,3 +1,4 @@
+using System.Net;
 using LANDETRO.WebMonitor.UI.Services.Models;
 using Stubs.Servers;
 
@@ -27,11 +28,16 @@ namespace LANDETRO.WebMonitor.UI.Services
         }
 
         /// <summary>
-        /// Whether a policy entry is a known user or group (groups only when users are not wanted
-        /// alone); anything else is invalid.
+        /// Whether a policy entry is an IP address, or a known user or group (groups only when users
+        /// are not wanted alone); anything else is invalid.
         /// </summary>
         public PolicyUserType GetPolicyUserType(string userOrGroup, bool includeUsers)
         {
+            IPAddress address;
+            if (IPAddress.TryParse(userOrGroup, out address))
+            {
+                return PolicyUserType.IP;
+            }
             var account = DirectoryServer.Find(userOrGroup);
             if (account == null)
             {

@@ -12,5 +12,15 @@ namespace LANDETRO.WebMonitor.UI.Services
         {
             return SettingsStore.Get<ProxySettings>("ProxySettings");
         }
+
+        public ProxyCacheSettingsData GetProxyCacheSettings()
+        {
+            return SettingsStore.Get<ProxyCacheSettingsData>("ProxyCacheSettings");
+        }
+
+        public void SetProxyCacheSettings(ProxyCacheSettingsData settings)
+        {
+            SettingsStore.Set("ProxyCacheSettings", settings);
+        }
     }
 }

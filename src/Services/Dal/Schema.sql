@@ -10,9 +10,10 @@ CREATE TABLE IF NOT EXISTS Settings (Name TEXT PRIMARY KEY, Value TEXT NOT NULL)
 -- Access rules of the console (Settings > Access Control); Data is the XML-serialized rule.
 CREATE TABLE IF NOT EXISTS AuthorizationRules (Id TEXT PRIMARY KEY, Name TEXT NOT NULL, Enabled INTEGER NOT NULL, Data TEXT NOT NULL);
 
--- Policies, alerts and report definitions; Data is the XML-serialized definition.
+-- Policies, alerts and report definitions; Data is the XML-serialized definition. An alert's
+-- Type is its AlertType name; Active is whether the gateway raises it.
 CREATE TABLE IF NOT EXISTS Policies (Id TEXT PRIMARY KEY, Name TEXT NOT NULL, Position INTEGER NOT NULL DEFAULT 0, Data TEXT);
-CREATE TABLE IF NOT EXISTS Alerts (Id INTEGER PRIMARY KEY AUTOINCREMENT, Name TEXT NOT NULL, Data TEXT);
+CREATE TABLE IF NOT EXISTS Alerts (Id INTEGER PRIMARY KEY AUTOINCREMENT, Name TEXT NOT NULL, Data TEXT, Type TEXT NOT NULL, Active INTEGER NOT NULL);
 CREATE TABLE IF NOT EXISTS Reports (Id TEXT PRIMARY KEY, Name TEXT NOT NULL, Data TEXT);
 
 -- Website categories of the engine, grouped.
@@ -26,3 +27,8 @@ CREATE TABLE IF NOT EXISTS Users (Id INTEGER PRIMARY KEY AUTOINCREMENT, Name TEX
 -- notification centre): who (UserType is the PolicyUserType name: Username, Ip4 or Ip6), which
 -- site, until when (EndTime, ISO 8601).
 CREATE TABLE IF NOT EXISTS TemporaryWhitelist (Id INTEGER PRIMARY KEY AUTOINCREMENT, UserType TEXT NOT NULL, UserValue TEXT NOT NULL, Site TEXT, EndTime TEXT NOT NULL);
+
+-- File types the gateway recognises, grouped (content types of the download policies and of
+-- the bandwidth alerts).
+CREATE TABLE IF NOT EXISTS FileTypeCategories (Id INTEGER PRIMARY KEY, Name TEXT NOT NULL);
+CREATE TABLE IF NOT EXISTS FileTypes (Id INTEGER PRIMARY KEY, Name TEXT NOT NULL, Description TEXT, ContentType TEXT NOT NULL, CategoryId INTEGER NOT NULL REFERENCES FileTypeCategories (Id));

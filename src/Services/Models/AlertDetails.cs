@@ -12,5 +12,8 @@ namespace LANDETRO.WebMonitor.UI.Services.Models
         public IEnumerable<string> NotifyEntities { get; set; }
         public bool NotifyUser { get; set; }
         public string NotifyUserMessage { get; set; }
+        public LANDETRO.WebMonitor.UI.Areas.Settings.Models.AlertTimeInterval AlertTimeInterval { get; set; }
+        public LANDETRO.WebMonitor.UI.Areas.Settings.Models.BandwidthAlertThresholdType BandwidthAlertThresholdType { get; set; }
+        public LANDETRO.WebMonitor.UI.Areas.Settings.Models.BandwidthAlertType BandwidthAlertType { get; set; }
     }
 }

@@ -9,5 +9,7 @@ namespace LANDETRO.WebMonitor.UI.Services.Models
     public class BandwidthAlert : AdvancedAlert
     {
         public IEnumerable<string> ContentTypes { get; set; }
+        public LANDETRO.WebMonitor.UI.Areas.Settings.Models.BandwidthAlertTrigger BandwidthAlertTrigger { get; set; }
+        public LANDETRO.WebMonitor.UI.Areas.Settings.Models.BandwidthAlertFilter BandwidthAlertFilter { get; set; }
     }
 }

@@ -47,6 +47,10 @@ namespace LANDETRO.WebMonitor.UI.Services.Models
     {
         BitDefender,
         Vipre,
-        Kaspersky
+        Kaspersky,
+        // Names the auto-update page uses for the same three engines.
+        VirusScannerOne = BitDefender,
+        VirusScannerTwo = Vipre,
+        VirusScannerThree = Kaspersky
     }
 }

@@ -7,5 +7,6 @@ namespace LANDETRO.WebMonitor.UI.Services.Models
     /// </summary>
     public class MonitoringAlert : AdvancedAlert
     {
+        public LANDETRO.WebMonitor.UI.Areas.Settings.Models.MonitoringAlertTrigger MonitoringAlertTrigger { get; set; }
     }
 }

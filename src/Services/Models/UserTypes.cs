@@ -9,7 +9,16 @@ namespace LANDETRO.WebMonitor.UI.Services.Models
         KnownUser,
         KnownGroup,
         RemoteUser,
-        RemoteGroup
+        RemoteGroup,
+        IP,
+        IpRange,
+        // Names other pages give the same kinds.
+        Unknown = InvalidOrDuplicateInput,
+        User = KnownUser,
+        Group = KnownGroup,
+        Windows = KnownUser,
+        IpAddress = IP,
+        SubnetIpAddress = IpRange
     }
 
     /// <summary>

@@ -11,9 +11,11 @@ using LANDETRO.WebMonitor.UI.Common.Extensions;
 using LANDETRO.WebMonitor.UI.Helpers;
 using LANDETRO.WebMonitor.UI.Infrastructure;
 using ControllerBase = LANDETRO.WebMonitor.UI.Infrastructure.ControllerBase;
-using LANDETRO.WebMonitor.UI.Infrastructure.Log;
 using LANDETRO.WebMonitor.UI.Services;
 using LANDETRO.WebMonitor.UI.Services.Models;
+using AuthorizationAccess = LANDETRO.WebMonitor.UI.Areas.Settings.Models.AuthorizationAccess;
+using AuthorizationRuleSettings = LANDETRO.WebMonitor.UI.Areas.Settings.Models.AuthorizationRuleSettings;
+using WindowsAccount = LANDETRO.WebMonitor.UI.Areas.Settings.Models.WindowsAccount;
 
 namespace LANDETRO.WebMonitor.UI.Areas.Settings.Controllers
 {

@@ -6,6 +6,7 @@ using LANDETRO.WebMonitor.UI.Services.Models;
 using System;
 using System.Collections.Generic;
 using System.Web.Mvc;
+using DayOfWeek = System.DayOfWeek;
 
 namespace LANDETRO.WebMonitor.UI.Areas.Settings.Controllers
 {

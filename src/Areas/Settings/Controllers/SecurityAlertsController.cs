@@ -5,8 +5,6 @@ using AutoMapper;
 using LANDETRO.WebMonitor.UI.Areas.Settings.Models;
 using LANDETRO.WebMonitor.UI.Infrastructure;
 using ControllerBase = LANDETRO.WebMonitor.UI.Infrastructure.ControllerBase;
-using LANDETRO.WebMonitor.UI.Services.AlertSettings;
-using LANDETRO.WebMonitor.UI.Services.Exceptions;
 
 namespace LANDETRO.WebMonitor.UI.Areas.Settings.Controllers
 {

@@ -6,6 +6,8 @@ namespace LANDETRO.WebMonitor.UI.Areas.Settings.Models
     public enum BandwidthAlertType
     {
         ForAllUsers = 0,
-        PerUser = 1
+        PerUser = 1,
+        // BandwidthAlertsController names the all-users total so.
+        Total = ForAllUsers
     }
 }

@@ -32,7 +32,7 @@ namespace LANDETRO.WebMonitor.UI.Areas.Settings.Models
                            NotifyAdministrator = engineData.NotifySuccessfullUpdates,
                            GeneralStatus = engineData.GeneralStatus,
                            LicenseStatus = engineData.LicenseStatus,
-                           UpdateStatus = engineData.UpdateStatus
+                           UpdateStatus = engineData.UpdateStatus.State
                        };
         }
     }

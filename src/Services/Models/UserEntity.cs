@@ -1,0 +1,21 @@
+namespace LANDETRO.WebMonitor.UI.Services.Models
+{
+    /// <summary>
+    /// One entry of the accounts and addresses a policy applies to.
+    /// </summary>
+    public class UserEntity
+    {
+        public string Value { get; set; }
+        public UserEntityType EntityType { get; set; }
+    }
+
+    /// <summary>
+    /// What a policy entry names.
+    /// </summary>
+    public enum UserEntityType
+    {
+        ADGroup,
+        DomainUser,
+        IPAddressRange
+    }
+}
