@@ -3,30 +3,6 @@ using System;
 namespace LANDETRO.WebMonitor.UI.Services.Models
 {
     /// <summary>
-    /// The gateway's engines, and its product updates, that are updated automatically.
-    /// </summary>
-    public enum EngineType
-    {
-        BitDefender,
-        Vipre,
-        Kaspersky,
-        WebGrade,
-        AntiPhishing,
-        ThreatTrack,
-        IMBlocking,
-        StreamingBlocking,
-        ProductUpdates,
-        ScriptDefenses,
-        // Names other versions of the update pages use for the same engines.
-        VirusScannerOne = BitDefender,
-        VirusScannerTwo = Vipre,
-        VirusScannerThree = Kaspersky,
-        ThreatTrackEngine = ThreatTrack,
-        ThreatTrackDatabase = ThreatTrack,
-        ProductUpdate = ProductUpdates
-    }
-
-    /// <summary>
     /// How an engine is updated: automatic update on or off, the check interval in hours, the
     /// mail after a successful update, and for product updates the weekly day and time.
     /// </summary>

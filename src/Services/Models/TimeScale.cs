@@ -1,4 +1,4 @@
-namespace LANDETRO.WebMonitor.UI.Services.PolicySettings
+namespace LANDETRO.WebMonitor.UI.Services.Models
 {
     /// <summary>
     /// Period of a browsing quota.

@@ -1,4 +1,4 @@
-namespace LANDETRO.WebMonitor.UI.Services.Models
+namespace LANDETRO.WebMonitor.UI.Services.PolicySettings
 {
     /// <summary>
     /// One entry of the accounts and addresses a policy applies to.
