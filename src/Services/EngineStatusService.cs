@@ -1,5 +1,6 @@
 using LANDETRO.WebMonitor.UI.Services.Dal;
 using LANDETRO.WebMonitor.UI.Services.Models;
+using Stubs.Servers;
 
 namespace LANDETRO.WebMonitor.UI.Services
 {
@@ -24,6 +25,24 @@ namespace LANDETRO.WebMonitor.UI.Services
         public bool GetIsEngineEnabled(EngineStatusType engine)
         {
             return SettingsStore.Get<bool?>("EngineState." + engine) ?? true;
+        }
+
+        /// <summary>
+        /// Asks the gateway engine to update the engine now.
+        /// </summary>
+        public void StartUpdateForEngine(EngineType engine)
+        {
+            EngineUpdates.Start(engine.ToString());
+        }
+
+        /// <summary>
+        /// The engine's last update request and its time; the local version stays 0 (unknown),
+        /// as the engine reports none.
+        /// </summary>
+        public EngineUpdateStatus GetEngineUpdateStatus(EngineType engine)
+        {
+            var request = EngineUpdates.Status(engine.ToString());
+            return request == null ? new EngineUpdateStatus() : new EngineUpdateStatus { State = request.State, RequestedAt = request.RequestedAt };
         }
     }
 }

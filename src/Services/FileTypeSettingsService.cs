@@ -3,6 +3,8 @@ using System.Linq;
 using LANDETRO.WebMonitor.UI.Services.Dal;
 using LANDETRO.WebMonitor.UI.Services.FileTypeSettings;
 using LANDETRO.WebMonitor.UI.Services.Models;
+using FileType = LANDETRO.WebMonitor.UI.Services.FileTypeSettings.FileType;
+using FileTypeCategory = LANDETRO.WebMonitor.UI.Services.FileTypeSettings.FileTypeCategory;
 
 namespace LANDETRO.WebMonitor.UI.Services
 {

@@ -17,5 +17,15 @@ namespace LANDETRO.WebMonitor.UI.Services
         {
             return SettingsStore.Get<TransparentProxySettingsData>("TransparentProxySettings");
         }
+
+        public ProxyCacheSettingsData GetProxyCacheSettings()
+        {
+            return SettingsStore.Get<ProxyCacheSettingsData>("ProxyCacheSettings");
+        }
+
+        public void SetProxyCacheSettings(ProxyCacheSettingsData settings)
+        {
+            SettingsStore.Set("ProxyCacheSettings", settings);
+        }
     }
 }

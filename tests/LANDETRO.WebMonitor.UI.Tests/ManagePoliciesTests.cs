@@ -305,7 +305,7 @@ namespace LANDETRO.WebMonitor.UI.Tests
             Database.Execute("INSERT INTO CategoryGroups (Id, Name) VALUES (1, 'Leisure')");
             Database.Execute("INSERT INTO Categories (Id, Name, GroupId) VALUES (1, 'Games', 1), (2, 'Sports', 1)");
             Database.Execute("INSERT INTO FileTypeCategories (Id, Name) VALUES (1, 'Archive')");
-            Database.Execute("INSERT INTO FileTypes (Id, Name, CategoryId) VALUES (1, 'ZIP Archive', 1)");
+            Database.Execute("INSERT INTO FileTypes (Id, Name, ContentType, CategoryId) VALUES (1, 'ZIP Archive', 'application/zip', 1)");
             var controller = Controller<TemplatesController>("Templates", "MultipleSelectItemModal");
 
             var apps = (MultipleSelectModal)((PartialViewResult)controller.MultipleSelectItemModal(MultipleSelectModalType.ForApplication, "ApplicationsPanel")).Model;
@@ -426,7 +426,7 @@ namespace LANDETRO.WebMonitor.UI.Tests
             Database.Execute("INSERT INTO CategoryGroups (Id, Name) VALUES (1, 'Leisure')");
             Database.Execute("INSERT INTO Categories (Id, Name, GroupId) VALUES (1, 'Games', 1)");
             Database.Execute("INSERT INTO FileTypeCategories (Id, Name) VALUES (1, 'Archive')");
-            Database.Execute("INSERT INTO FileTypes (Id, Name, CategoryId) VALUES (1, 'ZIP Archive', 1)");
+            Database.Execute("INSERT INTO FileTypes (Id, Name, ContentType, CategoryId) VALUES (1, 'ZIP Archive', 'application/zip', 1)");
             Database.Execute("INSERT INTO CustomFileTypes (MimeTypeReported) VALUES ('application/x-game')");
             var checks = Controller<RemoteValidationController>("RemoteValidation", "WebCategoryValidator");
 
