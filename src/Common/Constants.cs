@@ -1,3 +1,5 @@
+using System;
+
 namespace LANDETRO.WebMonitor.UI.Common
 {
     /// <summary>
@@ -9,5 +11,10 @@ namespace LANDETRO.WebMonitor.UI.Common
         /// One whole IPv4 address, each part 0-255.
         /// </summary>
         public const string IpExactRegex = @"^((25[0-5]|2[0-4][0-9]|1[0-9][0-9]|[1-9]?[0-9])\.){3}(25[0-5]|2[0-4][0-9]|1[0-9][0-9]|[1-9]?[0-9])$";
+
+        /// <summary>
+        /// The start of JavaScript's time (1 January 1970); chart points are milliseconds since it.
+        /// </summary>
+        public static readonly DateTime JsMinDate = new DateTime(1970, 1, 1);
     }
 }

@@ -1,3 +1,5 @@
+using System;
+using System.Linq;
 using LANDETRO.WebMonitor.UI.Services.Dal;
 using LANDETRO.WebMonitor.UI.Services.Models;
 
@@ -43,6 +45,20 @@ namespace LANDETRO.WebMonitor.UI.Services
         {
             var stored = SettingsStore.Get<SettingsOptions>(SettingsOptionsName);
             return password != null && password == (isFirstPassword ? stored.Password1 : stored.Password2);
+        }
+
+        /// <summary>
+        /// The category and reputation index (0-100) the gateway last logged for the URL's site;
+        /// an empty category and 0 for a site it has not seen.
+        /// </summary>
+        public Tuple<string, int> GetWebsiteCategoryAndReputationIndex(string url)
+        {
+            Uri uri;
+            string site = Uri.TryCreate((url ?? string.Empty).Contains("://") ? url : "http://" + url, UriKind.Absolute, out uri) ? uri.Host : url;
+            var found = Database.Query("SELECT c.Name, r.ReputationIndex FROM WebRequests r JOIN Sites s ON s.Id = r.SiteId LEFT JOIN Categories c ON c.Id = r.CategoryId " +
+                                       "WHERE s.Name = @p0 COLLATE NOCASE ORDER BY r.Time DESC LIMIT 1",
+                                       r => Tuple.Create(r.IsDBNull(0) ? string.Empty : r.GetString(0), r.IsDBNull(1) ? 0 : r.GetInt32(1)), site);
+            return found.FirstOrDefault() ?? Tuple.Create(string.Empty, 0);
         }
     }
 }

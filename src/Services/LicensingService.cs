@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using LANDETRO.WebMonitor.UI.Services.Models;
 using Stubs.Servers;
 
@@ -16,6 +17,7 @@ namespace LANDETRO.WebMonitor.UI.Services
         {
             var status = (LicensingStatus)Enum.Parse(typeof(LicensingStatus), LicenseServer.Status);
             bool isEvaluation = status == LicensingStatus.Evaluation;
+            var version = typeof(LicensingService).Assembly.GetName().Version;
             return new LicenseInformation
             {
                 LicenseKey = string.Empty,
@@ -23,7 +25,12 @@ namespace LANDETRO.WebMonitor.UI.Services
                 IsStandaloneVersion = LicenseServer.IsStandaloneEdition,
                 EvaluationDaysRemaining = LicenseServer.EvaluationDaysRemaining,
                 IsWebFilteringActive = isEvaluation,
-                IsWebSecurityActive = isEvaluation
+                IsWebSecurityActive = isEvaluation,
+                IsValid = status == LicensingStatus.Active,
+                SubscriptionStart = DateTime.Today,
+                Subscription = "Evaluation ends " + DateTime.Today.AddDays(LicenseServer.EvaluationDaysRemaining).ToString("dd/MM/yyyy", CultureInfo.InvariantCulture),
+                ProductVersion = version.ToString(2),
+                BuildVersion = version.Build.ToString()
             };
         }
     }

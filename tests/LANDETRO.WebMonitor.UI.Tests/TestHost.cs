@@ -156,3 +156,28 @@ namespace LANDETRO.WebMonitor.UI.Tests
         }
     }
 }
+
+namespace LANDETRO.WebMonitor.UI.Tests
+{
+    /// <summary>
+    /// A request context whose response takes cache settings, for actions that call
+    /// Response.Cache.SetNoStore().
+    /// </summary>
+    public class NoStoreHttpContext : FakeHttpContext
+    {
+        private readonly NoStoreHttpResponse response = new NoStoreHttpResponse();
+        public override HttpResponseBase Response { get { return response; } }
+    }
+
+    public class NoStoreHttpResponse : FakeHttpResponse
+    {
+        private readonly NoStoreCachePolicy cache = new NoStoreCachePolicy();
+        public override HttpCachePolicyBase Cache { get { return cache; } }
+    }
+
+    public class NoStoreCachePolicy : HttpCachePolicyBase
+    {
+        public bool NoStore { get; private set; }
+        public override void SetNoStore() { NoStore = true; }
+    }
+}

@@ -2,7 +2,7 @@
 -- data the gateway engine logs for the console to read.
 
 CREATE TABLE IF NOT EXISTS SchemaVersion (Version INTEGER NOT NULL);
-INSERT INTO SchemaVersion (Version) VALUES (1);
+INSERT INTO SchemaVersion (Version) VALUES (2);
 
 -- Plain settings objects, XML-serialized, by name.
 CREATE TABLE IF NOT EXISTS Settings (Name TEXT PRIMARY KEY, Value TEXT NOT NULL);
@@ -26,3 +26,85 @@ CREATE TABLE IF NOT EXISTS Users (Id INTEGER PRIMARY KEY AUTOINCREMENT, Name TEX
 -- notification centre): who (UserType is the PolicyUserType name: Username, Ip4 or Ip6), which
 -- site, until when (EndTime, ISO 8601).
 CREATE TABLE IF NOT EXISTS TemporaryWhitelist (Id INTEGER PRIMARY KEY AUTOINCREMENT, UserType TEXT NOT NULL, UserValue TEXT NOT NULL, Site TEXT, EndTime TEXT NOT NULL);
+
+-- What the gateway engine logs, for the console to read. Times are local, as text
+-- 'yyyy-MM-dd HH:mm:ss[.fffffff]' (the form Mono.Data.Sqlite writes for a DateTime parameter), so
+-- ranges compare as text. Ids are the engine's integers; a NULL id means none. Readers restrict
+-- rows to the users a viewer may see through UserId (Users.Id, the ids of
+-- AuthorizationRule.ViewDataForUsers).
+
+-- Names the traffic log refers to by id: written by the engine as it meets them; read by every
+-- dashboard page, report and insight for names and drill-down ids. Web categories are Categories
+-- above, users are Users above.
+CREATE TABLE IF NOT EXISTS Domains (Id INTEGER PRIMARY KEY AUTOINCREMENT, Name TEXT NOT NULL UNIQUE);
+CREATE TABLE IF NOT EXISTS Sites (Id INTEGER PRIMARY KEY AUTOINCREMENT, Name TEXT NOT NULL UNIQUE);
+CREATE TABLE IF NOT EXISTS ApplicationCategories (Id INTEGER PRIMARY KEY AUTOINCREMENT, Name TEXT NOT NULL UNIQUE);
+CREATE TABLE IF NOT EXISTS Applications (Id INTEGER PRIMARY KEY AUTOINCREMENT, Name TEXT NOT NULL UNIQUE, CategoryId INTEGER REFERENCES ApplicationCategories (Id));
+CREATE TABLE IF NOT EXISTS Viruses (Id INTEGER PRIMARY KEY AUTOINCREMENT, Name TEXT NOT NULL UNIQUE);
+CREATE TABLE IF NOT EXISTS SearchEngines (Id INTEGER PRIMARY KEY AUTOINCREMENT, Name TEXT NOT NULL UNIQUE);
+CREATE TABLE IF NOT EXISTS SearchTerms (Id INTEGER PRIMARY KEY AUTOINCREMENT, Name TEXT NOT NULL UNIQUE);
+-- Policies as the log names them, with integer ids for drill-down (the console's definitions are
+-- the Policies table, by Guid). Type: 1 Filter, 2 Security, 3 Download. Action: what the policy
+-- does, in the codes of WebRequests.Action.
+CREATE TABLE IF NOT EXISTS LoggedPolicies (Id INTEGER PRIMARY KEY AUTOINCREMENT, Name TEXT NOT NULL, Type INTEGER NOT NULL DEFAULT 0, Action INTEGER NOT NULL DEFAULT 0);
+
+-- Every web request the gateway handled: written by the engine; read by the Dashboard overview,
+-- activity, search terms, bandwidth, security and secured-activity pages, the Home widgets,
+-- Insights and the reports.
+--   Ip, MachineName: the client. SiteId, DomainId: the host and its registered domain.
+--   CategoryId: the web category (Categories). ApplicationId: the web application the request
+--   belongs to, NULL for website traffic. ContentType: the response's MIME type.
+--   BytesDown, BytesUp: bytes received from and sent to the site. SurfSeconds: the active browsing
+--   time counted for the request.
+--   Action: 1 allowed, 2 blocked, 4 limited (quota), 8 warned, 16 warned and continued (the
+--   dashboard's PolicyActionId codes). PolicyId: the policy that acted, NULL when none; its type
+--   is LoggedPolicies.Type.
+--   Threat: the security verdict, 0 none, 1 infected file (VirusId: the virus), 2 malicious site,
+--   3 phishing site. ReputationIndex: the site's reputation, 0 (high risk) to 100 (well known),
+--   NULL when unknown.
+--   SearchEngineId, SearchTermId: set when the request is a search. Metadata: what else the
+--   engine noted about the request.
+CREATE TABLE IF NOT EXISTS WebRequests (
+    Id INTEGER PRIMARY KEY AUTOINCREMENT,
+    Time TEXT NOT NULL,
+    UserId INTEGER REFERENCES Users (Id),
+    Ip TEXT,
+    MachineName TEXT,
+    Url TEXT NOT NULL,
+    SiteId INTEGER REFERENCES Sites (Id),
+    DomainId INTEGER REFERENCES Domains (Id),
+    CategoryId INTEGER REFERENCES Categories (Id),
+    ApplicationId INTEGER REFERENCES Applications (Id),
+    ContentType TEXT,
+    BytesDown INTEGER NOT NULL DEFAULT 0,
+    BytesUp INTEGER NOT NULL DEFAULT 0,
+    SurfSeconds INTEGER NOT NULL DEFAULT 0,
+    Action INTEGER NOT NULL DEFAULT 1,
+    PolicyId INTEGER REFERENCES LoggedPolicies (Id),
+    Threat INTEGER NOT NULL DEFAULT 0,
+    VirusId INTEGER REFERENCES Viruses (Id),
+    ReputationIndex INTEGER,
+    SearchEngineId INTEGER REFERENCES SearchEngines (Id),
+    SearchTermId INTEGER REFERENCES SearchTerms (Id),
+    Metadata TEXT);
+CREATE INDEX IF NOT EXISTS WebRequestsTime ON WebRequests (Time);
+
+-- Downloads the gateway holds back until an administrator approves or deletes them (Time: when
+-- held): written by the engine; counted by the Dashboard overview's filter nuggets; listed,
+-- approved and deleted by the Dashboard quarantine page.
+CREATE TABLE IF NOT EXISTS Quarantine (Id INTEGER PRIMARY KEY AUTOINCREMENT, Time TEXT NOT NULL, UserId INTEGER REFERENCES Users (Id), Ip TEXT, Url TEXT NOT NULL, SiteId INTEGER REFERENCES Sites (Id), DomainId INTEGER REFERENCES Domains (Id), CategoryId INTEGER REFERENCES Categories (Id), PolicyId INTEGER REFERENCES LoggedPolicies (Id));
+
+-- Alerts raised: written by the engine when an alert of the Alerts table fires; read by the
+-- Dashboard overview's alerts widget. Type: Monitoring, Security or Bandwidth. UserName: the user
+-- whose traffic raised it.
+CREATE TABLE IF NOT EXISTS AlertLog (Id INTEGER PRIMARY KEY AUTOINCREMENT, Time TEXT NOT NULL, AlertId INTEGER REFERENCES Alerts (Id), Name TEXT NOT NULL, Type TEXT NOT NULL, UserName TEXT, Message TEXT);
+
+-- Remote filtering agents as they last reported to the gateway: written by the engine; read by
+-- the Dashboard agents page. UserName: the user signed in on the agent's machine. Outdated: a
+-- newer agent build is available.
+CREATE TABLE IF NOT EXISTS Agents (Id TEXT PRIMARY KEY, Ip TEXT, UserName TEXT, Version INTEGER NOT NULL DEFAULT 0, Build INTEGER NOT NULL DEFAULT 0, LastRequest TEXT, Outdated INTEGER NOT NULL DEFAULT 0);
+
+-- Set-up tasks the administrator is reminded of: written by the engine (Name and Message are
+-- resource keys or plain text; Url: where the task is done); listed, and dismissed for good, by
+-- the Dashboard overview's task list.
+CREATE TABLE IF NOT EXISTS StartupTasks (Id TEXT PRIMARY KEY, Priority INTEGER NOT NULL DEFAULT 0, Name TEXT NOT NULL, Message TEXT, Url TEXT, Dismissed INTEGER NOT NULL DEFAULT 0);

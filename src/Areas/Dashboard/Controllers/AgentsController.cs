@@ -9,6 +9,8 @@ using LANDETRO.WebMonitor.UI.Services;
 using LANDETRO.WebMonitor.UI.Services.Models;
 using Telerik.Web.Mvc;
 using ControllerBase = LANDETRO.WebMonitor.UI.Infrastructure.ControllerBase;
+using Filter = LANDETRO.WebMonitor.UI.Services.Models.Filter;
+using PageType = LANDETRO.WebMonitor.UI.Models.PageType;
 
 namespace LANDETRO.WebMonitor.UI.Areas.Dashboard.Controllers
 {

@@ -1,9 +1,7 @@
 using System.Collections.Generic;
 using System.Web;
 using System.Web.Mvc;
-using LANDETRO.WebMonitor.UI.Areas.Dashboard.Helpers;
 using LANDETRO.WebMonitor.UI.Areas.Dashboard.Models;
-using LANDETRO.WebMonitor.UI.Database;
 using LANDETRO.WebMonitor.UI.Helpers;
 using LANDETRO.WebMonitor.UI.Infrastructure;
 using LANDETRO.WebMonitor.UI.Models;

@@ -2,7 +2,6 @@ using AutoMapper;
 using LANDETRO.WebMonitor.UI.Areas.Dashboard.Models;
 using LANDETRO.WebMonitor.UI.Common;
 using LANDETRO.WebMonitor.UI.Infrastructure;
-using LANDETRO.WebMonitor.UI.Infrastructure.UI;
 using LANDETRO.WebMonitor.UI.Models;
 using LANDETRO.WebMonitor.UI.Services;
 using LANDETRO.WebMonitor.UI.Services.DataProvider;
@@ -16,6 +15,7 @@ using System.Web;
 using System.Web.Configuration;
 using System.Web.Mvc;
 using ControllerBase = LANDETRO.WebMonitor.UI.Infrastructure.ControllerBase;
+using DateRange = LANDETRO.WebMonitor.UI.Services.Models.DateRange;
 using Filter = LANDETRO.WebMonitor.UI.Services.Models.Filter;
 using HelpersAuthorizationHelper = LANDETRO.WebMonitor.UI.Helpers.AuthorizationHelper;
 using HelpersConverter = LANDETRO.WebMonitor.UI.Helpers.Converter;
@@ -52,11 +52,11 @@ namespace LANDETRO.WebMonitor.UI.Areas.Dashboard.Controllers
             {
                 // Permanent redirects may be cached by browsers, so this target should stay
                 // stable.
-                return RedirectToActionPermanent("Index", "Starred", new { type = "Reports" });
+                return RedirectToActionPermanent("Index", "Starred", new { area = "Reports" });
             }
             else if (HelpersAuthorizationHelper.CanViewSettings(HttpContext, AuthorizationService))
             {
-                return RedirectToActionPermanent("Index", "Licensing", new { type = "Settings" });
+                return RedirectToActionPermanent("Index", "Licensing", new { area = "Settings" });
             }
             else
             {

@@ -1,0 +1,99 @@
+using System;
+using System.Collections.Generic;
+
+namespace LANDETRO.WebMonitor.UI.Services.Models
+{
+    /// <summary>
+    /// What a dashboard page asks of the logged data: the period, the users the viewer may see
+    /// (null or empty: all), the grouping, the page and the sort.
+    /// </summary>
+    public class Filter
+    {
+        public DateRange DateRange { get; set; }
+        public IEnumerable<long> ViewDataForUsers { get; set; }
+        public FilterType Type { get; set; }
+        public StatisticInfo Info { get; set; }
+        public PageInfo PageInfo { get; set; }
+        public SortColumn SortColumn { get; set; }
+        public SortOrder SortOrder { get; set; }
+        public string Name { get; set; }
+        public string Username { get; set; }
+        public DateTime? LastRequest { get; set; }
+        public int? AgentVersion { get; set; }
+    }
+
+    /// <summary>
+    /// How the logged data is grouped (or, for agents, which list is shown).
+    /// </summary>
+    public enum FilterType
+    {
+        Category,
+        User,
+        Site,
+        Reputation,
+        Blocked,
+        AgentIp,
+        AgentVersion
+    }
+
+    /// <summary>
+    /// The measure a statistic is computed on.
+    /// </summary>
+    public enum StatisticInfo
+    {
+        ByActivity,
+        ByBandwidth,
+        BySearches,
+        ByBlocked
+    }
+
+    /// <summary>
+    /// One page of rows: Page counts from 1; a PageSize of 0 or less means every row.
+    /// </summary>
+    public class PageInfo
+    {
+        public int Page { get; set; }
+        public int PageSize { get; set; }
+    }
+
+    /// <summary>
+    /// The column a list is sorted on.
+    /// </summary>
+    public enum SortColumn
+    {
+        AgentIp,
+        AgentVersion,
+        LastRequest
+    }
+
+    /// <summary>
+    /// Sort direction; NoSort (the default) leaves the provider's own order.
+    /// </summary>
+    public enum SortOrder
+    {
+        NoSort,
+        Ascending,
+        Descending
+    }
+
+    /// <summary>
+    /// Length of one step of a chart over time.
+    /// </summary>
+    public enum TimeScale
+    {
+        Hour,
+        Day,
+        Week,
+        Month
+    }
+
+    /// <summary>
+    /// How filtered (not allowed) requests are broken down.
+    /// </summary>
+    public enum BlockedInfoType
+    {
+        FilteredByChoice,
+        FilteredByPolicy,
+        FilteredByType
+    }
+}
