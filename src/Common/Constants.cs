@@ -1,3 +1,5 @@
+using System;
+
 namespace LANDETRO.WebMonitor.UI.Common
 {
     /// <summary>
@@ -15,5 +17,10 @@ namespace LANDETRO.WebMonitor.UI.Common
         /// </summary>
         public const string DateFormat = "MM/dd/yyyy";
         public const string TimeFormat = "HH:mm";
+
+        /// <summary>
+        /// The start of JavaScript's time (1 January 1970); chart points are milliseconds since it.
+        /// </summary>
+        public static readonly DateTime JsMinDate = new DateTime(1970, 1, 1);
     }
 }

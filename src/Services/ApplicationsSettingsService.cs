@@ -14,13 +14,13 @@ namespace LANDETRO.WebMonitor.UI.Services
         /// </summary>
         public IEnumerable<ApplicationInfo> GetAllApplications(int start, int count)
         {
-            return Database.Query("SELECT Name, Category FROM Applications ORDER BY Name LIMIT @p0 OFFSET @p1",
+            return Database.Query("SELECT a.Name, c.Name FROM Applications a JOIN ApplicationCategories c ON c.Id = a.CategoryId ORDER BY a.Name LIMIT @p0 OFFSET @p1",
                 r => new ApplicationInfo { Name = r.GetString(0), Category = r.GetString(1) }, count, start);
         }
 
         public IEnumerable<string> GetApplicationsCategory()
         {
-            return Database.Query("SELECT DISTINCT Category FROM Applications ORDER BY Category", r => r.GetString(0));
+            return Database.Query("SELECT Name FROM ApplicationCategories ORDER BY Name", r => r.GetString(0));
         }
     }
 }

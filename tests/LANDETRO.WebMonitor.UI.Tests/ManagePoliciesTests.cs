@@ -301,7 +301,8 @@ namespace LANDETRO.WebMonitor.UI.Tests
         [Fact]
         public void PickerListsApplicationsWebsiteAndFileCategoriesByGroup()
         {
-            Database.Execute("INSERT INTO Applications (Name, Category) VALUES ('Venus Browser', 'Browsers'), ('Mail Star', 'Mail'), ('Aurora', 'Browsers')");
+            Database.Execute("INSERT INTO ApplicationCategories (Name) VALUES ('Browsers'), ('Mail')");
+            Database.Execute("INSERT INTO Applications (Name, CategoryId) VALUES ('Venus Browser', (SELECT Id FROM ApplicationCategories WHERE Name = 'Browsers')), ('Mail Star', (SELECT Id FROM ApplicationCategories WHERE Name = 'Mail')), ('Aurora', (SELECT Id FROM ApplicationCategories WHERE Name = 'Browsers'))");
             Database.Execute("INSERT INTO CategoryGroups (Id, Name) VALUES (1, 'Leisure')");
             Database.Execute("INSERT INTO Categories (Id, Name, GroupId) VALUES (1, 'Games', 1), (2, 'Sports', 1)");
             Database.Execute("INSERT INTO FileTypeCategories (Id, Name) VALUES (1, 'Archive')");
@@ -401,7 +402,8 @@ namespace LANDETRO.WebMonitor.UI.Tests
         [Fact]
         public void LookupsOfferSortedNamesStartingWithTheTypedText()
         {
-            Database.Execute("INSERT INTO Applications (Name, Category) VALUES ('Venus Browser', 'Browsers'), ('Mail Star', 'Mail'), ('venus Factory', 'Tools')");
+            Database.Execute("INSERT INTO ApplicationCategories (Name) VALUES ('Browsers'), ('Mail'), ('Tools')");
+            Database.Execute("INSERT INTO Applications (Name, CategoryId) VALUES ('Venus Browser', (SELECT Id FROM ApplicationCategories WHERE Name = 'Browsers')), ('Mail Star', (SELECT Id FROM ApplicationCategories WHERE Name = 'Mail')), ('venus Factory', (SELECT Id FROM ApplicationCategories WHERE Name = 'Tools'))");
             Database.Execute("INSERT INTO CategoryGroups (Id, Name) VALUES (1, 'Leisure')");
             Database.Execute("INSERT INTO Categories (Id, Name, GroupId) VALUES (1, 'Games', 1)");
             Database.Execute("INSERT INTO SearchEngines (Name) VALUES ('Yahoo'), ('Bing')");
@@ -422,7 +424,8 @@ namespace LANDETRO.WebMonitor.UI.Tests
         [Fact]
         public void FieldChecksAcceptOnlyNamesTheGatewayKnowsExactly()
         {
-            Database.Execute("INSERT INTO Applications (Name, Category) VALUES ('Venus Browser', 'Browsers')");
+            Database.Execute("INSERT INTO ApplicationCategories (Name) VALUES ('Browsers')");
+            Database.Execute("INSERT INTO Applications (Name, CategoryId) VALUES ('Venus Browser', (SELECT Id FROM ApplicationCategories WHERE Name = 'Browsers'))");
             Database.Execute("INSERT INTO CategoryGroups (Id, Name) VALUES (1, 'Leisure')");
             Database.Execute("INSERT INTO Categories (Id, Name, GroupId) VALUES (1, 'Games', 1)");
             Database.Execute("INSERT INTO FileTypeCategories (Id, Name) VALUES (1, 'Archive')");

@@ -7,6 +7,9 @@ namespace LANDETRO.WebMonitor.UI.Services.Models
     {
         DateTime,
         Type,
-        Message
+        Message,
+        AgentIp,
+        AgentVersion,
+        LastRequest
     }
 }

@@ -5,8 +5,8 @@ namespace LANDETRO.WebMonitor.UI.Services.Models
     /// </summary>
     public enum SortOrder
     {
+        NoSort,
         Ascending,
-        Descending,
-        NoSort
+        Descending
     }
 }
