@@ -9,5 +9,11 @@ namespace LANDETRO.WebMonitor.UI.Common
         /// One whole IPv4 address, each part 0-255.
         /// </summary>
         public const string IpExactRegex = @"^((25[0-5]|2[0-4][0-9]|1[0-9][0-9]|[1-9]?[0-9])\.){3}(25[0-5]|2[0-4][0-9]|1[0-9][0-9]|[1-9]?[0-9])$";
+
+        /// <summary>
+        /// Weekly schedule of a new policy: one character per day, Sunday first; '1' active, '0'
+        /// inactive. Every day is active.
+        /// </summary>
+        public const string DefaultSchedule = "1111111";
     }
 }

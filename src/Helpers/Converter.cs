@@ -9,6 +9,7 @@ namespace LANDETRO.WebMonitor.UI.Helpers
    using LANDETRO.WebMonitor.UI.Models;
    using LANDETRO.WebMonitor.UI.Services.Models;
    using LANDETRO.WebMonitor.UI.Services.PolicySettings;
+   using TimeScale = LANDETRO.WebMonitor.UI.Services.Models.TimeScale;
 
    /// <summary>
    /// Helper class for converting data to readable format.
@@ -181,7 +182,7 @@ namespace LANDETRO.WebMonitor.UI.Helpers
       /// </summary>
       /// <param name="users">Entries to compute.</param>
       /// <returns>Policy description as string.</returns>
-      public static string ComputeInternetPolicyDescription(IEnumerable<UserEntity> users)
+      public static string ComputeInternetPolicyDescription(this IEnumerable<UserEntity> users)
       {
          var description = new StringBuilder();
          // The list is treated as applying to everyone when it is null or empty or when its first
@@ -253,7 +254,7 @@ namespace LANDETRO.WebMonitor.UI.Helpers
       /// </summary>
       /// <param name="timeScale">Time Scale value to convert.</param>
       /// <returns>Time Scale of UI type.</returns>
-      public static Models.TimeScale ConvertTimeScale(TimeScale timeScale)
+      public static Models.TimeScale ConvertTimeScale(this TimeScale timeScale)
       {
          switch (timeScale)
          {
@@ -281,7 +282,7 @@ namespace LANDETRO.WebMonitor.UI.Helpers
       /// </summary>
       /// <param name="timeScale">Time Scale value to convert.</param>
       /// <returns>Time Scale of service type.</returns>
-      public static TimeScale ConvertTimeScale(Models.TimeScale timeScale)
+      public static TimeScale ConvertTimeScale(this Models.TimeScale timeScale)
       {
          switch (timeScale)
          {

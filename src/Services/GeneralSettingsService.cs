@@ -1,3 +1,5 @@
+using System;
+using System.Linq;
 using LANDETRO.WebMonitor.UI.Services.Dal;
 using LANDETRO.WebMonitor.UI.Services.Models;
 
@@ -43,6 +45,50 @@ namespace LANDETRO.WebMonitor.UI.Services
         {
             var stored = SettingsStore.Get<SettingsOptions>(SettingsOptionsName);
             return password != null && password == (isFirstPassword ? stored.Password1 : stored.Password2);
+        }
+
+        /// <summary>
+        /// How many hours a temporary allowance lasts unless its end is chosen.
+        /// </summary>
+        public int GetTemporaryWhitelistHours()
+        {
+            return GetSettingsOptions().TemporaryWhitelistHours;
+        }
+
+        /// <summary>
+        /// Whether sites missing from the local categorization are looked up online.
+        /// </summary>
+        public bool GetWebCategorization()
+        {
+            return SettingsStore.Get<bool>("WebCategorizationOnlineLookup");
+        }
+
+        public void SetWebCategorization(bool useOnlineLookup)
+        {
+            SettingsStore.Set("WebCategorizationOnlineLookup", useOnlineLookup);
+        }
+
+        /// <summary>
+        /// The category and reputation index of the site of a URL, from the engine's
+        /// categorization: the host's own entry or its nearest parent domain's; an empty category
+        /// and index 0 when none is known.
+        /// </summary>
+        public Tuple<string, int> GetWebsiteCategoryAndReputationIndex(string url)
+        {
+            Uri uri;
+            string site = Uri.TryCreate(url.Contains("://") ? url : "http://" + url, UriKind.Absolute, out uri) ? uri.Host : url;
+            while (site.Length > 0)
+            {
+                var found = Database.Query("SELECT c.Name, w.ReputationIndex FROM WebsiteCategorization w JOIN Categories c ON c.Id = w.CategoryId WHERE w.Site = @p0",
+                    r => Tuple.Create(r.GetString(0), r.GetInt32(1)), site.ToLowerInvariant()).FirstOrDefault();
+                if (found != null)
+                {
+                    return found;
+                }
+                int dot = site.IndexOf('.');
+                site = dot < 0 ? string.Empty : site.Substring(dot + 1);
+            }
+            return Tuple.Create(string.Empty, 0);
         }
     }
 }

@@ -1,3 +1,7 @@
+using System.Linq;
+using System.Net;
+using System.Text.RegularExpressions;
+using LANDETRO.WebMonitor.UI.Common;
 using LANDETRO.WebMonitor.UI.Services.Models;
 using Stubs.Servers;
 
@@ -27,11 +31,23 @@ namespace LANDETRO.WebMonitor.UI.Services
         }
 
         /// <summary>
-        /// Whether a policy entry is a known user or group (groups only when users are not wanted
-        /// alone); anything else is invalid.
+        /// What a policy entry is: one IPv4 or IPv6 address, a range of addresses, or a user or
+        /// group the directory knows; anything else is invalid.
         /// </summary>
         public PolicyUserType GetPolicyUserType(string userOrGroup, bool includeUsers)
         {
+            if (string.IsNullOrEmpty(userOrGroup))
+            {
+                return PolicyUserType.InvalidOrDuplicateInput;
+            }
+            if (IsIpAddress(userOrGroup))
+            {
+                return PolicyUserType.Ip;
+            }
+            if (IsIpRange(userOrGroup))
+            {
+                return PolicyUserType.IpRange;
+            }
             var account = DirectoryServer.Find(userOrGroup);
             if (account == null)
             {
@@ -51,6 +67,39 @@ namespace LANDETRO.WebMonitor.UI.Services
                 return ReportUserType.InvalidOrDuplicateInput;
             }
             return account.IsGroup ? ReportUserType.KnownGroup : ReportUserType.KnownUser;
+        }
+
+        /// <summary>
+        /// One whole IPv4 address (four parts) or IPv6 address.
+        /// </summary>
+        private static bool IsIpAddress(string value)
+        {
+            IPAddress address;
+            return Regex.IsMatch(value, Constants.IpExactRegex)
+                   || (value.Contains(":") && IPAddress.TryParse(value, out address));
+        }
+
+        /// <summary>
+        /// "first-last" (both of one family, first not above last) or "address/prefix length".
+        /// </summary>
+        private static bool IsIpRange(string value)
+        {
+            var bounds = value.Split('-');
+            if (bounds.Length == 2)
+            {
+                string first = bounds[0].Trim(), last = bounds[1].Trim();
+                if (!IsIpAddress(first) || !IsIpAddress(last) || first.Contains(":") != last.Contains(":"))
+                {
+                    return false;
+                }
+                byte[] firstBytes = IPAddress.Parse(first).GetAddressBytes(), lastBytes = IPAddress.Parse(last).GetAddressBytes();
+                var difference = firstBytes.Zip(lastBytes, (f, l) => f - l).FirstOrDefault(d => d != 0);
+                return difference <= 0;
+            }
+            var parts = value.Split('/');
+            int prefixLength;
+            return parts.Length == 2 && IsIpAddress(parts[0]) && int.TryParse(parts[1], out prefixLength)
+                   && prefixLength >= 0 && prefixLength <= (parts[0].Contains(":") ? 128 : 32);
         }
     }
 }

@@ -19,5 +19,6 @@ namespace LANDETRO.WebMonitor.UI.Services.Models
     {
         public int ID { get; set; }
         public string Name { get; set; }
+        public Areas.Settings.Models.CategoryTypeAction CategoryTypeAction { get; set; }
     }
 }

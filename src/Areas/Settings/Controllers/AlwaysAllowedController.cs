@@ -6,6 +6,7 @@ using LANDETRO.WebMonitor.UI.Areas.Settings.Models;
 using LANDETRO.WebMonitor.UI.Infrastructure;
 using ControllerBase = LANDETRO.WebMonitor.UI.Infrastructure.ControllerBase;
 using LANDETRO.WebMonitor.UI.Services.Models;
+using WhitelistPolicy = LANDETRO.WebMonitor.UI.Services.Models.WhitelistPolicy;
 
 namespace LANDETRO.WebMonitor.UI.Areas.Settings.Controllers
 {

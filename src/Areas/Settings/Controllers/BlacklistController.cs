@@ -6,8 +6,8 @@ using System.Web.Mvc;
 using LANDETRO.WebMonitor.UI.Areas.Settings.Models;
 using LANDETRO.WebMonitor.UI.Infrastructure;
 using ControllerBase = LANDETRO.WebMonitor.UI.Infrastructure.ControllerBase;
-using LANDETRO.WebMonitor.UI.Services.Exceptions;
 using LANDETRO.WebMonitor.UI.Services.Models;
+using BlacklistPolicy = LANDETRO.WebMonitor.UI.Services.Models.BlacklistPolicy;
 
 namespace LANDETRO.WebMonitor.UI.Areas.Settings.Controllers
 {
@@ -118,7 +118,7 @@ namespace LANDETRO.WebMonitor.UI.Areas.Settings.Controllers
         [AjaxOnly]
         public ActionResult ValidateEntry(string userName)
         {
-            PolicyUserType validationResult = NetworkService.ValidateUser(userName);
+            PolicyUserType validationResult = NetworkService.GetPolicyUserType(userName, false);
             return Json(validationResult);
         }
     }

@@ -8,11 +8,8 @@ using LANDETRO.WebMonitor.UI.Helpers;
 using LANDETRO.WebMonitor.UI.Infrastructure;
 using ControllerBase = LANDETRO.WebMonitor.UI.Infrastructure.ControllerBase;
 using LANDETRO.WebMonitor.UI.Services.PolicySettings;
-using LANDETRO.WebMonitor.UI.Services.Exceptions;
 
 using Model = LANDETRO.WebMonitor.UI.Services.Models;
-using WebMonitor.UI.UIHelpers;
-using LANDETRO.WebMonitor.UI.Common.Enums;
 
 namespace LANDETRO.WebMonitor.UI.Areas.Settings.Controllers
 {

@@ -12,7 +12,6 @@ using LANDETRO.WebMonitor.UI.Models;
 using LANDETRO.WebMonitor.UI.Services.Models;
 using STC = LANDETRO.WebMonitor.UI.Services.PolicySettings;
 using LANDETRO.WebMonitor.UI.Helpers;
-using LANDETRO.WebMonitor.UI.Common.UserAccess;
 using LANDETRO.WebMonitor.UI.Services;
 
 

@@ -6,7 +6,6 @@ using System.Web.Mvc;
 using LANDETRO.WebMonitor.UI.Areas.Settings.Models;
 using LANDETRO.WebMonitor.UI.Infrastructure;
 using ControllerBase = LANDETRO.WebMonitor.UI.Infrastructure.ControllerBase;
-using LANDETRO.WebMonitor.UI.Services.Exceptions;
 using LANDETRO.WebMonitor.UI.Services.Models;
 
 namespace LANDETRO.WebMonitor.UI.Areas.Settings.Controllers
@@ -146,7 +145,7 @@ namespace LANDETRO.WebMonitor.UI.Areas.Settings.Controllers
             }
 
             // For users the client receives the detected type and decides for itself.
-            PolicyUserType validationResult = NetworkService.ValidateUser(userName);
+            PolicyUserType validationResult = NetworkService.GetPolicyUserType(userName, false);
             return Json(validationResult);
         }
     }

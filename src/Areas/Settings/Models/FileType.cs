@@ -12,5 +12,7 @@ namespace LANDETRO.WebMonitor.UI.Areas.Settings.Models
         public string Description { get; set; }
         public string ContentType { get; set; }
         public PolicyActionType PolicyAction { get; set; }
+        public bool IsScanned { get; set; }
+        public bool ProgressWindow { get; set; }
     }
 }

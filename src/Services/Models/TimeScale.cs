@@ -1,0 +1,13 @@
+namespace LANDETRO.WebMonitor.UI.Services.Models
+{
+    /// <summary>
+    /// Period of a browsing quota.
+    /// </summary>
+    public enum TimeScale
+    {
+        Hour,
+        Day,
+        Week,
+        Month
+    }
+}
