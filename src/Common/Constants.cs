@@ -22,5 +22,11 @@ namespace LANDETRO.WebMonitor.UI.Common
         /// The start of JavaScript's time (1 January 1970); chart points are milliseconds since it.
         /// </summary>
         public static readonly DateTime JsMinDate = new DateTime(1970, 1, 1);
+
+        /// <summary>
+        /// Weekly schedule of a new policy: one character per day, Sunday first; '1' active, '0'
+        /// inactive. Every day is active.
+        /// </summary>
+        public const string DefaultSchedule = "1111111";
     }
 }

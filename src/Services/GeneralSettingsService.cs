@@ -86,5 +86,27 @@ namespace LANDETRO.WebMonitor.UI.Services
             }
             return Tuple.Create(string.Empty, 0);
         }
+
+        /// <summary>
+        /// How many hours a temporary allowance lasts unless its end is chosen.
+        /// </summary>
+        public int GetTemporaryWhitelistHours()
+        {
+            return GetSettingsOptions().TemporaryWhitelistHours;
+        }
+
+        /// <summary>
+        /// Whether sites missing from the local categorization are looked up online (the same
+        /// switch as the WebGrade engine's online lookup).
+        /// </summary>
+        public bool GetWebCategorization()
+        {
+            return SettingsStore.Get<bool>("WebGradeOnlineLookup");
+        }
+
+        public void SetWebCategorization(bool useOnlineLookup)
+        {
+            SettingsStore.Set("WebGradeOnlineLookup", useOnlineLookup);
+        }
     }
 }

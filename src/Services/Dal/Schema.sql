@@ -126,3 +126,16 @@ CREATE TABLE IF NOT EXISTS Agents (Id TEXT PRIMARY KEY, Ip TEXT, UserName TEXT, 
 -- resource keys or plain text; Url: where the task is done); listed, and dismissed for good, by
 -- the Dashboard overview's task list.
 CREATE TABLE IF NOT EXISTS StartupTasks (Id TEXT PRIMARY KEY, Priority INTEGER NOT NULL DEFAULT 0, Name TEXT NOT NULL, Message TEXT, Url TEXT, Dismissed INTEGER NOT NULL DEFAULT 0);
+-- Policies of the Settings area (web filtering, web browsing, instant messaging, streaming media,
+-- download control, virus scanning, remote filtering): Type is the PolicySettingType name and
+-- Position the order within that type; a web-filtering policy cloned to remote filtering keeps
+-- its Id under both types. Users holds the entries the policy applies to and Data the whole
+-- policy, both XML-serialized.
+CREATE TABLE IF NOT EXISTS PolicySettings (Id TEXT NOT NULL, Type TEXT NOT NULL, Name TEXT NOT NULL, Position INTEGER NOT NULL DEFAULT 0, Enabled INTEGER NOT NULL, IsDefault INTEGER NOT NULL DEFAULT 0, Users TEXT NOT NULL, Data TEXT NOT NULL, PRIMARY KEY (Id, Type));
+
+-- Always-allowed (List 'Whitelist') and always-blocked (List 'Blacklist') entries: UserType is
+-- the PolicyUserType name of a user or address (Username, Ip4, Ip6, ...), NULL for a site.
+CREATE TABLE IF NOT EXISTS PolicyListEntries (List TEXT NOT NULL, UserType TEXT, Value TEXT NOT NULL);
+
+-- What each user has used of each web-browsing quota policy (minutes or bytes).
+CREATE TABLE IF NOT EXISTS QuotaUsage (PolicyName TEXT NOT NULL, UserName TEXT NOT NULL, Used INTEGER NOT NULL DEFAULT 0);

@@ -1,7 +1,7 @@
 namespace LANDETRO.WebMonitor.UI.Services.Models
 {
     /// <summary>
-    /// Why a request was filtered, as the activity pages tell it.
+    /// Which kind of filtered activity a statistic is about.
     /// </summary>
     public enum BlockedInfoType
     {
