@@ -180,6 +180,9 @@ namespace LANDETRO.WebMonitor.UI
             Mapper.CreateMap<AutoMapperReportModels.AuthorizationRuleSettings, Areas.Settings.Models.AuthorizationRuleSettings>();
             Mapper.CreateMap<AutoMapperReportModels.LoggingOptions, Areas.Settings.Models.LoggingOptions>();
             Mapper.CreateMap<Areas.Settings.Models.LoggingOptions, AutoMapperReportModels.LoggingOptions>();
+            Mapper.CreateMap<AutoMapperReportModels.TransparentProxySettingsData, Areas.Settings.Models.TransparentProxy>();
+            Mapper.CreateMap<Areas.Settings.Models.RelaySettingsModel, AutoMapperReportModels.RelaySettings>()
+                .ForMember(d => d.RelayIsEnabled, o => o.MapFrom(s => s.isEnabled));
             });
         }
 

@@ -99,18 +99,14 @@ namespace LANDETRO.WebMonitor.UI.Helpers
             int len = Math.Min(ipBytes1.Length, ipBytes2.Length);
             for (int x = 0; x < len; x++)
             {
-                if (ipBytes1[x] > ipBytes2[x])
+                if (ipBytes1[x] != ipBytes2[x])
                 {
-                    return false;
+                    return ipBytes1[x] < ipBytes2[x];
                 }
             }
 
-            // Equal last bytes with no larger byte found mean the addresses are equal, so not
-            // smaller.
-            if (ipBytes1[len - 1] == ipBytes2[len - 1])
-                return false;
-
-            return true;
+            // Equal addresses: not smaller.
+            return false;
         }
         private void ValidateAddressesFamily(IPAddress startAddress, IPAddress endAddress)
         {

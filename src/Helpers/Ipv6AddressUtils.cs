@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Linq;
 using System.Text;
 
@@ -25,14 +26,15 @@ namespace LANDETRO.WebMonitor.UI.Helpers
         }
 
         /// <summary>
-        /// The suffix is parsed as a decimal ushort (0 to 65535), not hexadecimal, and BitConverter
-        /// yields its bytes in machine byte order.
+        /// The suffix is one hexadecimal group (0 to ffff), as GetEndAddressSuffix writes it; its
+        /// two bytes are given most significant first, as in an address.
         /// </summary>
         protected override byte[] GetEndAddressSuffixInBytes(string endAddressSuffix)
         {
             try
             {
-                return BitConverter.GetBytes(ushort.Parse(endAddressSuffix));
+                ushort group = ushort.Parse(endAddressSuffix, NumberStyles.AllowHexSpecifier);
+                return new byte[] { (byte)(group >> 8), (byte)group };
             }
             catch (FormatException)
             {

@@ -966,5 +966,33 @@ namespace LANDETRO.WebMonitor.UI.Infrastructure
                     }).ToList()
                 }).ToList();
         }
+
+        [Inject]
+        public ShieldControllerService ShieldControllerService { get; set; }
+
+        [Inject]
+        public GatewaySettingsService GatewaySettingsService { get; set; }
+
+        [Inject]
+        public FilterRuleSettingsService FilterRuleSettingsService { get; set; }
+
+        /// <summary>
+        /// Renders the (partial) view with the model and the current view data and model state,
+        /// for a JSON answer; ViewBag.IsForPostInstall tells the view whether it is a step of the
+        /// post-install wizard.
+        /// </summary>
+        protected string RenderRazorViewToString(string viewName, object model, bool isForPostInstall = false)
+        {
+            ViewData.Model = model;
+            ViewBag.IsForPostInstall = isForPostInstall;
+            using (var writer = new StringWriter())
+            {
+                var viewResult = ViewEngines.Engines.FindPartialView(ControllerContext, viewName);
+                var viewContext = new ViewContext(ControllerContext, viewResult.View, ViewData, TempData, writer);
+                viewResult.View.Render(viewContext, writer);
+                viewResult.ViewEngine.ReleaseView(ControllerContext, viewResult.View);
+                return writer.ToString();
+            }
+        }
     }
 }

@@ -1,3 +1,7 @@
+using System.Collections.Generic;
+using LANDETRO.WebMonitor.UI.Services.Dal;
+using LANDETRO.WebMonitor.UI.Services.Models;
+
 namespace LANDETRO.WebMonitor.UI.Services
 {
     /// <summary>
@@ -5,5 +9,13 @@ namespace LANDETRO.WebMonitor.UI.Services
     /// </summary>
     public class AuthorizationSettingsService
     {
+        /// <summary>
+        /// Every stored access rule, by name.
+        /// </summary>
+        public IEnumerable<AuthorizationRuleSettings> GetAuthorizationRulesSettings()
+        {
+            return Database.Query("SELECT Data FROM AuthorizationRules ORDER BY Name",
+                                  r => SettingsStore.FromXml<AuthorizationRuleSettings>(r.GetString(0)));
+        }
     }
 }

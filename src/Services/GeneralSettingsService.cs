@@ -44,5 +44,26 @@ namespace LANDETRO.WebMonitor.UI.Services
             var stored = SettingsStore.Get<SettingsOptions>(SettingsOptionsName);
             return password != null && password == (isFirstPassword ? stored.Password1 : stored.Password2);
         }
+
+        /// <summary>
+        /// The stored search-engine options.
+        /// </summary>
+        public SearchEnginesSettingsModel GetSearchEnginesSettings()
+        {
+            return SettingsStore.Get<SearchEnginesSettingsModel>("SearchEnginesSettings");
+        }
+
+        public void SetSearchEnginesSettings(SearchEnginesSettingsModel settings)
+        {
+            SettingsStore.Set("SearchEnginesSettings", settings);
+        }
+
+        /// <summary>
+        /// The stored flags of the warnings the administrator has turned off.
+        /// </summary>
+        public WarningModalShowFlags GetWarningModalShowFlags()
+        {
+            return SettingsStore.Get<WarningModalShowFlags>("WarningModalShowFlags");
+        }
     }
 }

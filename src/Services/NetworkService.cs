@@ -1,4 +1,12 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.Net;
+using System.Net.NetworkInformation;
+using System.Net.Sockets;
+using System.Text.RegularExpressions;
+using LANDETRO.WebMonitor.UI.Common;
 using LANDETRO.WebMonitor.UI.Services.Models;
+using LANDETRO.WebMonitor.UI.Services.Network;
 using Stubs.Servers;
 
 namespace LANDETRO.WebMonitor.UI.Services
@@ -28,11 +36,20 @@ namespace LANDETRO.WebMonitor.UI.Services
 
         /// <summary>
         /// Whether a policy entry is a known user or group (groups only when users are not wanted
-        /// alone); anything else is invalid.
+        /// alone); anything else is invalid. An address check (second argument true) also tells
+        /// an IPv4 address, range or subnet (Ip4) and an IPv6 address (Ip6); anything else that is
+        /// not an account is then Invalid.
         /// </summary>
         public PolicyUserType GetPolicyUserType(string userOrGroup, bool includeUsers)
         {
             var account = DirectoryServer.Find(userOrGroup);
+            IPAddress address;
+            if (account == null && includeUsers)
+            {
+                return ValidateIpv4MultiFormat(userOrGroup) ? PolicyUserType.Ip4
+                     : IPAddress.TryParse(userOrGroup, out address) && address.AddressFamily == AddressFamily.InterNetworkV6 ? PolicyUserType.Ip6
+                     : PolicyUserType.Invalid;
+            }
             if (account == null)
             {
                 return PolicyUserType.InvalidOrDuplicateInput;
@@ -51,6 +68,82 @@ namespace LANDETRO.WebMonitor.UI.Services
                 return ReportUserType.InvalidOrDuplicateInput;
             }
             return account.IsGroup ? ReportUserType.KnownGroup : ReportUserType.KnownUser;
+        }
+
+        /// <summary>
+        /// The names of the directory's users.
+        /// </summary>
+        public IEnumerable<string> GetNetworkUsers()
+        {
+            return DirectoryServer.All().Where(a => !a.IsGroup).Select(a => a.Name).ToList();
+        }
+
+        /// <summary>
+        /// The names of the directory's groups.
+        /// </summary>
+        public IEnumerable<string> GetNetworkGroups()
+        {
+            return DirectoryServer.All().Where(a => a.IsGroup).Select(a => a.Name).ToList();
+        }
+
+        /// <summary>
+        /// The e-mail addresses of the directory's users.
+        /// </summary>
+        public IEnumerable<string> GetNetworkEmails()
+        {
+            return DirectoryServer.All().Where(a => !a.IsGroup && a.Email != string.Empty).Select(a => a.Email).ToList();
+        }
+
+        /// <summary>
+        /// This machine's network adapters that are not down, but the loopback, with their IPv4
+        /// addresses.
+        /// </summary>
+        public IEnumerable<NetworkDevice> GetNetworkDevices()
+        {
+            return NetworkInterface.GetAllNetworkInterfaces()
+                .Where(n => n.OperationalStatus != OperationalStatus.Down && n.NetworkInterfaceType != NetworkInterfaceType.Loopback)
+                .Select(n => new NetworkDevice
+                {
+                    DeviceName = n.Id,
+                    DeviceDescription = n.Description,
+                    DeviceIps = n.GetIPProperties().UnicastAddresses
+                        .Where(a => a.Address.AddressFamily == AddressFamily.InterNetwork)
+                        .Select(a => a.Address.ToString()).ToList()
+                }).ToList();
+        }
+
+        /// <summary>
+        /// True for one IPv4 address ("10.0.0.1"), a range of two ("10.0.0.1-10.0.0.20", start
+        /// not after end) or a subnet ("10.0.0.0/24").
+        /// </summary>
+        public bool ValidateIpv4MultiFormat(string address)
+        {
+            if (string.IsNullOrEmpty(address))
+            {
+                return false;
+            }
+            var range = address.Split('-');
+            if (range.Length == 2)
+            {
+                return IsIpv4(range[0]) && IsIpv4(range[1]) && ToNumber(range[0]) <= ToNumber(range[1]);
+            }
+            var subnet = address.Split('/');
+            int bits;
+            if (subnet.Length == 2)
+            {
+                return IsIpv4(subnet[0]) && int.TryParse(subnet[1], out bits) && bits >= 0 && bits <= 32;
+            }
+            return IsIpv4(address);
+        }
+
+        private static bool IsIpv4(string address)
+        {
+            return Regex.IsMatch(address, Constants.IpExactRegex);
+        }
+
+        private static uint ToNumber(string address)
+        {
+            return address.Split('.').Aggregate(0u, (number, part) => number * 256 + uint.Parse(part));
         }
     }
 }

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using LANDETRO.WebMonitor.UI.Services.Dal;
 using LANDETRO.WebMonitor.UI.Services.Models;
+using LANDETRO.WebMonitor.UI.Services.PolicySettings;
 
 namespace LANDETRO.WebMonitor.UI.Services
 {
@@ -33,6 +34,22 @@ namespace LANDETRO.WebMonitor.UI.Services
                     g.Subtypes = categories.Where(c => c.GroupId == g.ID).Select(c => c.Category).ToList();
                     return g;
                 }).ToList();
+        }
+
+        /// <summary>
+        /// The gateway's filter rules, in order.
+        /// </summary>
+        public GatewayPolicies GetGatewayPolicies()
+        {
+            return SettingsStore.Get<GatewayPolicies>("GatewayPolicies");
+        }
+
+        /// <summary>
+        /// Stores the whole ordered list of gateway filter rules.
+        /// </summary>
+        public void UpdateGatewayPolicies(GatewayPolicies policies)
+        {
+            SettingsStore.Set("GatewayPolicies", policies);
         }
     }
 }

@@ -45,6 +45,12 @@ namespace Stubs.Servers
                          .ToList();
         }
 
+        /// <summary>Every user and group.</summary>
+        public static IEnumerable<DirectoryAccount> All()
+        {
+            return Accounts();
+        }
+
         private static IEnumerable<DirectoryAccount> Accounts()
         {
             return Load().Elements().Where(e => e.Name == "user" || e.Name == "group").Select(ToAccount).ToList();

@@ -9,7 +9,10 @@ namespace LANDETRO.WebMonitor.UI.Services.Models
         KnownUser,
         KnownGroup,
         RemoteUser,
-        RemoteGroup
+        RemoteGroup,
+        Ip4,
+        Ip6,
+        Invalid
     }
 
     /// <summary>

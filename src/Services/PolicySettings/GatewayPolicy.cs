@@ -17,6 +17,8 @@ namespace LANDETRO.WebMonitor.UI.Services.PolicySettings
     {
         All,
         Tcp,
-        Udp
+        Udp,
+        // The rule form's name for All: both protocols.
+        TCPandUDP = All
     }
 }

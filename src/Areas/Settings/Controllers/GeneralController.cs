@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Web.Mvc;
 using LANDETRO.WebMonitor.UI.Areas.Settings.Models;
-using LANDETRO.WebMonitor.UI.Extensions;
+using LANDETRO.WebMonitor.UI.Common.Extensions;
 using LANDETRO.WebMonitor.UI.Infrastructure;
 using ControllerBase = LANDETRO.WebMonitor.UI.Infrastructure.ControllerBase;
 using ServiceModel = LANDETRO.WebMonitor.UI.Services.Models;
@@ -53,7 +53,7 @@ namespace LANDETRO.WebMonitor.UI.Areas.Settings.Controllers
             {
                 foreach (var ip in proxySettings.ExcludedIps)
                 {
-                    if (NetworkService.GetPolicyUserType(ip, callOnlyInternally: true) == ServiceModel.PolicyUserType.Invalid)
+                    if (NetworkService.GetPolicyUserType(ip, true) == ServiceModel.PolicyUserType.Invalid)
                     {
                         this.ModelState.AddModelError("ExcludedIps", Resources.Resources.ValidationInvalidIP);
                     }
@@ -68,7 +68,7 @@ namespace LANDETRO.WebMonitor.UI.Areas.Settings.Controllers
             }
             else
             {
-                if (NetworkService.GetPolicyUserType(proxySettings.ProxyServer, callOnlyInternally: true) == ServiceModel.PolicyUserType.Invalid)
+                if (NetworkService.GetPolicyUserType(proxySettings.ProxyServer, true) == ServiceModel.PolicyUserType.Invalid)
                 {
                     this.ModelState.AddModelError("ProxyServer", Resources.Resources.ValidationInvalidIP);
                 }

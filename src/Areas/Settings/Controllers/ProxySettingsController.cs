@@ -9,10 +9,11 @@ namespace LANDETRO.WebMonitor.UI.Areas.Settings.Controllers
 
     using LANDETRO.WebMonitor.UI.Areas.Settings.Models;
     using LANDETRO.WebMonitor.UI.Common;
-    using LANDETRO.WebMonitor.UI.Common.Helpers;
+    using LANDETRO.WebMonitor.UI.Helpers;
     using LANDETRO.WebMonitor.UI.Infrastructure;
     using ControllerBase = LANDETRO.WebMonitor.UI.Infrastructure.ControllerBase;
-    using LANDETRO.WebMonitor.UI.Infrastructure.Log;
+    using static LANDETRO.WebMonitor.UI.Infrastructure.Log;
+    using Resources;
     using LANDETRO.WebMonitor.UI.Services;
     using LANDETRO.WebMonitor.UI.Services.Models;
 
@@ -319,7 +320,7 @@ namespace LANDETRO.WebMonitor.UI.Areas.Settings.Controllers
                     //Directory is equal to the system's root directory
                     string cachingDirectoryDrive = cacheSettings.Path.EndsWith(":") ? cacheSettings.Path.Replace(":", ":\\") : cacheSettings.Path;
 
-                    if (Path.GetPathRoot(Environment.SystemDirectory).Equals(cachingDirectoryDrive, StringComparison.InvariantCultureIgnoreCase))
+                    if (Path.GetPathRoot(Environment.SystemDirectory + Path.DirectorySeparatorChar).Equals(cachingDirectoryDrive, StringComparison.InvariantCultureIgnoreCase))
                     {
                         ModelState.AddModelError("Path", Resources.CachingPathIsSystemRoot);
                     }
@@ -744,7 +745,7 @@ namespace LANDETRO.WebMonitor.UI.Areas.Settings.Controllers
                 //Directory is equal to the system's root directory
                 string cachingDirectoryDrive = CachingPath.EndsWith(":") ? CachingPath.Replace(":", ":\\") : CachingPath;
 
-                if (Path.GetPathRoot(Environment.SystemDirectory).Equals(cachingDirectoryDrive, StringComparison.InvariantCultureIgnoreCase))
+                if (Path.GetPathRoot(Environment.SystemDirectory + Path.DirectorySeparatorChar).Equals(cachingDirectoryDrive, StringComparison.InvariantCultureIgnoreCase))
                 {
                     return Json(Resources.CachingPathIsSystemRoot, JsonRequestBehavior.AllowGet);
                 }
