@@ -189,6 +189,9 @@ namespace LANDETRO.WebMonitor.UI
             Mapper.CreateMap<AutoMapperReportModels.PolicyThresholds, Areas.Manage.Models.Thresholds>();
             Mapper.CreateMap<AutoMapperReportModels.PolicyExceptions, Areas.Manage.Models.Exceptions>();
             Mapper.CreateMap<AutoMapperReportModels.PolicyNotify, Areas.Manage.Models.Notify>();
+            Mapper.CreateMap<AutoMapperReportModels.TransparentProxySettingsData, Areas.Settings.Models.TransparentProxy>();
+            Mapper.CreateMap<Areas.Settings.Models.RelaySettingsModel, AutoMapperReportModels.RelaySettings>()
+                .ForMember(d => d.RelayIsEnabled, o => o.MapFrom(s => s.isEnabled));
             });
         }
 

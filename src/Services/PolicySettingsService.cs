@@ -437,5 +437,21 @@ namespace LANDETRO.WebMonitor.UI.Services
                 Database.Execute("INSERT INTO PolicyListEntries (List, UserType, Value) VALUES (@p0, @p1, @p2)", list, UserTypeName(user), user.Value);
             }
         }
+
+        /// <summary>
+        /// The gateway's filter rules, in order.
+        /// </summary>
+        public GatewayPolicies GetGatewayPolicies()
+        {
+            return SettingsStore.Get<GatewayPolicies>("GatewayPolicies");
+        }
+
+        /// <summary>
+        /// Stores the whole ordered list of gateway filter rules.
+        /// </summary>
+        public void UpdateGatewayPolicies(GatewayPolicies policies)
+        {
+            SettingsStore.Set("GatewayPolicies", policies);
+        }
     }
 }
