@@ -180,6 +180,8 @@ namespace LANDETRO.WebMonitor.UI
             Mapper.CreateMap<AutoMapperReportModels.AuthorizationRuleSettings, Areas.Settings.Models.AuthorizationRuleSettings>();
             Mapper.CreateMap<AutoMapperReportModels.LoggingOptions, Areas.Settings.Models.LoggingOptions>();
             Mapper.CreateMap<Areas.Settings.Models.LoggingOptions, AutoMapperReportModels.LoggingOptions>();
+            Mapper.CreateMap<AutoMapperReportModels.LoggingOptions, Areas.Settings.Models.LoggingSettings>();
+            Mapper.CreateMap<Areas.Settings.Models.LoggingSettings, AutoMapperReportModels.LoggingOptions>();
             });
         }
 

@@ -24,5 +24,13 @@ namespace LANDETRO.WebMonitor.UI.Common.Extensions
         {
             return !source.Any();
         }
+
+        /// <summary>
+        /// The sequence followed by one more element.
+        /// </summary>
+        public static IEnumerable<T> AddOne<T>(this IEnumerable<T> source, T item)
+        {
+            return source.Concat(new[] { item });
+        }
     }
 }

@@ -9,6 +9,7 @@ namespace LANDETRO.WebMonitor.UI.Helpers
    using LANDETRO.WebMonitor.UI.Models;
    using LANDETRO.WebMonitor.UI.Services.Models;
    using LANDETRO.WebMonitor.UI.Services.PolicySettings;
+   using TimeScale = LANDETRO.WebMonitor.UI.Services.Models.TimeScale;
 
    /// <summary>
    /// Helper class for converting data to readable format.
@@ -386,7 +387,7 @@ namespace LANDETRO.WebMonitor.UI.Helpers
       /// </summary>
       /// <param name="subscription">Subscription info string.</param>
       /// <returns>Date after conversion.</returns>
-      public static DateTime ConvertSubscriptionInfoToDate(string subscription)
+      public static DateTime ConvertSubscriptionInfoToDate(this string subscription)
       {
          try
          {

@@ -966,5 +966,49 @@ namespace LANDETRO.WebMonitor.UI.Infrastructure
                     }).ToList()
                 }).ToList();
         }
+
+        [Inject]
+        public WebMonServiceControllerService WebMonServiceControllerService { get; set; }
+
+        [Inject]
+        public FilterRuleSettingsService FilterRuleSettingsService { get; set; }
+
+        /// <summary>
+        /// Whether the installed edition is the standalone proxy (not the gateway add-on).
+        /// </summary>
+        protected bool IsStandaloneVersion()
+        {
+            return LicensingService.GetLicenseInformation().IsStandaloneVersion;
+        }
+
+        /// <summary>
+        /// Renders a partial view with the controller's current ViewData, ModelState and ViewBag,
+        /// so that a script caller gets the form again with its errors.
+        /// </summary>
+        protected string RenderRazorViewToString(string viewName, object model)
+        {
+            ViewData.Model = model;
+            using (var writer = new StringWriter())
+            {
+                var viewResult = ViewEngines.Engines.FindPartialView(ControllerContext, viewName);
+                viewResult.View.Render(new ViewContext(ControllerContext, viewResult.View, ViewData, TempData, writer), writer);
+                viewResult.ViewEngine.ReleaseView(ControllerContext, viewResult.View);
+                return writer.ToString();
+            }
+        }
+
+        /// <summary>
+        /// Adds an error under the key for each name that is not a user the directory knows.
+        /// </summary>
+        protected void ValidateUsers(IEnumerable<string> userNames, ModelStateDictionary modelState, string errorKey)
+        {
+            foreach (var userName in userNames)
+            {
+                if (!NetworkService.ValidateUser(userName))
+                {
+                    modelState.AddModelError(errorKey, string.Format(Resources.Resources.ValidationNOTValidUser, userName));
+                }
+            }
+        }
     }
 }

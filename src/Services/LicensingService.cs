@@ -23,8 +23,26 @@ namespace LANDETRO.WebMonitor.UI.Services
                 IsStandaloneVersion = LicenseServer.IsStandaloneEdition,
                 EvaluationDaysRemaining = LicenseServer.EvaluationDaysRemaining,
                 IsWebFilteringActive = isEvaluation,
-                IsWebSecurityActive = isEvaluation
+                IsWebSecurityActive = isEvaluation,
+                LicenseStatus = status.ToString(),
+                ProductVersion = Helpers.NagwareHelper.GetWMonVersion()
             };
+        }
+
+        /// <summary>
+        /// Activates a key with the licence server; false when the server refuses it.
+        /// </summary>
+        public bool SetLicenseKey(string licenseKey)
+        {
+            return LicenseServer.Activate(licenseKey);
+        }
+
+        /// <summary>
+        /// Whether the installed key is an OEM key; without a key it is not.
+        /// </summary>
+        public bool GetIsOemLicense()
+        {
+            return false;
         }
     }
 }

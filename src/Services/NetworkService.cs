@@ -1,4 +1,9 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.Net.NetworkInformation;
+using System.Net.Sockets;
 using LANDETRO.WebMonitor.UI.Services.Models;
+using LANDETRO.WebMonitor.UI.Services.Network;
 using Stubs.Servers;
 
 namespace LANDETRO.WebMonitor.UI.Services
@@ -51,6 +56,24 @@ namespace LANDETRO.WebMonitor.UI.Services
                 return ReportUserType.InvalidOrDuplicateInput;
             }
             return account.IsGroup ? ReportUserType.KnownGroup : ReportUserType.KnownUser;
+        }
+
+        /// <summary>
+        /// This machine's network adapters that are not down, but the loopback, with their IPv4
+        /// addresses.
+        /// </summary>
+        public IEnumerable<NetworkDevice> GetNetworkDevices()
+        {
+            return NetworkInterface.GetAllNetworkInterfaces()
+                .Where(n => n.OperationalStatus != OperationalStatus.Down && n.NetworkInterfaceType != NetworkInterfaceType.Loopback)
+                .Select(n => new NetworkDevice
+                {
+                    DeviceName = n.Id,
+                    DeviceDescription = n.Description,
+                    DeviceIps = n.GetIPProperties().UnicastAddresses
+                        .Where(a => a.Address.AddressFamily == AddressFamily.InterNetwork)
+                        .Select(a => a.Address.ToString()).ToList()
+                }).ToList();
         }
     }
 }

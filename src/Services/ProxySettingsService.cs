@@ -1,5 +1,15 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using System.Net.NetworkInformation;
+using System.Net.Sockets;
+using System.Security.Cryptography;
+using System.Security.Cryptography.X509Certificates;
 using LANDETRO.WebMonitor.UI.Services.Dal;
 using LANDETRO.WebMonitor.UI.Services.Models;
+using Mono.Security.X509;
+using Mono.Security.X509.Extensions;
 
 namespace LANDETRO.WebMonitor.UI.Services
 {
@@ -11,6 +21,119 @@ namespace LANDETRO.WebMonitor.UI.Services
         public ProxySettings GetProxySettings()
         {
             return SettingsStore.Get<ProxySettings>("ProxySettings");
+        }
+
+        public TransparentProxySettingsData GetTransparentProxySettings()
+        {
+            return SettingsStore.Get<TransparentProxySettingsData>("TransparentProxySettings");
+        }
+
+        /// <summary>
+        /// The stored HTTPS scanning settings; a new certificate's name and expiry start as the
+        /// setup wizard's (LANDETRO_WebMon_Cert, in two years).
+        /// </summary>
+        public HttpsScanningSettings GetHttpsScanningSettings()
+        {
+            var settings = SettingsStore.Get<HttpsScanningSettings>("HttpsScanningSettings");
+            if (string.IsNullOrEmpty(settings.NewCertificateName))
+            {
+                settings.NewCertificateName = "LANDETRO_WebMon_Cert";
+            }
+            if (settings.ExpirationDate == default(DateTime))
+            {
+                settings.ExpirationDate = DateTime.Now.AddYears(2);
+            }
+            return settings;
+        }
+
+        /// <summary>
+        /// Stores the settings; a certificate given (RawCACertificate not null) becomes the CA,
+        /// otherwise the current CA stays. The settings name the CA in use.
+        /// </summary>
+        public void SetHttpsScanningSettings(HttpsScanningSettings settings, CACertificateInformation certificate)
+        {
+            if (certificate != null && certificate.RawCACertificate != null)
+            {
+                SettingsStore.Set("CACertificate", Describe(certificate.RawCACertificate));
+            }
+            var current = SettingsStore.Get<CACertificateInformation>("CACertificate");
+            settings.CertificateName = current.IssuerName;
+            settings.ExpirationDateStr = current.ExpirationDateString;
+            SettingsStore.Set("HttpsScanningSettings", settings);
+        }
+
+        /// <summary>
+        /// For WPAD: this machine's addresses (IPv4, IPv6) on its adapters, and the DNS and DHCP
+        /// servers those adapters use, where the WPAD entry is published.
+        /// </summary>
+        public IEnumerable<WpadAddress> GetWpadAddresses()
+        {
+            var addresses = new List<WpadAddress>();
+            foreach (var properties in NetworkInterface.GetAllNetworkInterfaces()
+                .Where(n => n.OperationalStatus != OperationalStatus.Down && n.NetworkInterfaceType != NetworkInterfaceType.Loopback)
+                .Select(n => n.GetIPProperties()))
+            {
+                addresses.AddRange(properties.UnicastAddresses.Select(a => a.Address)
+                    .Where(a => a.AddressFamily == AddressFamily.InterNetwork || a.AddressFamily == AddressFamily.InterNetworkV6)
+                    .Select(a => new WpadAddress { Name = a.ToString(), WPADIPAddressType = a.AddressFamily == AddressFamily.InterNetwork ? WPADIPAddressType.IPv4 : WPADIPAddressType.IPv6 }));
+                addresses.AddRange(properties.DnsAddresses.Select(a => new WpadAddress { Name = a.ToString(), WPADIPAddressType = WPADIPAddressType.Dns }));
+                addresses.AddRange(properties.DhcpServerAddresses.Select(a => new WpadAddress { Name = a.ToString(), WPADIPAddressType = WPADIPAddressType.Dhcp }));
+            }
+            return addresses.GroupBy(a => new { a.Name, a.WPADIPAddressType }).Select(g => g.First()).ToList();
+        }
+
+        /// <summary>
+        /// A new self-signed CA certificate (RSA 2048, SHA-256) of that name; it is not stored.
+        /// </summary>
+        public CACertificateInformation CreateCACertificate(string name, DateTime notBefore, DateTime notAfter)
+        {
+            var key = new RSACryptoServiceProvider(2048);
+            var builder = new X509CertificateBuilder(3)
+            {
+                SerialNumber = Guid.NewGuid().ToByteArray(),
+                IssuerName = "CN=" + name,
+                SubjectName = "CN=" + name,
+                NotBefore = notBefore.ToUniversalTime(),
+                NotAfter = notAfter.ToUniversalTime(),
+                SubjectPublicKey = key,
+                Hash = "SHA256"
+            };
+            builder.Extensions.Add(new BasicConstraintsExtension { CertificateAuthority = true, Critical = true });
+            builder.Extensions.Add(new KeyUsageExtension { KeyUsage = KeyUsages.keyCertSign | KeyUsages.cRLSign, Critical = true });
+            return Describe(Pack(builder.Sign(key), key));
+        }
+
+        /// <summary>
+        /// Makes the default CA certificate of HTTPS scanning the CA in use, unless there is one.
+        /// </summary>
+        public void CreateDefaultCaCertificate(string name, DateTime notAfter)
+        {
+            if (SettingsStore.Get<CACertificateInformation>("CACertificate").RawCACertificate == null)
+            {
+                SetHttpsScanningSettings(GetHttpsScanningSettings(), CreateCACertificate(name, DateTime.UtcNow, notAfter));
+            }
+        }
+
+        private static byte[] Pack(byte[] certificate, AsymmetricAlgorithm key)
+        {
+            var pkcs12 = new PKCS12 { Password = string.Empty };
+            pkcs12.AddCertificate(new Mono.Security.X509.X509Certificate(certificate));
+            if (key != null)
+            {
+                pkcs12.AddPkcs8ShroudedKeyBag(key);
+            }
+            return pkcs12.GetBytes();
+        }
+
+        private static CACertificateInformation Describe(byte[] rawCertificate)
+        {
+            var certificate = new X509Certificate2(new PKCS12(rawCertificate, string.Empty).Certificates[0].RawData);
+            return new CACertificateInformation
+            {
+                RawCACertificate = rawCertificate,
+                IssuerName = certificate.GetNameInfo(X509NameType.SimpleName, true),
+                ExpirationDateString = certificate.NotAfter.ToString(new CultureInfo("en-US"))
+            };
         }
     }
 }

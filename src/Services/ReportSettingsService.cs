@@ -30,5 +30,21 @@ namespace LANDETRO.WebMonitor.UI.Services
             }
             return SettingsStore.FromXml<Report>(xml);
         }
+
+        /// <summary>
+        /// Stores the changed definition of a report.
+        /// </summary>
+        public void UpdateReportData(Report report)
+        {
+            Database.Execute("UPDATE Reports SET Name = @p0, Data = @p1 WHERE Id = @p2", report.Name, SettingsStore.ToXml(report), report.ID);
+        }
+
+        /// <summary>
+        /// The names of the website categories, as reports filter on them.
+        /// </summary>
+        public IEnumerable<string> GetWebsiteCategories()
+        {
+            return Database.Query("SELECT Name FROM Categories ORDER BY Name", r => r.GetString(0));
+        }
     }
 }

@@ -23,11 +23,12 @@ namespace LANDETRO.WebMonitor.UI.Services.Dal
         }
 
         /// <summary>
-        /// Opens a connection, creating the database and its schema when the file is missing.
+        /// Opens a connection to the embedded database file the database settings name (by
+        /// default DefaultPath), creating the database and its schema when the file is missing.
         /// </summary>
         public static SqliteConnection Open()
         {
-            string path = DefaultPath;
+            string path = new GeneralSettingsService().GetDatabaseSettings().EmbededDatabasePath ?? DefaultPath;
             lock (schemaLock)
             {
                 bool isNew = !File.Exists(path);

@@ -12,5 +12,7 @@ namespace LANDETRO.WebMonitor.UI.Services.Models
         public string DatabaseName { get; set; }
         public string UserName { get; set; }
         public string Password { get; set; }
+        public DatabaseType DatabaseType { get; set; }
+        public SQLServerAuthentificationType AuthentificationType { get; set; }
     }
 }

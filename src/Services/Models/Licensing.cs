@@ -36,8 +36,13 @@ namespace LANDETRO.WebMonitor.UI.Services.Models
         public bool IsGracePeriod { get; set; }
         public bool IsWebFilteringActive { get; set; }
         public bool IsWebSecurityActive { get; set; }
-        public DateTime Subscription { get; set; }
-        public long TotalUserLicenses { get; set; }
+        public string Subscription { get; set; }
+        public string TotalUserLicenses { get; set; }
+        public string UsedUserLicenses { get; set; }
+        public bool IsValid { get; set; }
+        public string ProductVersion { get; set; }
+        public string BuildVersion { get; set; }
+        public string LicenseStatus { get; set; }
     }
 
     /// <summary>

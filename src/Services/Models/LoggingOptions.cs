@@ -16,5 +16,6 @@ namespace LANDETRO.WebMonitor.UI.Services.Models
         public IEnumerable<string> FullUrlDomains { get; set; }
         public int RetentionDays { get; set; }
         public int DetailedRetentionDays { get; set; }
+        public LoggingStatus Status { get; set; }
     }
 }

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using LANDETRO.WebMonitor.UI.Models;
 
 namespace LANDETRO.WebMonitor.UI.Services.Models
@@ -23,5 +24,19 @@ namespace LANDETRO.WebMonitor.UI.Services.Models
     public class ProxySettings
     {
         public bool ProxyAuthenticationEnabled { get; set; }
+        public NetworkConfiguration NetworkConfiguration { get; set; }
+        public string Server { get; set; }
+        public int Port { get; set; }
+        public bool ListenOnAll { get; set; }
+        public bool UseWpad { get; set; }
+        public bool PublishIpInWpad { get; set; }
+        public bool BasicAuthenticationEnabled { get; set; }
+        public IEnumerable<string> ExcludedIps { get; set; }
+        public bool ChainedProxyEnabled { get; set; }
+        public string ProxyServer { get; set; }
+        public int ProxyPort { get; set; }
+        public bool ProxyUseCurrentCredentials { get; set; }
+        public string ProxyUsername { get; set; }
+        public string ProxyPassword { get; set; }
     }
 }

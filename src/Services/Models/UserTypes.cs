@@ -9,7 +9,12 @@ namespace LANDETRO.WebMonitor.UI.Services.Models
         KnownUser,
         KnownGroup,
         RemoteUser,
-        RemoteGroup
+        RemoteGroup,
+        IPAddress,
+        // The names the activity-logging page checks an entry with: an unknown entry and a
+        // known user.
+        Unknown = InvalidOrDuplicateInput,
+        User = KnownUser
     }
 
     /// <summary>

@@ -3,6 +3,8 @@ using LANDETRO.WebMonitor.UI.Areas.Settings.Models;
 using LANDETRO.WebMonitor.UI.Infrastructure;
 using ControllerBase = LANDETRO.WebMonitor.UI.Infrastructure.ControllerBase;
 using LANDETRO.WebMonitor.UI.Services.Models;
+using LoggingOptions = LANDETRO.WebMonitor.UI.Services.Models.LoggingOptions;
+using SettingsOptions = LANDETRO.WebMonitor.UI.Services.Models.SettingsOptions;
 using System;
 using System.Web.Mvc;
 

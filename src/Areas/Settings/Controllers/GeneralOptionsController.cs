@@ -4,6 +4,7 @@ using LANDETRO.WebMonitor.UI.Infrastructure;
 using ControllerBase = LANDETRO.WebMonitor.UI.Infrastructure.ControllerBase;
 using LANDETRO.WebMonitor.UI.Models;
 using LANDETRO.WebMonitor.UI.Services.Models;
+using SettingsOptions = LANDETRO.WebMonitor.UI.Services.Models.SettingsOptions;
 using System;
 using System.Linq;
 using System.Web.Mvc;

@@ -3,6 +3,10 @@ using LANDETRO.WebMonitor.UI.Areas.Settings.Models;
 using LANDETRO.WebMonitor.UI.Infrastructure;
 using ControllerBase = LANDETRO.WebMonitor.UI.Infrastructure.ControllerBase;
 using LANDETRO.WebMonitor.UI.Services.Models;
+using DatabaseType = LANDETRO.WebMonitor.UI.Services.Models.DatabaseType;
+using NetworkConfiguration = LANDETRO.WebMonitor.UI.Areas.Settings.Models.NetworkConfiguration;
+using NotificationsSettings = LANDETRO.WebMonitor.UI.Services.Models.NotificationsSettings;
+using ProxySettings = LANDETRO.WebMonitor.UI.Services.Models.ProxySettings;
 using System;
 using System.Linq;
 using System.Web.Mvc;
@@ -102,22 +106,22 @@ namespace LANDETRO.WebMonitor.UI.Areas.Settings.Controllers
                 }
                 else
                 {
-                    return Json(new Fail<string, string>("false", string.Format(UI.Resources.Resources.UnknownUserErrorMessageFormat, username)));
+                    return Json(new Fail<string, string>("false", string.Format(Resources.Resources.UnknownUserErrorMessageFormat, username)));
                 }
 
-                return Json(new Success<string, string>("true", UI.Resources.Resources.AdminCredentialsValid.ToString()));
+                return Json(new Success<string, string>("true", Resources.Resources.AdminCredentialsValid.ToString()));
             }
             catch (WrongPasswordException)
             {
-                return Json(new Fail<string, string>("false", string.Format(UI.Resources.Resources.WrongPasswordErrorFormat, username)));
+                return Json(new Fail<string, string>("false", string.Format(Resources.Resources.WrongPasswordErrorFormat, username)));
             }
             catch (UserNotFoundException)
             {
-                return Json(new Fail<string, string>("false", string.Format(UI.Resources.Resources.UnknownUserErrorMessageFormat, username)));
+                return Json(new Fail<string, string>("false", string.Format(Resources.Resources.UnknownUserErrorMessageFormat, username)));
             }
             catch (UserNotAnAdministratorException)
             {
-                return Json(new Fail<string, string>("false", string.Format(UI.Resources.Resources.UserIsNotAnAdministratorErrorFormat, username)));
+                return Json(new Fail<string, string>("false", string.Format(Resources.Resources.UserIsNotAnAdministratorErrorFormat, username)));
             }
         }
 
@@ -134,7 +138,7 @@ namespace LANDETRO.WebMonitor.UI.Areas.Settings.Controllers
             }
             catch
             {
-                return Json(new Fail<string, string>("false", string.Format(UI.Resources.Resources.AdminCredentialsErrorFormat, username)));
+                return Json(new Fail<string, string>("false", string.Format(Resources.Resources.AdminCredentialsErrorFormat, username)));
             }
         }
 

@@ -5,7 +5,7 @@ namespace LANDETRO.WebMonitor.UI.Areas.Settings.Models
     /// </summary>
     public enum DatabaseType
     {
-        Embeded = 0,
+        EmbeddedDatabase = 0,
         SQLServer = 1
     }
 }

@@ -7,6 +7,7 @@ namespace LANDETRO.WebMonitor.UI.Areas.Settings.Models
     {
         Enabled,
         Disabled,
-        Custom
+        Custom,
+        Default
     }
 }

@@ -1,9 +1,11 @@
 using System.Collections.Generic;
+using LANDETRO.WebMonitor.UI.Infrastructure;
 
 namespace LANDETRO.WebMonitor.UI.Areas.Settings.Models
 {
     /// <summary>
-    /// The mail server and addresses that notifications are sent with.
+    /// The mail server and addresses that notifications are sent with. The user name and password
+    /// are required when the server requires authentication (the controller drops them otherwise).
     /// </summary>
     public class NotificationsSettings
     {
@@ -12,7 +14,9 @@ namespace LANDETRO.WebMonitor.UI.Areas.Settings.Models
         public string SMTPServer { get; set; }
         public int SMTPPort { get; set; }
         public bool RequiresAuthentication { get; set; }
+        [WebMonitorRequired]
         public string Username { get; set; }
+        [WebMonitorRequired]
         public string Password { get; set; }
         public bool EnableSSL { get; set; }
     }
