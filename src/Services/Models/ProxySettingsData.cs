@@ -17,11 +17,11 @@ namespace LANDETRO.WebMonitor.UI.Services.Models
     public class TransparentProxySettingsData
     {
         public bool Enabled { get; set; }
-        public int TransparentProxyPort { get; set; }
+        public int TransparentProxyPort { get; set; } = 8081;
         public bool InheritGeneralProxyAuthSettings { get; set; }
         public bool AuthenticationEnabled { get; set; }
         public bool BasicAuthenticationEnabled { get; set; }
-        public List<string> ExcludedIps { get; set; }
+        public List<string> ExcludedIps { get; set; } = new List<string>();
     }
 
     /// <summary>

@@ -26,8 +26,8 @@ namespace LANDETRO.WebMonitor.UI.Services.Models
         public bool ProxyAuthenticationEnabled { get; set; }
         public NetworkConfiguration NetworkConfiguration { get; set; }
         public string Server { get; set; }
-        public int Port { get; set; }
-        public bool ListenOnAll { get; set; }
+        public int Port { get; set; } = 8080;
+        public bool ListenOnAll { get; set; } = true;
         public bool UseWpad { get; set; }
         public bool PublishIpInWpad { get; set; }
         public bool BasicAuthenticationEnabled { get; set; }
