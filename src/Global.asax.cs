@@ -192,6 +192,8 @@ namespace LANDETRO.WebMonitor.UI
             Mapper.CreateMap<AutoMapperReportModels.TransparentProxySettingsData, Areas.Settings.Models.TransparentProxy>();
             Mapper.CreateMap<Areas.Settings.Models.RelaySettingsModel, AutoMapperReportModels.RelaySettings>()
                 .ForMember(d => d.RelayIsEnabled, o => o.MapFrom(s => s.isEnabled));
+            Mapper.CreateMap<AutoMapperReportModels.LoggingOptions, Areas.Settings.Models.LoggingSettings>();
+            Mapper.CreateMap<Areas.Settings.Models.LoggingSettings, AutoMapperReportModels.LoggingOptions>();
             });
         }
 

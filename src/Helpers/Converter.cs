@@ -399,7 +399,7 @@ namespace LANDETRO.WebMonitor.UI.Helpers
       /// </summary>
       /// <param name="subscription">Subscription info string.</param>
       /// <returns>Date after conversion.</returns>
-      public static DateTime ConvertSubscriptionInfoToDate(string subscription)
+      public static DateTime ConvertSubscriptionInfoToDate(this string subscription)
       {
          try
          {

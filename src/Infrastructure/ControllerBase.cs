@@ -976,6 +976,8 @@ namespace LANDETRO.WebMonitor.UI.Infrastructure
 
         [Inject]
         public GatewaySettingsService GatewaySettingsService { get; set; }
+        [Inject]
+        public WebMonServiceControllerService WebMonServiceControllerService { get; set; }
 
         [Inject]
         public FilterRuleSettingsService FilterRuleSettingsService { get; set; }
@@ -1185,6 +1187,20 @@ namespace LANDETRO.WebMonitor.UI.Infrastructure
                 viewResult.View.Render(viewContext, writer);
                 viewResult.ViewEngine.ReleaseView(ControllerContext, viewResult.View);
                 return writer.ToString();
+            }
+        }
+
+        /// <summary>
+        /// Adds an error under the key for each name that is not a user the directory knows.
+        /// </summary>
+        protected void ValidateUsers(IEnumerable<string> userNames, ModelStateDictionary modelState, string errorKey)
+        {
+            foreach (var userName in userNames)
+            {
+                if (!NetworkService.ValidateUser(userName))
+                {
+                    modelState.AddModelError(errorKey, string.Format(Resources.Resources.ValidationNOTValidUser, userName));
+                }
             }
         }
     }

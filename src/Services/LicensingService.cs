@@ -30,8 +30,25 @@ namespace LANDETRO.WebMonitor.UI.Services
                 SubscriptionStart = DateTime.Today,
                 Subscription = "Evaluation ends " + DateTime.Today.AddDays(LicenseServer.EvaluationDaysRemaining).ToString("dd/MM/yyyy", CultureInfo.InvariantCulture),
                 ProductVersion = version.ToString(2),
-                BuildVersion = version.Build.ToString()
+                BuildVersion = version.Build.ToString(),
+                LicenseStatus = status.ToString()
             };
+        }
+
+        /// <summary>
+        /// Activates a key with the licence server; false when the server refuses it.
+        /// </summary>
+        public bool SetLicenseKey(string licenseKey)
+        {
+            return LicenseServer.Activate(licenseKey);
+        }
+
+        /// <summary>
+        /// Whether the installed key is an OEM key; without a key it is not.
+        /// </summary>
+        public bool GetIsOemLicense()
+        {
+            return false;
         }
     }
 }

@@ -263,5 +263,16 @@ namespace LANDETRO.WebMonitor.UI.Services
                 ExpirationDateString = certificate.NotAfter.ToString(new CultureInfo("en-US"))
             };
         }
+
+        /// <summary>
+        /// Makes the default CA certificate of HTTPS scanning the CA in use, unless there is one.
+        /// </summary>
+        public void CreateDefaultCaCertificate(string name, DateTime notAfter)
+        {
+            if (SettingsStore.Get<CACertificateInformation>("CACertificate").RawCACertificate == null)
+            {
+                SetHttpsScanningSettings(GetHttpsScanningSettings(), CreateCACertificate(name, DateTime.UtcNow, notAfter));
+            }
+        }
     }
 }

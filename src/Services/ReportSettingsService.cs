@@ -32,7 +32,15 @@ namespace LANDETRO.WebMonitor.UI.Services
         }
 
         /// <summary>
-        /// Names of the website categories.
+        /// Stores the changed definition of a report.
+        /// </summary>
+        public void UpdateReportData(Report report)
+        {
+            Database.Execute("UPDATE Reports SET Name = @p0, Data = @p1 WHERE Id = @p2", report.Name, SettingsStore.ToXml(report), report.ID);
+        }
+
+        /// <summary>
+        /// The names of the website categories, as reports filter on them.
         /// </summary>
         public IEnumerable<string> GetWebsiteCategories()
         {

@@ -44,6 +44,7 @@ namespace LANDETRO.WebMonitor.UI.Services.Models
         public string UsedUserLicenses { get; set; }
         public string ProductVersion { get; set; }
         public string BuildVersion { get; set; }
+        public string LicenseStatus { get; set; }
     }
 
     /// <summary>
