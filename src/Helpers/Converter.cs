@@ -69,7 +69,7 @@ namespace LANDETRO.WebMonitor.UI.Helpers
       /// </summary>
       /// <param name="time">Minutes to convert.</param>
       /// <returns>string with time.</returns>
-      public static string ToSurfTimeString(int time)
+      public static string ToSurfTimeString(this int time)
       {
          var hours = 0;
          var minutes = 0;

@@ -11,15 +11,15 @@ namespace LANDETRO.WebMonitor.UI.Helpers
         #region Methods / Functions / Routines
 
         /// <summary>
-        /// On page 1, when one page can hold all statistics, PageSize is returned without a count
-        /// query; otherwise counter runs.
+        /// On page 1, when one page can hold all statistics, their number is returned without a
+        /// count query; otherwise counter runs.
         /// </summary>
         public static int GetItemsCount(PageInfo pageInfo, int statisticsCount, Func<int> counter)
         {
             int itemsCount = 0;
             if (pageInfo.Page == 1 && pageInfo.PageSize > statisticsCount)
             {
-                itemsCount = pageInfo.PageSize;
+                itemsCount = statisticsCount;
             }
             else
             {

@@ -1,6 +1,9 @@
+using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using LANDETRO.WebMonitor.UI.Common.Extensions;
+using LANDETRO.WebMonitor.UI.Services.Dal;
 using LANDETRO.WebMonitor.UI.Services.Models;
 
 namespace LANDETRO.WebMonitor.UI.Services.DataProvider
@@ -44,6 +47,219 @@ namespace LANDETRO.WebMonitor.UI.Services.DataProvider
         {
             values.Add(value);
             return "@p" + (values.Count - 1);
+        }
+
+        /// <summary>
+        /// The condition (" AND ...") on the drill-down selection of the filter for the WebRequests
+        /// rows of alias: each id that is not 0, the action and the acting policy's type.
+        /// </summary>
+        public static string Selection(Filter filter, List<object> values, string alias)
+        {
+            var ids = new[]
+            {
+                Tuple.Create("CategoryId", filter.CategoryId), Tuple.Create("DomainId", filter.DomainId),
+                Tuple.Create("SiteId", filter.SiteId), Tuple.Create("UserId", filter.UserId),
+                Tuple.Create("PolicyId", filter.PolicyId), Tuple.Create("SearchTermId", filter.SearchTermId),
+                Tuple.Create("SearchEngineId", filter.SearchEngineId), Tuple.Create("Action", filter.PolicyActionId)
+            };
+            string sql = string.Concat(ids.Where(id => id.Item2 != 0).Select(id => " AND " + alias + "." + id.Item1 + " = " + Add(values, id.Item2)));
+            if (filter.PolicyTypeId != 0)
+            {
+                sql += " AND " + alias + ".PolicyId IN (SELECT Id FROM LoggedPolicies WHERE Type = " + Add(values, filter.PolicyTypeId) + ")";
+            }
+            return sql;
+        }
+
+        /// <summary>
+        /// How the WebRequests rows r are grouped for a filter type: the group's id, its name and the
+        /// join (alias g) that names it. Actions and policy types are named by their enum names.
+        /// </summary>
+        public static Grouping Group(FilterType type, List<object> values)
+        {
+            switch (type)
+            {
+                case FilterType.Category:
+                    return new Grouping("r.CategoryId", "Categories");
+                case FilterType.User:
+                    return new Grouping("r.UserId", "Users");
+                case FilterType.Domain:
+                    return new Grouping("r.DomainId", "Domains");
+                case FilterType.Site:
+                    return new Grouping("r.SiteId", "Sites");
+                case FilterType.SearchTermName:
+                    return new Grouping("r.SearchTermId", "SearchTerms");
+                case FilterType.SearchEngineName:
+                    return new Grouping("r.SearchEngineId", "SearchEngines");
+                case FilterType.ActivityPolicyName:
+                    return new Grouping("r.PolicyId", "LoggedPolicies");
+                case FilterType.ActivityPolicyAction:
+                    return new Grouping("r.Action", null) { Name = EnumNames<RequestAction>("r.Action", values) };
+                case FilterType.ActivityPolicyType:
+                    return new Grouping("r.PolicyId", "LoggedPolicies") { Id = "g.Type", Name = EnumNames<PolicyType>("g.Type", values) };
+                default:
+                    throw new ArgumentOutOfRangeException("type", type, "No grouping of the logged requests by this type.");
+            }
+        }
+
+        private static string EnumNames<T>(string column, List<object> values)
+        {
+            return "CASE " + column + string.Concat(Enum.GetValues(typeof(T)).Cast<object>().Select(v => " WHEN " + (int)v + " THEN " + Add(values, v.ToString()))) + " END";
+        }
+
+        /// <summary>
+        /// A grouping of the logged requests: Id and Name are SQL expressions, Join the join that
+        /// names the group (empty when none).
+        /// </summary>
+        public class Grouping
+        {
+            public Grouping(string id, string table)
+            {
+                Id = id;
+                Name = "g.Name";
+                Join = table == null ? string.Empty : " JOIN " + table + " g ON g.Id = " + id;
+            }
+
+            public string Id { get; set; }
+            public string Name { get; set; }
+            public string Join { get; private set; }
+        }
+
+        /// <summary>
+        /// The name of row id of a table of names (Users, Categories, Sites, ...); empty when none.
+        /// </summary>
+        public static string Name(string table, long id)
+        {
+            return Database.Query("SELECT Name FROM " + table + " WHERE Id = @p0", r => r.GetString(0), id).FirstOrDefault() ?? string.Empty;
+        }
+
+        /// <summary>
+        /// " ORDER BY" the result column (1-based) the filter's sort column maps to (otherwise the
+        /// given one), ascending or else descending, then by tieBreak.
+        /// </summary>
+        public static string Order(Filter filter, IDictionary<SortColumn, int> columns, int otherwise, string tieBreak)
+        {
+            int column;
+            if (!columns.TryGetValue(filter.SortColumn, out column))
+            {
+                column = otherwise;
+            }
+            return " ORDER BY " + column + (filter.SortOrder == SortOrder.Ascending ? " ASC" : " DESC") + ", " + tieBreak;
+        }
+
+        /// <summary>
+        /// SQL key of the period of the filter's time scale that a row of alias falls in: its
+        /// hour, day, week (from Sunday) or month.
+        /// </summary>
+        public static string Period(Filter filter, string alias)
+        {
+            string day = "substr(" + alias + ".Time, 1, 10)";
+            switch (filter.TimeScale)
+            {
+                case TimeScale.Hour:
+                    return "substr(" + alias + ".Time, 1, 13)";
+                case TimeScale.Week:
+                    return "date(" + day + ", '-' || strftime('%w', " + day + ") || ' days')";
+                case TimeScale.Month:
+                    return "substr(" + alias + ".Time, 1, 7)";
+                default:
+                    return day;
+            }
+        }
+
+        /// <summary>
+        /// The starts of the periods of the filter's time scale that cover its range.
+        /// </summary>
+        public static List<DateTime> Periods(Filter filter)
+        {
+            DateTime start = filter.DateRange.StartDate;
+            switch (filter.TimeScale)
+            {
+                case TimeScale.Hour:
+                    start = start.Date.AddHours(start.Hour);
+                    break;
+                case TimeScale.Week:
+                    start = start.Date.AddDays(-(int)start.DayOfWeek);
+                    break;
+                case TimeScale.Month:
+                    start = new DateTime(start.Year, start.Month, 1);
+                    break;
+                default:
+                    start = start.Date;
+                    break;
+            }
+            var periods = new List<DateTime>();
+            for (DateTime period = start; period <= filter.DateRange.EndDate; period = Next(filter.TimeScale, period))
+            {
+                periods.Add(period);
+            }
+            return periods;
+        }
+
+        private static DateTime Next(TimeScale scale, DateTime period)
+        {
+            switch (scale)
+            {
+                case TimeScale.Hour:
+                    return period.AddHours(1);
+                case TimeScale.Week:
+                    return period.AddDays(7);
+                case TimeScale.Month:
+                    return period.AddMonths(1);
+                default:
+                    return period.AddDays(1);
+            }
+        }
+
+        /// <summary>
+        /// The points of a chart over the filter's periods, from rows of (Period key, value); a
+        /// period with no row is 0.
+        /// </summary>
+        public static List<ChartData> Points(Filter filter, IEnumerable<KeyValuePair<string, long>> rows)
+        {
+            var byKey = rows.ToDictionary(row => row.Key, row => row.Value);
+            string format = filter.TimeScale == TimeScale.Hour ? "yyyy-MM-dd HH" : filter.TimeScale == TimeScale.Month ? "yyyy-MM" : "yyyy-MM-dd";
+            return Periods(filter).Select(period =>
+            {
+                long value;
+                byKey.TryGetValue(period.ToString(format, CultureInfo.InvariantCulture), out value);
+                return new ChartData { Key = period, Value = value };
+            }).ToList();
+        }
+
+        /// <summary>
+        /// " FROM WebRequests r" with the group's and the other joins, " WHERE" the period, the
+        /// viewer's users, the selection (unless left out) and the condition, and the name search
+        /// (filter.Name) on the group's name, or on the URL when there is no group.
+        /// </summary>
+        public static string From(Filter filter, List<object> values, Grouping group, string condition, string joins = "", bool selected = true)
+        {
+            string sql = " FROM WebRequests r" + (group == null ? string.Empty : group.Join) + joins +
+                         " WHERE " + Where(filter, values, "r") + (selected ? Selection(filter, values, "r") : string.Empty) +
+                         (condition == null ? string.Empty : " AND " + condition);
+            if (selected && !string.IsNullOrEmpty(filter.Name))
+            {
+                sql += " AND " + (group == null ? "r.Url" : group.Name) + " LIKE '%' || " + Add(values, filter.Name) + " || '%'";
+            }
+            return sql;
+        }
+
+        /// <summary>
+        /// The number of groups of filter.Type, or of rows when the type is Entity.
+        /// </summary>
+        public static int Count(Filter filter, string condition)
+        {
+            var values = new List<object>();
+            string sql;
+            if (filter.Type == FilterType.Entity)
+            {
+                sql = "SELECT COUNT(*)" + From(filter, values, null, condition);
+            }
+            else
+            {
+                var group = Group(filter.Type, values);
+                sql = "SELECT COUNT(*) FROM (SELECT 1" + From(filter, values, group, condition) + " GROUP BY " + group.Id + ")";
+            }
+            return (int)Database.Query(sql, r => r.GetInt64(0), values.ToArray()).Single();
         }
     }
 }

@@ -7,6 +7,10 @@ namespace LANDETRO.WebMonitor.UI.Services.Models
     {
         FilteredByChoice,
         FilteredByPolicy,
-        FilteredByType
+        FilteredByType,
+        // The names the activity page gives them (the pairing of Helpers.Converter.ToBlockedInfo).
+        Policy = FilteredByChoice,
+        Action = FilteredByPolicy,
+        Type = FilteredByType
     }
 }

@@ -9,5 +9,13 @@ namespace LANDETRO.WebMonitor.UI.Services.Models
     {
         public DateTime StartDate { get; set; }
         public DateTime EndDate { get; set; }
+
+        /// <summary>
+        /// The length of the period.
+        /// </summary>
+        public TimeSpan TimeSpan
+        {
+            get { return EndDate - StartDate; }
+        }
     }
 }

@@ -20,6 +20,26 @@ namespace LANDETRO.WebMonitor.UI.Services.Models
         public string Username { get; set; }
         public DateTime? LastRequest { get; set; }
         public int? AgentVersion { get; set; }
+
+        /// <summary>
+        /// The drill-down selection: only requests of these ids (0: any). PolicyActionId is a
+        /// request action code (2 blocked, 4 limited, 8 warned, 16 warned and continued),
+        /// PolicyTypeId the acting policy's type (1 filter, 2 security, 3 download).
+        /// </summary>
+        public int CategoryId { get; set; }
+        public int DomainId { get; set; }
+        public int SiteId { get; set; }
+        public int UserId { get; set; }
+        public int PolicyId { get; set; }
+        public int SearchTermId { get; set; }
+        public int SearchEngineId { get; set; }
+        public int PolicyActionId { get; set; }
+        public int PolicyTypeId { get; set; }
+
+        /// <summary>
+        /// The period of each point of a chart over time, and of the averages.
+        /// </summary>
+        public TimeScale TimeScale { get; set; }
     }
 
     /// <summary>
@@ -33,7 +53,15 @@ namespace LANDETRO.WebMonitor.UI.Services.Models
         Reputation,
         Blocked,
         AgentIp,
-        AgentVersion
+        AgentVersion,
+        Domain,
+        // One row per request (the event logs) or per search (the search log).
+        Entity,
+        ActivityPolicyName,
+        ActivityPolicyAction,
+        ActivityPolicyType,
+        SearchTermName,
+        SearchEngineName
     }
 
     /// <summary>

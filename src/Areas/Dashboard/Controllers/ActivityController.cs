@@ -11,9 +11,10 @@ using LANDETRO.WebMonitor.UI.Models;
 using LANDETRO.WebMonitor.UI.Services.DataProvider;
 using LANDETRO.WebMonitor.UI.Services.Models;
 using LANDETRO.WebMonitor.UI.Common;
-using LANDETRO.WebMonitor.UI.Services.Configuration;
 using LANDETRO.WebMonitor.UI.Services.Dal;
+using Filter = LANDETRO.WebMonitor.UI.Services.Models.Filter;
 using PageType = LANDETRO.WebMonitor.UI.Models.PageType;
+using PolicyType = LANDETRO.WebMonitor.UI.Areas.Dashboard.Models.PolicyType;
 using TimeScale = LANDETRO.WebMonitor.UI.Services.Models.TimeScale;
 
 namespace LANDETRO.WebMonitor.UI.Areas.Dashboard.Controllers
@@ -234,7 +235,7 @@ namespace LANDETRO.WebMonitor.UI.Areas.Dashboard.Controllers
             filter.DateRange = dateRange;
             filter.PageInfo = pageInfo;
             filter.SortColumn = SortColumn.WebRequests;
-            filter.SortOrder = SortOrder.Desc;
+            filter.SortOrder = SortOrder.Descending;
             // The second argument restricts the statistics to allowed requests only for the
             // allowed-only activity type.
             var topStatistics = ActivityDataProvider.GetActivityStatistics(filter, data.ActivityType == ActivityType.AllowedOnly);
@@ -262,7 +263,7 @@ namespace LANDETRO.WebMonitor.UI.Areas.Dashboard.Controllers
             filter.DateRange = dateRange;
             filter.PageInfo = pageInfo;
             filter.SortColumn = SortColumn.PoliciesCount;
-            filter.SortOrder = SortOrder.Desc;
+            filter.SortOrder = SortOrder.Descending;
             // Policy is the starting value, so any activity type not listed below groups by
             // policy.
             var blockedInfoType = BlockedInfoType.Policy;
@@ -326,7 +327,7 @@ namespace LANDETRO.WebMonitor.UI.Areas.Dashboard.Controllers
             filter.DateRange = dateRange;
             filter.PageInfo = pageInfo;
             filter.SortColumn = SortColumn.SearchTerm;
-            filter.SortOrder = SortOrder.Desc;
+            filter.SortOrder = SortOrder.Descending;
             var topStatistics = SearchTermsDataProvider.GetSearchStatistics(filter);
             var ids = topStatistics.Select(s => s.Id);
             ViewBag.TopIDList = ids.ToList();
@@ -345,7 +346,7 @@ namespace LANDETRO.WebMonitor.UI.Areas.Dashboard.Controllers
             var pageInfo = new PageInfo { Page = command.Page, PageSize = command.PageSize };
             var sortColumn = SortColumn.WebRequests;
             var filteredActivitySortColumn = SortColumn.PoliciesCount;
-            var sortOrder = SortOrder.Desc;
+            var sortOrder = SortOrder.Descending;
             // Only the first sort descriptor is used. Multi-column sorts from the grid are reduced
             // to their primary column.
             if (command.SortDescriptors.Any())
@@ -485,7 +486,7 @@ namespace LANDETRO.WebMonitor.UI.Areas.Dashboard.Controllers
             var dateRange = DateTimeHelper.GetDateRange(HttpContext).ToServicesDateRange();
             var pageInfo = new PageInfo { Page = command.Page, PageSize = command.PageSize };
             var sortColumn = SortColumn.SearchTerm;
-            var sortOrder = SortOrder.Desc;
+            var sortOrder = SortOrder.Descending;
             if (command.SortDescriptors.Any())
             {
                 sortColumn = GetSortColumn(command.SortDescriptors[0].Member, data.GridType);
@@ -526,7 +527,7 @@ namespace LANDETRO.WebMonitor.UI.Areas.Dashboard.Controllers
             var dateRange = DateTimeHelper.GetDateRange(HttpContext).ToServicesDateRange();
             var pageInfo = new PageInfo { Page = command.Page, PageSize = command.PageSize };
             var sortColumn = SortColumn.Time;
-            var sortOrder = SortOrder.Asc;
+            var sortOrder = SortOrder.Ascending;
             if (command.SortDescriptors.Any())
             {
                 sortColumn = GetSortColumn(command.SortDescriptors[0].Member, data.GridType);
@@ -572,7 +573,7 @@ namespace LANDETRO.WebMonitor.UI.Areas.Dashboard.Controllers
             var dateRange = DateTimeHelper.GetDateRange(HttpContext).ToServicesDateRange();
             var pageInfo = new PageInfo { Page = command.Page, PageSize = command.PageSize };
             var sortColumn = SortColumn.PoliciesCount;
-            var sortOrder = SortOrder.Desc;
+            var sortOrder = SortOrder.Descending;
             if (command.SortDescriptors.Any())
             {
                 sortColumn = GetFilteredSortColumn(command.SortDescriptors[0].Member, data);
@@ -593,7 +594,7 @@ namespace LANDETRO.WebMonitor.UI.Areas.Dashboard.Controllers
                     // only the rows already returned for this page.
                     if (filter.SortColumn == SortColumn.ActivityPolicyAction)
                     {
-                        filteredActivityStatisticsByAction = filter.SortOrder == SortOrder.Asc ? filteredActivityStatisticsByAction.OrderBy(s => s.Name) : filteredActivityStatisticsByAction.OrderByDescending(s => s.Name);
+                        filteredActivityStatisticsByAction = filter.SortOrder == SortOrder.Ascending ? filteredActivityStatisticsByAction.OrderBy(s => s.Name) : filteredActivityStatisticsByAction.OrderByDescending(s => s.Name);
                     }
                     activityPolicyViewModels = filteredActivityStatisticsByAction.Select((u, i) => new ActivityPolicyViewModel
                     {
@@ -630,7 +631,7 @@ namespace LANDETRO.WebMonitor.UI.Areas.Dashboard.Controllers
                     // only.
                     if (filter.SortColumn == SortColumn.FilteredType)
                     {
-                        filteredActivityStatisticsByType = filter.SortOrder == SortOrder.Asc ? filteredActivityStatisticsByType.OrderBy(s => s.Name) : filteredActivityStatisticsByType.OrderByDescending(s => s.Name);
+                        filteredActivityStatisticsByType = filter.SortOrder == SortOrder.Ascending ? filteredActivityStatisticsByType.OrderBy(s => s.Name) : filteredActivityStatisticsByType.OrderByDescending(s => s.Name);
                     }
                     activityPolicyViewModels = filteredActivityStatisticsByType.Select((u, i) => new ActivityPolicyViewModel
                     {
@@ -649,7 +650,7 @@ namespace LANDETRO.WebMonitor.UI.Areas.Dashboard.Controllers
             var gridModel = new GridModel()
             {
                 Data = activityPolicyViewModels,
-                Total = data.ActivityType == ActivityType.FilteredOnlyByPolicy ? ActivityDataProvider.GetFilteredCount(filter) : 10
+                Total = ActivityDataProvider.GetFilteredCount(filter)
             };
             return PartialView(gridModel);
         }
@@ -681,7 +682,7 @@ namespace LANDETRO.WebMonitor.UI.Areas.Dashboard.Controllers
             var dateRange = DateTimeHelper.GetDateRange(HttpContext).ToServicesDateRange();
             var pageInfo = new PageInfo { Page = command.Page, PageSize = command.PageSize };
             var sortColumn = SortColumn.Time;
-            var sortOrder = SortOrder.Desc;
+            var sortOrder = SortOrder.Descending;
             if (command.SortDescriptors.Any())
             {
                 sortColumn = GetEventLogSortColumn(command.SortDescriptors[0].Member, data); ;
@@ -784,7 +785,7 @@ namespace LANDETRO.WebMonitor.UI.Areas.Dashboard.Controllers
             var dateRange = DateTimeHelper.GetDateRange(HttpContext).ToServicesDateRange();
             var pageInfo = new PageInfo { Page = command.Page, PageSize = command.PageSize };
             var sortColumn = SortColumn.FilteredTimestamp;
-            var sortOrder = SortOrder.Desc;
+            var sortOrder = SortOrder.Descending;
             if (command.SortDescriptors.Any())
             {
                 sortColumn = GetFilteredEventLogSortColumn(command.SortDescriptors[0].Member, data);
@@ -814,10 +815,10 @@ namespace LANDETRO.WebMonitor.UI.Areas.Dashboard.Controllers
 
             int count;
             // When the first page comes back shorter than the page size, no count query is made
-            // and the page size is reported as the total.
+            // and its rows are the total.
             if (pageInfo.Page == 1 && pageInfo.PageSize > webRequests.Count())
             {
-                count = pageInfo.PageSize;
+                count = webRequests.Count();
             }
             else
             {
@@ -1006,7 +1007,7 @@ namespace LANDETRO.WebMonitor.UI.Areas.Dashboard.Controllers
             filter.TimeScale = timeScale;
             filter.PageInfo = pageInfo;
             filter.SortColumn = SortColumn.WebRequests;
-            filter.SortOrder = SortOrder.Desc;
+            filter.SortOrder = SortOrder.Descending;
             var activityStatistics = ActivityDataProvider.GetActivityStatistics(filter, true);
 
             // The total counts all allowed requests in the range, not just the top ten, so the
@@ -1046,7 +1047,7 @@ namespace LANDETRO.WebMonitor.UI.Areas.Dashboard.Controllers
             filter.DateRange = dateRange;
             filter.PageInfo = pageInfo;
             filter.SortColumn = SortColumn.PoliciesCount;
-            filter.SortOrder = SortOrder.Desc;
+            filter.SortOrder = SortOrder.Descending;
             // The grouping comes from the shared converter here, while the entity grid action maps
             // activity types in its own switch.
             var blockedInfoType = Helpers.Converter.ToBlockedInfo(data);
@@ -1081,7 +1082,7 @@ namespace LANDETRO.WebMonitor.UI.Areas.Dashboard.Controllers
             filter.DateRange = dateRange;
             filter.PageInfo = pageInfo;
             filter.SortColumn = SortColumn.SearchTerm;
-            filter.SortOrder = SortOrder.Desc;
+            filter.SortOrder = SortOrder.Descending;
             var filteredActivityStatistics = SearchTermsDataProvider.GetSearchStatistics(filter);
 
             float subTotal = 0;

@@ -1,0 +1,15 @@
+namespace LANDETRO.WebMonitor.UI.Services.Models
+{
+    /// <summary>
+    /// Which logged requests a page lists.
+    /// </summary>
+    public enum PageType
+    {
+        // Every request.
+        Activity,
+        // Allowed requests only.
+        AllowedActivity,
+        // Requests a policy acted on (anything but allowed).
+        FilteredActivity
+    }
+}
