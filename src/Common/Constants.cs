@@ -28,5 +28,10 @@ namespace LANDETRO.WebMonitor.UI.Common
         /// inactive. Every day is active.
         /// </summary>
         public const string DefaultSchedule = "1111111";
+
+        /// <summary>
+        /// The OLE Automation zero date (30 December 1899), which stands for "no date".
+        /// </summary>
+        public static readonly DateTime COleMinDateTime = new DateTime(1899, 12, 30);
     }
 }
