@@ -86,5 +86,13 @@ namespace LANDETRO.WebMonitor.UI.Services
             }
             return Tuple.Create(string.Empty, 0);
         }
+
+        /// <summary>
+        /// For how many hours an approval lasts unless another end is chosen (the options' value).
+        /// </summary>
+        public int GetTemporaryWhitelistHours()
+        {
+            return GetSettingsOptions().TemporaryWhitelistHours;
+        }
     }
 }

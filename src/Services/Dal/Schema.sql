@@ -109,8 +109,10 @@ CREATE INDEX IF NOT EXISTS WebRequestsTime ON WebRequests (Time);
 
 -- Downloads the gateway holds back until an administrator approves or deletes them (Time: when
 -- held): written by the engine; counted by the Dashboard overview's filter nuggets; listed,
--- approved and deleted by the Dashboard quarantine page.
-CREATE TABLE IF NOT EXISTS Quarantine (Id INTEGER PRIMARY KEY AUTOINCREMENT, Time TEXT NOT NULL, UserId INTEGER REFERENCES Users (Id), Ip TEXT, Url TEXT NOT NULL, SiteId INTEGER REFERENCES Sites (Id), DomainId INTEGER REFERENCES Domains (Id), CategoryId INTEGER REFERENCES Categories (Id), PolicyId INTEGER REFERENCES LoggedPolicies (Id));
+-- approved and deleted by the Dashboard quarantine page. Approved: the administrator released
+-- the download, for the engine to let through until ValidUntil (NULL: no end); the page lists
+-- only the items still held.
+CREATE TABLE IF NOT EXISTS Quarantine (Id INTEGER PRIMARY KEY AUTOINCREMENT, Time TEXT NOT NULL, UserId INTEGER REFERENCES Users (Id), Ip TEXT, Url TEXT NOT NULL, SiteId INTEGER REFERENCES Sites (Id), DomainId INTEGER REFERENCES Domains (Id), CategoryId INTEGER REFERENCES Categories (Id), PolicyId INTEGER REFERENCES LoggedPolicies (Id), Approved INTEGER NOT NULL DEFAULT 0, ValidUntil TEXT);
 
 -- Alerts raised: written by the engine when an alert of the Alerts table fires; read by the
 -- Dashboard overview's alerts widget. Type: Monitoring, Security or Bandwidth. UserName: the user
@@ -126,3 +128,33 @@ CREATE TABLE IF NOT EXISTS Agents (Id TEXT PRIMARY KEY, Ip TEXT, UserName TEXT, 
 -- resource keys or plain text; Url: where the task is done); listed, and dismissed for good, by
 -- the Dashboard overview's task list.
 CREATE TABLE IF NOT EXISTS StartupTasks (Id TEXT PRIMARY KEY, Priority INTEGER NOT NULL DEFAULT 0, Name TEXT NOT NULL, Message TEXT, Url TEXT, Dismissed INTEGER NOT NULL DEFAULT 0);
+
+-- Connections through the gateway as the engine holds them now: written and updated by the
+-- engine while they last, kept a little after they close (EndTime, NULL while open), removed when
+-- the console terminates them (by Id and KillPass); read by the Dashboard real-time page and the
+-- Home widgets.
+--   UserId, Ip: who (the user, NULL when unknown, and the client's address). Url, SiteId, DomainId,
+--   CategoryId: what. StartTime: when it opened. BytesDown, BytesUp: bytes received from and sent
+--   to the site so far. Throughput: bytes per second now. Status: what the engine does with it
+--   (Connecting, Downloading, Scanning, ...).
+CREATE TABLE IF NOT EXISTS LiveConnections (
+    Id INTEGER PRIMARY KEY AUTOINCREMENT,
+    KillPass INTEGER NOT NULL DEFAULT 0,
+    UserId INTEGER REFERENCES Users (Id),
+    Ip TEXT,
+    Url TEXT,
+    SiteId INTEGER REFERENCES Sites (Id),
+    DomainId INTEGER REFERENCES Domains (Id),
+    CategoryId INTEGER REFERENCES Categories (Id),
+    StartTime TEXT NOT NULL,
+    EndTime TEXT,
+    BytesDown INTEGER NOT NULL DEFAULT 0,
+    BytesUp INTEGER NOT NULL DEFAULT 0,
+    Throughput INTEGER NOT NULL DEFAULT 0,
+    Status TEXT);
+
+-- What each user has used of the quotas of the policies (Policies.Id) in the current period:
+-- written by the engine as the user surfs; read, and reset to 0, by the Dashboard quotas page.
+-- ThresholdType: 1 surf time, 2 bandwidth; Threshold: the limit the engine counts against and
+-- Used: what is used of it, in minutes or megabytes.
+CREATE TABLE IF NOT EXISTS QuotaUse (UserId INTEGER NOT NULL REFERENCES Users (Id), PolicyId TEXT NOT NULL REFERENCES Policies (Id), ThresholdType INTEGER NOT NULL, Threshold REAL NOT NULL, Used REAL NOT NULL DEFAULT 0, PRIMARY KEY (UserId, PolicyId, ThresholdType));

@@ -20,6 +20,14 @@ namespace LANDETRO.WebMonitor.UI.Services.Models
         public string Username { get; set; }
         public DateTime? LastRequest { get; set; }
         public int? AgentVersion { get; set; }
+        // Drill-down filters, 0 for none: ids of the log's names; PolicyTypeId 1 Filter, 2 Security,
+        // 3 Download; ThresholdTypeId 1 time, 2 bandwidth.
+        public long CategoryId { get; set; }
+        public long DomainId { get; set; }
+        public long SiteId { get; set; }
+        public long UserId { get; set; }
+        public int PolicyTypeId { get; set; }
+        public int ThresholdTypeId { get; set; }
     }
 
     /// <summary>
@@ -33,7 +41,11 @@ namespace LANDETRO.WebMonitor.UI.Services.Models
         Reputation,
         Blocked,
         AgentIp,
-        AgentVersion
+        AgentVersion,
+        Domain,
+        Policy,
+        Quotas,
+        Web
     }
 
     /// <summary>

@@ -10,6 +10,23 @@ namespace LANDETRO.WebMonitor.UI.Services.Models
         Message,
         AgentIp,
         AgentVersion,
-        LastRequest
+        LastRequest,
+        Date,
+        QuarantineIp,
+        QuarantineUrl,
+        QuarantinePolicyType,
+        QuarantineStatsName,
+        QuarantineStatsQuarantined,
+        QuarantineStatsSecurity,
+        QuarantineStatsFilter,
+        QuarantineStatsDownload,
+        User,
+        PolicyName,
+        ThresholdType,
+        Name,
+        Threshold,
+        CurrentThreshold,
+        Time,
+        Bandwidth
     }
 }

@@ -12,6 +12,9 @@ using LANDETRO.WebMonitor.UI.Services.Models;
 using Telerik.Web.Mvc;
 using ControllerBase = LANDETRO.WebMonitor.UI.Infrastructure.ControllerBase;
 using PolicyType = LANDETRO.WebMonitor.UI.Areas.Dashboard.Models.PolicyType;
+using Filter = LANDETRO.WebMonitor.UI.Services.Models.Filter;
+using DateRange = LANDETRO.WebMonitor.UI.Services.Models.DateRange;
+using PageType = LANDETRO.WebMonitor.UI.Models.PageType;
 
 namespace LANDETRO.WebMonitor.UI.Areas.Dashboard.Controllers
 {

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Web;
 using System.Web.Mvc;
 using Telerik.Web.Mvc;
-using Telerik.Web.Mvc.UI;
 using LANDETRO.WebMonitor.UI.Infrastructure;
 using ControllerBase = LANDETRO.WebMonitor.UI.Infrastructure.ControllerBase;
 using LANDETRO.WebMonitor.UI.Areas.Dashboard.Models;
@@ -13,8 +12,9 @@ using MvcMiniProfiler;
 using LANDETRO.WebMonitor.UI.Helpers;
 using LANDETRO.WebMonitor.UI.Services.Models;
 using AutoMapper;
-using LANDETRO.WebMonitor.UI.Helpers.Converters;
 using ThresholdType = LANDETRO.WebMonitor.UI.Areas.Dashboard.Models.ThresholdType;
+using Filter = LANDETRO.WebMonitor.UI.Services.Models.Filter;
+using PageType = LANDETRO.WebMonitor.UI.Models.PageType;
 
 namespace LANDETRO.WebMonitor.UI.Areas.Dashboard.Controllers
 {
@@ -71,7 +71,7 @@ namespace LANDETRO.WebMonitor.UI.Areas.Dashboard.Controllers
             };
 
             SortColumn columnType = SortColumn.User;
-            SortOrder columnSortMethod = SortOrder.Desc;
+            SortOrder columnSortMethod = SortOrder.Descending;
 
             if (command.SortDescriptors.Any())
             {
@@ -120,7 +120,7 @@ namespace LANDETRO.WebMonitor.UI.Areas.Dashboard.Controllers
                 PageSize = command.PageSize
             };
             SortColumn columnType = SortColumn.Name;
-            SortOrder columnSortMethod = SortOrder.Desc;
+            SortOrder columnSortMethod = SortOrder.Descending;
 
             if (command.SortDescriptors.Any())
             {

@@ -10,6 +10,7 @@ using LANDETRO.WebMonitor.UI.Infrastructure;
 using ControllerBase = LANDETRO.WebMonitor.UI.Infrastructure.ControllerBase;
 using LANDETRO.WebMonitor.UI.Helpers;
 using LANDETRO.WebMonitor.UI.Services.Models;
+using PageType = LANDETRO.WebMonitor.UI.Models.PageType;
 
 namespace LANDETRO.WebMonitor.UI.Areas.Dashboard.Controllers
 {
@@ -88,14 +89,13 @@ namespace LANDETRO.WebMonitor.UI.Areas.Dashboard.Controllers
                     
                     // These session entries feed the grid actions below. They are written only
                     // here, so until this view has loaded at least once, the grids fall back to
-                    // empty sequences. The stored values are LINQ queries, not lists, and they are
-                    // enumerated each time a grid reads them.
-                    Session["CurrentConnections"] = GetRealTimeConnectionsFromConnections(currentConnections);
-                    Session["CurrentCategories"] = GetRealTimeEntitiesFromConnections(currentConnections, c => c.Category);
-                    Session["CurrentDomains"] = GetRealTimeEntitiesFromConnections(currentConnections, c => c.Domain);
-                    Session["CurrentSites"] = GetRealTimeEntitiesFromConnections(currentConnections, c => c.Site);
+                    // empty sequences. The stored values are lists: the snapshot of this request.
+                    Session["CurrentConnections"] = GetRealTimeConnectionsFromConnections(currentConnections).ToList();
+                    Session["CurrentCategories"] = GetRealTimeEntitiesFromConnections(currentConnections, c => c.Category).ToList();
+                    Session["CurrentDomains"] = GetRealTimeEntitiesFromConnections(currentConnections, c => c.Domain).ToList();
+                    Session["CurrentSites"] = GetRealTimeEntitiesFromConnections(currentConnections, c => c.Site).ToList();
                     // Users are grouped by IPUser, not User, so the key carries the user(ip) form.
-                    Session["CurrentUsers"] = GetRealTimeEntitiesFromConnections(currentConnections, c => c.IPUser);
+                    Session["CurrentUsers"] = GetRealTimeEntitiesFromConnections(currentConnections, c => c.IPUser).ToList();
 
                     actionResult = PartialView("RealTimeActiveConnections", data);
                     break;
