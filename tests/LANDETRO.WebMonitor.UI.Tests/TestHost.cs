@@ -228,3 +228,21 @@ namespace LANDETRO.WebMonitor.UI.Tests
         public override void SetNoStore() { NoStore = true; }
     }
 }
+
+namespace LANDETRO.WebMonitor.UI.Tests
+{
+    /// <summary>
+    /// A request context whose response takes cache settings and whose server URL-encodes, for
+    /// actions that call Server.UrlEncode.
+    /// </summary>
+    public class ServerHttpContext : NoStoreHttpContext
+    {
+        private readonly UrlEncodingServer server = new UrlEncodingServer();
+        public override HttpServerUtilityBase Server { get { return server; } }
+    }
+
+    public class UrlEncodingServer : HttpServerUtilityBase
+    {
+        public override string UrlEncode(string s) { return HttpUtility.UrlEncode(s); }
+    }
+}
