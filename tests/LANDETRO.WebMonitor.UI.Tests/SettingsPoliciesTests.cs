@@ -162,7 +162,9 @@ namespace LANDETRO.WebMonitor.UI.Tests
             controller.SMPolicy(new StreamingMediaPolicy { Id = Guid.Empty, PolicyName = "Media", ApplyPolicyTo = new[] { Auditor }, PolicyEnabled = true, Schedule = Common.Constants.DefaultSchedule });
             controller.UpdateSafeSearchStatus(true);
             controller.UpdateSearchTermsMonitoringStatus(true);
-            Database.Execute("INSERT INTO QuotaUsage (PolicyName, UserName, Used) VALUES ('Quota', @p0, 10), ('Other', @p0, 20)", Auditor);
+            Database.Execute("INSERT INTO Users (Id, Name) VALUES (7, @p0)", Auditor);
+            Database.Execute("INSERT INTO Policies (Id, Name) VALUES ('q', 'Quota'), ('o', 'Other')");
+            Database.Execute("INSERT INTO QuotaUse (UserId, PolicyId, ThresholdType, Threshold, Used) VALUES (7, 'q', 1, 60, 10), (7, 'o', 1, 60, 20)");
             controller.ResetWebBrowsingPoliciesTresholds("Quota");
 
             var result = (ViewResult)controller.Index();
@@ -171,7 +173,7 @@ namespace LANDETRO.WebMonitor.UI.Tests
             Assert.Empty((IEnumerable<Policy>)result.ViewBag.WebFilteringPolicies);
             Assert.True((bool)result.ViewBag.SafeSearchEnabled);
             Assert.True((bool)result.ViewBag.SearchTermsMonitoring);
-            Assert.Equal(new[] { "Other" }, Database.Query("SELECT PolicyName FROM QuotaUsage", r => r.GetString(0)).ToArray());
+            Assert.Equal(new[] { "o" }, Database.Query("SELECT PolicyId FROM QuotaUse WHERE Used > 0", r => r.GetString(0)).ToArray());
         }
 
         [Fact]

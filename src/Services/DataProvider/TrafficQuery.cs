@@ -57,10 +57,10 @@ namespace LANDETRO.WebMonitor.UI.Services.DataProvider
         {
             var ids = new[]
             {
-                Tuple.Create("CategoryId", filter.CategoryId), Tuple.Create("DomainId", filter.DomainId),
+                Tuple.Create("CategoryId", (long)filter.CategoryId), Tuple.Create("DomainId", filter.DomainId),
                 Tuple.Create("SiteId", filter.SiteId), Tuple.Create("UserId", filter.UserId),
-                Tuple.Create("PolicyId", filter.PolicyId), Tuple.Create("SearchTermId", filter.SearchTermId),
-                Tuple.Create("SearchEngineId", filter.SearchEngineId), Tuple.Create("Action", filter.PolicyActionId)
+                Tuple.Create("PolicyId", (long)filter.PolicyId), Tuple.Create("SearchTermId", (long)filter.SearchTermId),
+                Tuple.Create("SearchEngineId", (long)filter.SearchEngineId), Tuple.Create("Action", (long)filter.PolicyActionId)
             };
             string sql = string.Concat(ids.Where(id => id.Item2 != 0).Select(id => " AND " + alias + "." + id.Item1 + " = " + Add(values, id.Item2)));
             if (filter.PolicyTypeId != 0)

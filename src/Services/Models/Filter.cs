@@ -26,15 +26,20 @@ namespace LANDETRO.WebMonitor.UI.Services.Models
         /// request action code (2 blocked, 4 limited, 8 warned, 16 warned and continued),
         /// PolicyTypeId the acting policy's type (1 filter, 2 security, 3 download).
         /// </summary>
-        public int CategoryId { get; set; }
-        public int DomainId { get; set; }
-        public int SiteId { get; set; }
-        public int UserId { get; set; }
+        public long CategoryId { get; set; }
+        public long DomainId { get; set; }
+        public long SiteId { get; set; }
+        public long UserId { get; set; }
         public int PolicyId { get; set; }
         public int SearchTermId { get; set; }
         public int SearchEngineId { get; set; }
         public int PolicyActionId { get; set; }
         public int PolicyTypeId { get; set; }
+
+        /// <summary>
+        /// The quota kind of the drill-down: 1 time, 2 bandwidth (0: any).
+        /// </summary>
+        public int ThresholdTypeId { get; set; }
 
         /// <summary>
         /// The period of each point of a chart over time, and of the averages.
@@ -61,7 +66,10 @@ namespace LANDETRO.WebMonitor.UI.Services.Models
         ActivityPolicyAction,
         ActivityPolicyType,
         SearchTermName,
-        SearchEngineName
+        SearchEngineName,
+        Policy,
+        Quotas,
+        Web
     }
 
     /// <summary>

@@ -43,6 +43,21 @@ namespace LANDETRO.WebMonitor.UI.Services.Models
         FilteredTimestamp,
         FilteredRequestUserName,
         FilteredRequestIP,
-        PolicyName
+        PolicyName,
+        Date,
+        QuarantineIp,
+        QuarantineUrl,
+        QuarantinePolicyType,
+        QuarantineStatsName,
+        QuarantineStatsQuarantined,
+        QuarantineStatsSecurity,
+        QuarantineStatsFilter,
+        QuarantineStatsDownload,
+        User,
+        ThresholdType,
+        Name,
+        Threshold,
+        CurrentThreshold,
+        Bandwidth
     }
 }
