@@ -101,6 +101,8 @@ namespace LANDETRO.WebMonitor.UI.Tests
         {
             if (!mapperInitialized)
             {
+                // A test class that made the maps itself leaves AutoMapper initialized.
+                AutoMapper.Mapper.Reset();
                 typeof(MvcApplication).GetMethod("InitMapper", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(new MvcApplication(), null);
                 mapperInitialized = true;
             }
