@@ -16,7 +16,10 @@ dotnet build "$web/LANDETRO.WebMonitor.UI.csproj" -nologo -v q
 # The installer's part: the registry values the console reads (Mono keeps HKLM in files).
 csharp -e "var k = Microsoft.Win32.Registry.LocalMachine.CreateSubKey(@\"SOFTWARE\\LANDETRO\\WebMonitor\");
 k.SetValue(\"Path\", \"$web/\"); k.SetValue(\"logdir\", \"$run/logs\"); k.SetValue(\"ScanningDirectory\", \"$run/scanning/\");
+if (k.GetValue(\"ID\") == null) k.SetValue(\"ID\", System.Guid.NewGuid().ToString());
 k.Close();"
+# The installation folder's installers of the remote agents and the relay go here.
+mkdir -p "$web/Agent" "$web/Relay"
 
 # The directory stand-in's file: the account Web.config signs every request in as.
 if [ ! -f "$web/App_Data/Directory.xml" ]; then

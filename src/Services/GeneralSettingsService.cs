@@ -86,5 +86,14 @@ namespace LANDETRO.WebMonitor.UI.Services
             }
             return Tuple.Create(string.Empty, 0);
         }
+
+        /// <summary>
+        /// The ID the installer gave this installation (value "ID" of the product's registry
+        /// key), which the remote agents and relays are set up with.
+        /// </summary>
+        public string GetAppInstallID()
+        {
+            return Helpers.RegistryHelper.GetValue("SOFTWARE\\LANDETRO\\WebMonitor", "ID", Convert.ToString);
+        }
     }
 }

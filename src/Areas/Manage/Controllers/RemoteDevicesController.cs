@@ -5,7 +5,7 @@ namespace LANDETRO.WebMonitor.UI.Areas.Manage.Controllers
     using System.Web;
     using System.Web.Mvc;
 
-    using Common.Helpers;
+    using LANDETRO.WebMonitor.UI.Helpers;
 
     using LANDETRO.WebMonitor.UI.Infrastructure;
     using ControllerBase = LANDETRO.WebMonitor.UI.Infrastructure.ControllerBase;

@@ -19,6 +19,7 @@ namespace LANDETRO.WebMonitor.UI.Areas.Manage.Controllers
     using Resources;
 
     using RuleType = LANDETRO.WebMonitor.UI.Models.RuleType;
+    using PolicySummary = LANDETRO.WebMonitor.UI.Areas.Manage.Models.PolicySummary;
 
     /// <summary>
     /// Controller used to manage remote policy rules.
@@ -132,13 +133,11 @@ namespace LANDETRO.WebMonitor.UI.Areas.Manage.Controllers
                     policySettings.Order = RemoteRulesSettingsService.GetUnifiedPolicy(policySettings.Id).Order;
                 }
 
-                // The default-policy conversion runs first and is overwritten for any other rule
-                // type. Neither path disables unconfigured panels, as the local save does.
-                var policy = PolicySettingsConverterHelper.ConvertDefaultPolicyViewModelToDefaultPolicyServiceModel(policySettings);
-                if (policySettings.RuleType != RuleType.Default)
-                {
-                    policy = PolicySettingsConverterHelper.ConvertPolicyViewModelToPolicyServiceModel(policySettings);
-                }
+                // The default policy and any other rule type go through different converters.
+                // Neither path disables unconfigured panels, as the local save does.
+                var policy = policySettings.RuleType == RuleType.Default
+                    ? PolicySettingsConverterHelper.ConvertDefaultPolicyViewModelToDefaultPolicyServiceModel(policySettings)
+                    : PolicySettingsConverterHelper.ConvertPolicyViewModelToPolicyServiceModel(policySettings);
 
                 RemoteRulesSettingsService.AddOrUpdateUnifiedPolicy(policy);
             }
