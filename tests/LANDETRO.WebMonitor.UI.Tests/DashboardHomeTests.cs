@@ -29,9 +29,7 @@ namespace LANDETRO.WebMonitor.UI.Tests
         {
             TestHost.Reset();
             // The maps the program makes at start.
-            AutoMapper.Mapper.Reset();
-            typeof(MvcApplication).GetMethod("InitMapper", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
-                                  .Invoke(new MvcApplication(), null);
+            TestHost.InitMapper();
             Database.Execute("INSERT INTO Users (Id, Name) VALUES (1, 'LANDETRO\\alice'), (2, 'LANDETRO\\bob')");
             Database.Execute("INSERT INTO CategoryGroups VALUES (1, 'General')");
             Database.Execute("INSERT INTO Categories VALUES (1, 'News', 1), (2, 'Gambling', 1), (3, 'Shopping', 1)");

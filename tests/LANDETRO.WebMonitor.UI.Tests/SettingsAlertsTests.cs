@@ -23,9 +23,7 @@ namespace LANDETRO.WebMonitor.UI.Tests
         public SettingsAlertsTests()
         {
             TestHost.Reset();
-            AutoMapper.Mapper.Reset();
-            typeof(MvcApplication).GetMethod("InitMapper", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
-                                  .Invoke(new MvcApplication(), null);
+            TestHost.InitMapper();
         }
 
         [Fact]

@@ -94,16 +94,14 @@ namespace LANDETRO.WebMonitor.UI.Tests
             return requestContext;
         }
 
-        private static bool mapperInitialized;
-
-        /// <summary>AutoMapper with the program's maps (Global.asax InitMapper), made once per run.</summary>
+        /// <summary>
+        /// AutoMapper with the program's maps (Global.asax InitMapper), made anew: AutoMapper 8 takes
+        /// one Initialize per configuration, so it is reset first.
+        /// </summary>
         public static void InitMapper()
         {
-            if (!mapperInitialized)
-            {
-                typeof(MvcApplication).GetMethod("InitMapper", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(new MvcApplication(), null);
-                mapperInitialized = true;
-            }
+            AutoMapper.Mapper.Reset();
+            typeof(MvcApplication).GetMethod("InitMapper", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(new MvcApplication(), null);
         }
 
         /// <summary>
