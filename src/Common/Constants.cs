@@ -22,5 +22,10 @@ namespace LANDETRO.WebMonitor.UI.Common
         /// The start of JavaScript's time (1 January 1970); chart points are milliseconds since it.
         /// </summary>
         public static readonly DateTime JsMinDate = new DateTime(1970, 1, 1);
+
+        /// <summary>
+        /// The OLE Automation zero date (30 December 1899), which stands for "no date".
+        /// </summary>
+        public static readonly DateTime COleMinDateTime = new DateTime(1899, 12, 30);
     }
 }

@@ -22,7 +22,7 @@ namespace LANDETRO.WebMonitor.UI.Helpers
       /// <param name="size">Size to convert.</param>
       /// <param name="noDecimals">No decimals if true.</param>
       /// <returns>Size as string.</returns>
-      public static string ToSizeString(long size, bool noDecimals = false)
+      public static string ToSizeString(this long size, bool noDecimals = false)
       {
          // Units step by 1024, so 1536 gives "1.50" with the kilobyte label and 1023 stays in
          // bytes.

@@ -80,7 +80,7 @@ namespace LANDETRO.WebMonitor.UI.Helpers
       /// </summary>
       /// <param name="dateTime">DateTime object to convert.</param>
       /// <returns>Converted string.</returns>
-      public static string ConvertDate(DateTime dateTime)
+      public static string ConvertDate(this DateTime dateTime)
       {
          // Output is month/day/year with zero padding, which is the format the private parser
          // below reads back.

@@ -14,7 +14,7 @@ namespace LANDETRO.WebMonitor.UI.Helpers
         /// </summary>
         /// <param name="listSortDirection"></param>
         /// <returns></returns>
-        public static SortOrder GetSortOrder(System.ComponentModel.ListSortDirection listSortDirection)
+        public static SortOrder GetSortOrder(this System.ComponentModel.ListSortDirection listSortDirection)
         {
             // Any enum value outside Ascending and Descending maps to NoSort.
             var sortOrder = SortOrder.Descending;

@@ -18,6 +18,7 @@ using Ninject;
 using CategorySubType = LANDETRO.WebMonitor.UI.Areas.Settings.Models.CategorySubType;
 using CategoryType = LANDETRO.WebMonitor.UI.Areas.Settings.Models.CategoryType;
 using AlertDetails = LANDETRO.WebMonitor.UI.Areas.Settings.Models.AlertDetails;
+using BandwidthType = LANDETRO.WebMonitor.UI.Models.BandwidthType;
 using CategoryTypeAction = LANDETRO.WebMonitor.UI.Areas.Settings.Models.CategoryTypeAction;
 using NetworkService = LANDETRO.WebMonitor.UI.Services.NetworkService;
 using PolicySettingsService = LANDETRO.WebMonitor.UI.Services.PolicySettingsService;

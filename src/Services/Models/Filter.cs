@@ -20,6 +20,13 @@ namespace LANDETRO.WebMonitor.UI.Services.Models
         public string Username { get; set; }
         public DateTime? LastRequest { get; set; }
         public int? AgentVersion { get; set; }
+        public TimeScale TimeScale { get; set; }
+        public int CategoryId { get; set; }
+        public int DomainId { get; set; }
+        public int SiteId { get; set; }
+        public int UserId { get; set; }
+        public int PolicyId { get; set; }
+        public int VirusId { get; set; }
     }
 
     /// <summary>
@@ -33,7 +40,16 @@ namespace LANDETRO.WebMonitor.UI.Services.Models
         Reputation,
         Blocked,
         AgentIp,
-        AgentVersion
+        AgentVersion,
+        Domain,
+        TopCategory,
+        TopDomain,
+        TopSite,
+        TopUser,
+        BandwidthLog,
+        Virus,
+        Policy,
+        Weblog
     }
 
     /// <summary>

@@ -10,6 +10,27 @@ namespace LANDETRO.WebMonitor.UI.Services.Models
         Message,
         AgentIp,
         AgentVersion,
-        LastRequest
+        LastRequest,
+        Name,
+        Bandwidth,
+        Download,
+        Upload,
+        URL,
+        Time,
+        User,
+        IP,
+        Breached,
+        VirusBreached,
+        VirusName,
+        SecurityName,
+        Infected,
+        Malicious,
+        Phishing,
+        Users,
+        WeblogTime,
+        WeblogADUser,
+        WeblogIp,
+        WeblogReputationIndex,
+        WeblogBasicPolicyType
     }
 }
