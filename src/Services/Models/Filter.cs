@@ -35,6 +35,7 @@ namespace LANDETRO.WebMonitor.UI.Services.Models
         public int SearchEngineId { get; set; }
         public int PolicyActionId { get; set; }
         public int PolicyTypeId { get; set; }
+        public int VirusId { get; set; }
 
         /// <summary>
         /// The quota kind of the drill-down: 1 time, 2 bandwidth (0: any).
@@ -69,7 +70,14 @@ namespace LANDETRO.WebMonitor.UI.Services.Models
         SearchEngineName,
         Policy,
         Quotas,
-        Web
+        Web,
+        TopCategory,
+        TopDomain,
+        TopSite,
+        TopUser,
+        BandwidthLog,
+        Virus,
+        Weblog
     }
 
     /// <summary>

@@ -10,6 +10,10 @@ namespace LANDETRO.WebMonitor.UI.Services.Models
         // Allowed requests only.
         AllowedActivity,
         // Requests a policy acted on (anything but allowed).
-        FilteredActivity
+        FilteredActivity,
+        // Every request of a log (the bandwidth and security logs).
+        All,
+        // The requests of the users a report lists.
+        ReportUsers
     }
 }

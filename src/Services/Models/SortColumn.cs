@@ -58,6 +58,23 @@ namespace LANDETRO.WebMonitor.UI.Services.Models
         Name,
         Threshold,
         CurrentThreshold,
-        Bandwidth
+        Bandwidth,
+        Download,
+        Upload,
+        URL,
+        IP,
+        Breached,
+        VirusBreached,
+        VirusName,
+        SecurityName,
+        Infected,
+        Malicious,
+        Phishing,
+        Users,
+        WeblogTime,
+        WeblogADUser,
+        WeblogIp,
+        WeblogReputationIndex,
+        WeblogBasicPolicyType
     }
 }

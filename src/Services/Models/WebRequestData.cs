@@ -15,6 +15,9 @@ namespace LANDETRO.WebMonitor.UI.Services.Models
         public RequestAction Action { get; set; }
         public PolicyType Type { get; set; }
         public int ReputationIndex { get; set; }
+        public long BytesDownloaded { get; set; }
+        public long BytesUploaded { get; set; }
+        public BasicPolicyType BasicPolicyType { get; set; }
     }
 
     /// <summary>
