@@ -102,7 +102,7 @@ namespace LANDETRO.WebMonitor.UI.Helpers
             return rules.AuthorizationAccess.ViewQuotas;
         }
 
-        public static IEnumerable<long> CanViewDataFor(HttpContextBase context, AuthorizationService service)
+        public static IEnumerable<long> CanViewDataFor(this HttpContextBase context, AuthorizationService service)
         {
             AuthorizationRule rules = GetAuthorizationRule(context, service);
             return rules.ViewDataForUsers;

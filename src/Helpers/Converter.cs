@@ -419,5 +419,46 @@ namespace LANDETRO.WebMonitor.UI.Helpers
             return DateTime.MinValue;
          }
       }
+
+      /// <summary>
+      /// Converts the time scale of the insights pages into the service one.
+      /// </summary>
+      /// <param name="timeScale">Time Scale value to convert.</param>
+      /// <returns>Time Scale of service type.</returns>
+      public static TimeScale ConvertInsightTimeScale(this InsightTimeScale timeScale)
+      {
+         switch (timeScale)
+         {
+            case InsightTimeScale.Hourly:
+               return TimeScale.Hour;
+
+            case InsightTimeScale.Daily:
+               return TimeScale.Day;
+
+            case InsightTimeScale.Weekly:
+               return TimeScale.Week;
+
+            default:
+               return TimeScale.Month;
+         }
+      }
+
+      /// <summary>
+      /// Converts a size in bytes into the largest unit (steps of 1024) it reaches.
+      /// </summary>
+      /// <param name="size">Size in bytes.</param>
+      /// <returns>The size in that unit, and the unit.</returns>
+      public static Tuple<double, Models.BandwidthMeasureUnit> ToSize(long size)
+      {
+         double value = size;
+         var unit = Models.BandwidthMeasureUnit.B;
+         while (Math.Abs(value) >= 1024 && unit < Models.BandwidthMeasureUnit.TB)
+         {
+            value /= 1024;
+            unit++;
+         }
+
+         return Tuple.Create(value, unit);
+      }
    }
 }

@@ -88,6 +88,47 @@ namespace LANDETRO.WebMonitor.UI.Helpers
       }
 
       /// <summary>
+      /// Gets the dates of the insight chart's point that starts at the given time: its day
+      /// (Hourly, Daily), its seven days (Weekly) or its month (Monthly).
+      /// </summary>
+      /// <param name="timePoint">Start of the point.</param>
+      /// <param name="timeScale">Time scale of the chart.</param>
+      /// <returns>Date range.</returns>
+      public static JSDateRange ConvertToJSDateRange(DateTime timePoint, InsightTimeScale timeScale)
+      {
+         var end = timeScale == InsightTimeScale.Weekly ? timePoint.AddDays(6) : timeScale == InsightTimeScale.Monthly ? timePoint.AddMonths(1).AddDays(-1) : timePoint;
+         return ToJSDateRange(timePoint.Date, end.Date);
+      }
+
+      /// <summary>
+      /// Gets the dates from one hour, day, week or month back to today: the period of the
+      /// insights' figures and top lists.
+      /// </summary>
+      /// <param name="timeScale">Time scale of the insights page.</param>
+      /// <returns>Date range.</returns>
+      public static JSDateRange GetJSDateRangeByPreviousPeriod(InsightTimeScale timeScale)
+      {
+         var now = DateTime.Now;
+         var start = timeScale == InsightTimeScale.Hourly ? now.AddHours(-1) : timeScale == InsightTimeScale.Daily ? now.AddDays(-1) : timeScale == InsightTimeScale.Weekly ? now.AddDays(-7) : now.AddMonths(-1);
+         return ToJSDateRange(start.Date, now.Date);
+      }
+
+      /// <summary>
+      /// A custom date range of the given days.
+      /// </summary>
+      private static JSDateRange ToJSDateRange(DateTime startDate, DateTime endDate)
+      {
+         return new JSDateRange
+                   {
+                      DateRangeType = DateRangeType.Custom.ToString(),
+                      StartDate = ConvertDate(startDate),
+                      EndDate = ConvertDate(endDate),
+                      StartDateValue = startDate,
+                      EndDateValue = endDate
+                   };
+      }
+
+      /// <summary>
       /// Converts string to DateTime object.
       /// </summary>
       /// <param name="dateTimeString">Date string in month/day/year format.</param>

@@ -34,6 +34,26 @@ namespace LANDETRO.WebMonitor.UI.Helpers
         }
 
         /// <summary>
+        /// Charting HTML Helpers of the insights pages
+        /// </summary>
+        /// <param name="htmlHelper"></param>
+        /// <returns></returns>
+        public static ChartingV4 ChartingV4(this HtmlHelper htmlHelper)
+        {
+            return new ChartingV4(htmlHelper);
+        }
+
+        /// <summary>
+        /// Drill-down links from the insights charts to the dashboard pages
+        /// </summary>
+        /// <param name="htmlHelper"></param>
+        /// <returns></returns>
+        public static Areas.Insights.Helper.InsightsDrillDownHelper InsightsDrillDownHelper(this HtmlHelper htmlHelper)
+        {
+            return new Areas.Insights.Helper.InsightsDrillDownHelper(htmlHelper);
+        }
+
+        /// <summary>
         /// Generates an HTML image element using the specified URL, ID, and alternative text.
         /// </summary>
         /// <param name="helper"></param>

@@ -136,6 +136,9 @@ namespace LANDETRO.WebMonitor.UI.Infrastructure
         [Inject]
         public NotificationCenterService NotificationCenterService { get; set; }
 
+        [Inject]
+        public WebInsightsService WebInsightsService { get; set; }
+
         
         #endregion
 

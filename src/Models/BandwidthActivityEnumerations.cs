@@ -146,7 +146,11 @@ namespace LANDETRO.WebMonitor.UI.Models
         SearchEventLog,
         Viruses,
         Threshold,
-        AgentVersion
+        AgentVersion,
+        WebsitesOrApplications,
+        AllViruses,
+        WebBrowserActivities,
+        ApplicationActivities
     }
 
     public enum GridSubIndex

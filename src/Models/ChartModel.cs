@@ -8,5 +8,6 @@ namespace LANDETRO.WebMonitor.UI.Models
         public string Title { get; set; }
         public string Data { get; set; }
         public int Size { get; set; }
+        public bool Enabled { get; set; }
     }
 }

@@ -7,6 +7,7 @@ namespace LANDETRO.WebMonitor.UI.Models
     {
         Bandwidth,
         Security,
-        Productivity
+        Productivity,
+        ThreatExposure
     }
 }

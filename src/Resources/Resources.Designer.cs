@@ -2652,6 +2652,13 @@ namespace Resources
                 return ResourceManager.GetString("HourAbreviation", resourceCulture);
             }
         }
+        internal static string Hourly
+        {
+            get
+            {
+                return ResourceManager.GetString("Hourly", resourceCulture);
+            }
+        }
         internal static string Hours
         {
             get

@@ -139,3 +139,7 @@ CREATE TABLE IF NOT EXISTS PolicyListEntries (List TEXT NOT NULL, UserType TEXT,
 
 -- What each user has used of each web-browsing quota policy (minutes or bytes).
 CREATE TABLE IF NOT EXISTS QuotaUsage (PolicyName TEXT NOT NULL, UserName TEXT NOT NULL, Used INTEGER NOT NULL DEFAULT 0);
+
+-- Web categories (Categories.Id) whose requests count as unproductive: written by the engine with
+-- its category list; read by the productivity insights (top unproductive users by category).
+CREATE TABLE IF NOT EXISTS UnproductiveCategories (CategoryId INTEGER PRIMARY KEY REFERENCES Categories (Id));

@@ -8,6 +8,7 @@ namespace LANDETRO.WebMonitor.UI.Services.Models
         Hour,
         Day,
         Week,
-        Month
+        Month,
+        ThisPeriod
     }
 }

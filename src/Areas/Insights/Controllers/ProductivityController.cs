@@ -13,6 +13,7 @@ using Metric = LANDETRO.WebMonitor.UI.Areas.Insights.Models.Metric;
 using WeekType = LANDETRO.WebMonitor.UI.Areas.Insights.Models.WeekType;
 using ServiceMetric = LANDETRO.WebMonitor.UI.Services.Models.Metric;
 using ServiceWeekType = LANDETRO.WebMonitor.UI.Services.Models.WeekType;
+using TimeScale = LANDETRO.WebMonitor.UI.Models.TimeScale;
 
 namespace LANDETRO.WebMonitor.UI.Areas.Insights.Controllers
 {

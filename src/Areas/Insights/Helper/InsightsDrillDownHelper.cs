@@ -46,9 +46,10 @@ namespace LANDETRO.WebMonitor.UI.Areas.Insights.Helper
             routeValues["ClearPreviousFilters"] = true;
 
             // Zero means no filter, so the key is left out of the query string rather than sent as
-            // 0.
+            // 0. The secured-activity page reads the category as WebCategoryID, the others as
+            // CategoryID.
             if (data.UserID != 0) routeValues["UserID"] = data.UserID;
-            if (data.CategoryID != 0) routeValues["WebCategoryID"] = data.CategoryID;
+            if (data.CategoryID != 0) routeValues[data.InsightType == InsightType.Security ? "WebCategoryID" : "CategoryID"] = data.CategoryID;
 
             attributes.Add("target", "_blank");
 
