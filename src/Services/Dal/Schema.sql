@@ -170,3 +170,7 @@ CREATE TABLE IF NOT EXISTS LiveConnections (
 -- ThresholdType: 1 surf time, 2 bandwidth; Threshold: the limit the engine counts against and
 -- Used: what is used of it, in minutes or megabytes.
 CREATE TABLE IF NOT EXISTS QuotaUse (UserId INTEGER NOT NULL REFERENCES Users (Id), PolicyId TEXT NOT NULL REFERENCES Policies (Id), ThresholdType INTEGER NOT NULL, Threshold REAL NOT NULL, Used REAL NOT NULL DEFAULT 0, PRIMARY KEY (UserId, PolicyId, ThresholdType));
+
+-- Web categories (Categories.Id) whose requests count as unproductive: written by the engine with
+-- its category list; read by the productivity insights (top unproductive users by category).
+CREATE TABLE IF NOT EXISTS UnproductiveCategories (CategoryId INTEGER PRIMARY KEY REFERENCES Categories (Id));
