@@ -419,5 +419,21 @@ namespace LANDETRO.WebMonitor.UI.Helpers
             return DateTime.MinValue;
          }
       }
+
+      /// <summary>
+      /// The size in the largest unit (steps of 1024, up to terabytes) that keeps it at 1 or
+      /// more, with that unit; e.g. 1536 gives (1.5, KB).
+      /// </summary>
+      public static Tuple<double, Models.BandwidthMeasureUnit> ToSize(long size)
+      {
+         double value = size;
+         var unit = Models.BandwidthMeasureUnit.B;
+         while (value >= 1024 && unit < Models.BandwidthMeasureUnit.TB)
+         {
+            value /= 1024;
+            unit++;
+         }
+         return Tuple.Create(value, unit);
+      }
    }
 }

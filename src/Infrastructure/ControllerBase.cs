@@ -1203,5 +1203,11 @@ namespace LANDETRO.WebMonitor.UI.Infrastructure
                 }
             }
         }
+
+        [Inject]
+        public JustInTimeService JustInTimeService { get; set; }
+
+        [Inject]
+        public WebInsightsService WebInsightsService { get; set; }
     }
 }

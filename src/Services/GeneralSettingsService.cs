@@ -339,5 +339,18 @@ namespace LANDETRO.WebMonitor.UI.Services
                 }
             }
         }
+
+        /// <summary>
+        /// Whether the home page shows the licence overview as its default tile.
+        /// </summary>
+        public bool GetShowLicenseOverviewStatisticsAsDefault()
+        {
+            return SettingsStore.Get<bool>("ShowLicenseOverviewStatisticsAsDefault");
+        }
+
+        public void SetShowLicenseOverviewStatisticsAsDefault(bool state)
+        {
+            SettingsStore.Set("ShowLicenseOverviewStatisticsAsDefault", state);
+        }
     }
 }

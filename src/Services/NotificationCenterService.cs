@@ -156,5 +156,21 @@ namespace LANDETRO.WebMonitor.UI.Services
                 IsApproved = Convert.ToBoolean(record[5])
             };
         }
+
+        /// <summary>
+        /// How many notifications there are.
+        /// </summary>
+        public int GetAllNotificationsCount()
+        {
+            return GetNotificationCount(new NotificationCenterFilter());
+        }
+
+        /// <summary>
+        /// The first notifications in the column's descending order (newest first by DateTime).
+        /// </summary>
+        public IEnumerable<Notification> GetTopNotifications(int count, SortColumn sortColumn)
+        {
+            return GetNotifications(new NotificationCenterFilter { SortColumn = sortColumn, SortOrder = SortOrder.Descending, PageInfo = new PageInfo { Page = 1, PageSize = count } });
+        }
     }
 }

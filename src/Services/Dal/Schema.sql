@@ -139,3 +139,8 @@ CREATE TABLE IF NOT EXISTS PolicyListEntries (List TEXT NOT NULL, UserType TEXT,
 
 -- What each user has used of each web-browsing quota policy (minutes or bytes).
 CREATE TABLE IF NOT EXISTS QuotaUsage (PolicyName TEXT NOT NULL, UserName TEXT NOT NULL, Used INTEGER NOT NULL DEFAULT 0);
+
+-- Connections open through the gateway at this moment (Started: when opened), with the bytes
+-- received and sent so far and the current rate: written by the engine; read by the Home live
+-- sessions and bandwidth widgets.
+CREATE TABLE IF NOT EXISTS LiveConnections (Id INTEGER PRIMARY KEY AUTOINCREMENT, Started TEXT NOT NULL, UserId INTEGER REFERENCES Users (Id), Ip TEXT, Site TEXT, BytesDown INTEGER NOT NULL DEFAULT 0, BytesUp INTEGER NOT NULL DEFAULT 0, BytesPerSecond INTEGER NOT NULL DEFAULT 0);

@@ -8,6 +8,8 @@ namespace LANDETRO.WebMonitor.UI.Services.Models
         Hour,
         Day,
         Week,
-        Month
+        Month,
+        // The current period of the insights: today.
+        ThisPeriod
     }
 }

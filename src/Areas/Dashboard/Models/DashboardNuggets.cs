@@ -135,5 +135,10 @@ namespace LANDETRO.WebMonitor.UI.Areas.Dashboard.Models
         /// Gets or sets the new build URL.
         /// </summary>
         public string NewBuildUrl { get; set; }
+
+        /// <summary>
+        /// Gets or sets the installed version as shown: "version (build: build)".
+        /// </summary>
+        public string CurrentBuildVersion { get; set; }
     }
 }

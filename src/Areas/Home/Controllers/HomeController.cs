@@ -9,7 +9,7 @@ namespace LANDETRO.WebMonitor.UI.Areas.Home.Controllers
     using System.Web;
     using System.Web.Mvc;
     using Infrastructure;
-    using Infrastructure.Log;
+    using static Infrastructure.Log;
     using LANDETRO.WebMonitor.UI.Areas.Home.Models;
     using Models;
     using Services.Models;
@@ -37,7 +37,7 @@ namespace LANDETRO.WebMonitor.UI.Areas.Home.Controllers
             if (!GeneralSettingsService.IsWebMonPostInstallFinished())
             {
                 //If the configuration has not been completed, display a custom page.
-                return RedirectToAction("Index", "PostInstall", new { menu = "Settings" });
+                return RedirectToAction("Index", "PostInstall", new { area = "Settings" });
             }
 
             // The order sets priority: dashboards, then settings, then reports. The first right
@@ -48,11 +48,11 @@ namespace LANDETRO.WebMonitor.UI.Areas.Home.Controllers
             }
             if (AuthorizationHelper.CanViewSettings(HttpContext, this.AuthorizationService))
             {
-                return RedirectToActionPermanent("Index", "PolicySettings", new { menu = "Manage" });
+                return RedirectToActionPermanent("Index", "PolicySettings", new { area = "Manage" });
             }
             if (AuthorizationHelper.CanViewReports(HttpContext, this.AuthorizationService))
             {
-                return RedirectToActionPermanent("Index", "Reports", new { menu = "Reports" });
+                return RedirectToActionPermanent("Index", "Reports", new { area = "Reports" });
             }
 
             // Users with none of the three rights get a static page from the configured language
@@ -124,7 +124,7 @@ namespace LANDETRO.WebMonitor.UI.Areas.Home.Controllers
             {
                 TotalNotifications = NotificationCenterService.GetAllNotificationsCount(),
                 Messages = NotificationCenterService.GetTopNotifications(12,
-                    SortColumn.TimeStamp).Select(n => n.Message)
+                    SortColumn.DateTime).Select(n => n.Message)
             };
 
             return PartialView(messages);
@@ -168,7 +168,7 @@ namespace LANDETRO.WebMonitor.UI.Areas.Home.Controllers
                         .Select(usr =>
                             Tuple.Create(usr.Value, usr.TimeStamp))
                         .Take(12),
-                AvailableSeats = license.TotalUserLicenses - license.UsedUserLicenses,
+                AvailableSeats = Convert.ToInt64(license.TotalUserLicenses) - Convert.ToInt64(license.UsedUserLicenses),
             };
 
             return PartialView(licensedUsers);
