@@ -1207,5 +1207,8 @@ namespace LANDETRO.WebMonitor.UI.Infrastructure
                 }
             }
         }
+
+        [Inject]
+        public JustInTimeService JustInTimeService { get; set; }
     }
 }
