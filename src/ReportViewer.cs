@@ -11,7 +11,6 @@ using System.Web.UI.WebControls;
 using LANDETRO.WebMonitor.UI.Areas.Dashboard.Models;
 using LANDETRO.WebMonitor.UI.Common.Extensions;
 using LANDETRO.WebMonitor.UI.Helpers;
-using LANDETRO.WebMonitor.UI.Infrastructure.Log;
 using LANDETRO.WebMonitor.UI.Models;
 using LANDETRO.WebMonitor.UI.Services;
 using LANDETRO.WebMonitor.UI.Services.Models;
@@ -191,7 +190,7 @@ namespace LANDETRO.WebMonitor.UI
 
                         if (segmentationFilter == null)
                         {
-                            e.DataSources.Add(new ReportDataSource(dataSourceName, reportDataTable));
+                            e.DataSources.Add(new ReportDataSource(dataSourceName, reportDataTable.DataTable));
                         }
                         else
                         {

@@ -528,7 +528,7 @@ namespace LANDETRO.WebMonitor.UI.Infrastructure
                     }
 
                     // exit the foreach if there are any errors
-                    if (modelState["Filter.InvalidIncludeUser"].Errors.Any())
+                    if (!modelState.IsValidField("Filter.InvalidIncludeUser"))
                         break;
                 }
             }
@@ -556,16 +556,15 @@ namespace LANDETRO.WebMonitor.UI.Infrastructure
                     }
 
                     // exit the foreach if there are any errors
-                    if (modelState["Filter.InvalidExcludeUser"].Errors.Any())
+                    if (!modelState.IsValidField("Filter.InvalidExcludeUser"))
                         break;
                 }
             }
 
 
             // The split lists replace the raw filter only when both lists are clean, so on an
-            // error the form shows the user's input again unchanged. Both keys must exist in the
-            // ModelState even when their loops did not run.
-            if (modelState["Filter.InvalidIncludeUser"].Errors.None() && modelState["Filter.InvalidExcludeUser"].Errors.None())
+            // error the form shows the user's input again unchanged.
+            if (modelState.IsValidField("Filter.InvalidIncludeUser") && modelState.IsValidField("Filter.InvalidExcludeUser"))
             {
                 // This replaces the mixed user and group list with users only, and groups go to
                 // IncludeGroups. When anonymization is on, the lists are empty here and are
@@ -635,7 +634,7 @@ namespace LANDETRO.WebMonitor.UI.Infrastructure
             // validate RunOnceDateTime if necessary
             if (!report.Schedule.ScheduleEnabled || (report.Schedule.ScheduleType != ReportScheduleType.Once))
                 modelState.Remove("Schedule.RunOnceDateTime");
-            else if (modelState["Schedule.RunOnceDateTime"].Errors.Count == 0 && // if ModelState is INVALID, this may raise unhandled exceptions
+            else if (modelState.IsValidField("Schedule.RunOnceDateTime") && // if ModelState is INVALID, this may raise unhandled exceptions
                 (report.Schedule.RunOnceDateTime.Date < DateTime.Today || (report.Schedule.RunOnceDateTime.Date == DateTime.Today && report.Schedule.RunOnceDateTime < DateTime.Now)))
                 modelState.AddModelError("Schedule.RunOnceDateTime", Resources.Resources.PastDateWarning);
 

@@ -126,3 +126,8 @@ CREATE TABLE IF NOT EXISTS Agents (Id TEXT PRIMARY KEY, Ip TEXT, UserName TEXT, 
 -- resource keys or plain text; Url: where the task is done); listed, and dismissed for good, by
 -- the Dashboard overview's task list.
 CREATE TABLE IF NOT EXISTS StartupTasks (Id TEXT PRIMARY KEY, Priority INTEGER NOT NULL DEFAULT 0, Name TEXT NOT NULL, Message TEXT, Url TEXT, Dismissed INTEGER NOT NULL DEFAULT 0);
+
+-- Report files the report scheduler generated (written by it; listed by the Reports pages, which
+-- download them from Path): the report (Reports.Id), when, the format (ExportType name: PDF,
+-- XLS or DOC) and the period it covers.
+CREATE TABLE IF NOT EXISTS ReportHistory (Id INTEGER PRIMARY KEY AUTOINCREMENT, ReportId TEXT NOT NULL, GenerationDate TEXT NOT NULL, ExportType TEXT NOT NULL, StartDate TEXT NOT NULL, EndDate TEXT NOT NULL, Path TEXT NOT NULL);

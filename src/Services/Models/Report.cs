@@ -15,5 +15,6 @@ namespace LANDETRO.WebMonitor.UI.Services.Models
         public ReportFilter Filter { get; set; }
         public ReportSchedule Schedule { get; set; }
         public ReportDistribution Distribution { get; set; }
+        public ReportType Type { get; set; }
     }
 }

@@ -26,5 +26,11 @@ namespace LANDETRO.WebMonitor.UI.Services.Models
         public IEnumerable<string> ExcludeSearchTerms { get; set; }
         public IEnumerable<string> IncludeContentTypes { get; set; }
         public IEnumerable<string> ExcludeContentTypes { get; set; }
+        public ReportDateRangeType DateRangeType { get; set; }
+        public ReportOnData ReportOn { get; set; }
+        public IEnumerable<ReportPolicyAction> IncludePolicyActions { get; set; }
+        public IEnumerable<ReportPolicyAction> ExcludePolicyActions { get; set; }
+        public IEnumerable<ReportPolicyType> IncludePolicyTypes { get; set; }
+        public IEnumerable<ReportPolicyType> ExcludePolicyTypes { get; set; }
     }
 }

@@ -8,6 +8,7 @@ namespace LANDETRO.WebMonitor.UI.Services.Models
     public class ReportHistory
     {
         public DateTime GenerationDate { get; set; }
+        public ExportType ExportType { get; set; }
         public DateTime StartDate { get; set; }
         public DateTime EndDate { get; set; }
         public string Path { get; set; }

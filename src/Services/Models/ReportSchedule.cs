@@ -40,5 +40,6 @@ namespace LANDETRO.WebMonitor.UI.Services.Models
         public DateTime RunMonthlyRepeatTime { get; set; }
         public bool RunMonthlyRepeatEnds { get; set; }
         public DateTime RunMonthlyEndsDate { get; set; }
+        public ReportScheduleType ScheduleType { get; set; }
     }
 }

@@ -54,7 +54,7 @@ namespace LANDETRO.WebMonitor.UI.Areas.Reports.Controllers
                         break;
                 }
 
-                var fileName = path.Split('\\');
+                var fileName = path.Split('\\', '/');
                 var attachname = fileName[fileName.Length - 1];
 
                 Response.AddHeader("content-disposition",

@@ -7,10 +7,8 @@ namespace LANDETRO.WebMonitor.UI.Areas.Reports.Controllers
     using System.Web.Mvc;
     using AutoMapper;
     using LANDETRO.WebMonitor.UI.Areas.Reports.Models;
-    using LANDETRO.WebMonitor.UI.Extensions;
     using LANDETRO.WebMonitor.UI.Helpers;
     using LANDETRO.WebMonitor.UI.Infrastructure;
-    using LANDETRO.WebMonitor.UI.Infrastructure.Settings;
     using Converters = LANDETRO.WebMonitor.UI.Areas.Reports.Models.Conversion;
     using HttpException = System.Web.HttpException;
     using ReportBase = LANDETRO.WebMonitor.UI.Areas.Reports.Models.ReportBase;
@@ -78,7 +76,7 @@ namespace LANDETRO.WebMonitor.UI.Areas.Reports.Controllers
                         }
                 }
 
-                var pathChunks = path.Split('\\');
+                var pathChunks = path.Split('\\', '/');
                 var fileName = pathChunks[pathChunks.Length - 1];
 
                 Response.AddHeader("content-disposition", string.Format("attachment; filename=\"{0}\"", fileName));

@@ -8,8 +8,18 @@ using LANDETRO.WebMonitor.UI.Areas.Reports.Models;
 using LANDETRO.WebMonitor.UI.Helpers;
 using LANDETRO.WebMonitor.UI.Infrastructure;
 using LANDETRO.WebMonitor.UI.Models;
+using LANDETRO.WebMonitor.UI.Services.DataProvider;
 using LANDETRO.WebMonitor.UI.Services.Models;
 using ControllerBase = LANDETRO.WebMonitor.UI.Infrastructure.ControllerBase;
+using DateRange = LANDETRO.WebMonitor.UI.Models.DateRange;
+using DayOfWeek = System.DayOfWeek;
+using ReportDateRangeType = LANDETRO.WebMonitor.UI.Areas.Reports.Models.ReportDateRangeType;
+using ReportDistribution = LANDETRO.WebMonitor.UI.Areas.Reports.Models.ReportDistribution;
+using ReportFilter = LANDETRO.WebMonitor.UI.Areas.Reports.Models.ReportFilter;
+using ReportPolicyAction = LANDETRO.WebMonitor.UI.Areas.Reports.Models.ReportPolicyAction;
+using ReportPolicyType = LANDETRO.WebMonitor.UI.Areas.Reports.Models.ReportPolicyType;
+using ReportSchedule = LANDETRO.WebMonitor.UI.Areas.Reports.Models.ReportSchedule;
+using ReportScheduleType = LANDETRO.WebMonitor.UI.Areas.Reports.Models.ReportScheduleType;
 using Report = LANDETRO.WebMonitor.UI.Areas.Reports.Models.Report;
 using ReportHistory = LANDETRO.WebMonitor.UI.Areas.Reports.Models.ReportHistory;
 using ReportInfo = LANDETRO.WebMonitor.UI.Models.ReportInfo;
@@ -192,17 +202,17 @@ var domainName = ActivityDataProvider.GetDomainName(pageData.DomainID);
                 report.Filter.IncludeEngines = new[]{ searchEngineName };
             }
 
-            // All and WarnedAndContinue add no action criterion; any other value must be one
+            // None and WarnedAndContinue add no action criterion; any other value must be one
             // ConvertPolicyAction handles or it throws.
-            if (pageData.PolicyAction != null && pageData.PolicyAction != Dashboard.Models.PolicyAction.All &&
+            if (pageData.PolicyAction != null && pageData.PolicyAction != Dashboard.Models.PolicyAction.None &&
                 pageData.PolicyAction != Dashboard.Models.PolicyAction.WarnedAndContinue)
             {
                 var policyAction = ConvertPolicyAction(pageData.PolicyAction.Value);
                 report.Filter.IncludePolicyActions = new []{policyAction};
             }
 
-            // All adds no type criterion; other values must be handled by ConvertPolicyType.
-            if (pageData.PolicyType != null && pageData.PolicyType != Dashboard.Models.PolicyType.All)
+            // None adds no type criterion; other values must be handled by ConvertPolicyType.
+            if (pageData.PolicyType != null && pageData.PolicyType != Dashboard.Models.PolicyType.None)
             {
                 var policyType = ConvertPolicyType(pageData.PolicyType.Value);
                 report.Filter.IncludePolicyTypes = new[] { policyType };
