@@ -19,7 +19,7 @@ namespace LANDETRO.WebMonitor.UI.Services
         /// </summary>
         public IEnumerable<string> GetOtherPolicyNames(Guid policyId)
         {
-            return Database.Query("SELECT DISTINCT Name FROM PolicySettings WHERE Id <> @p0", r => r.GetString(0), policyId.ToString());
+            return Database.Query("SELECT Name FROM PolicySettings WHERE Id <> @p0 UNION SELECT Name FROM Policies WHERE Id <> @p0", r => r.GetString(0), policyId.ToString());
         }
 
         /// <summary>

@@ -174,3 +174,8 @@ CREATE TABLE IF NOT EXISTS QuotaUse (UserId INTEGER NOT NULL REFERENCES Users (I
 -- Web categories (Categories.Id) whose requests count as unproductive: written by the engine with
 -- its category list; read by the productivity insights (top unproductive users by category).
 CREATE TABLE IF NOT EXISTS UnproductiveCategories (CategoryId INTEGER PRIMARY KEY REFERENCES Categories (Id));
+
+-- Report files the report scheduler generated (written by it; listed by the Reports pages, which
+-- download them from Path): the report (Reports.Id), when, the format (ExportType name: PDF,
+-- XLS or DOC) and the period it covers.
+CREATE TABLE IF NOT EXISTS ReportHistory (Id INTEGER PRIMARY KEY AUTOINCREMENT, ReportId TEXT NOT NULL, GenerationDate TEXT NOT NULL, ExportType TEXT NOT NULL, StartDate TEXT NOT NULL, EndDate TEXT NOT NULL, Path TEXT NOT NULL);

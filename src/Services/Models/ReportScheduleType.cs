@@ -6,6 +6,9 @@ namespace LANDETRO.WebMonitor.UI.Services.Models
     /// </summary>
     public enum ReportScheduleType
     {
-        RunOnceOnSetDate = 0
+        RunOnceOnSetDate = 0,
+        Daily,
+        Weekly,
+        Monthly
     }
 }
