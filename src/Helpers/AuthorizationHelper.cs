@@ -66,13 +66,13 @@ namespace LANDETRO.WebMonitor.UI.Helpers
             return rules.AuthorizationAccess.ViewDashboards;
         }
 
-        public static bool CanViewReports(HttpContextBase context, AuthorizationService service)
+        public static bool CanViewReports(this HttpContextBase context, AuthorizationService service)
         {
             AuthorizationRule rules = GetAuthorizationRule(context, service);
             return rules.AuthorizationAccess.ViewReports;
         }
 
-        public static bool CanEditReports(HttpContextBase context, AuthorizationService service)
+        public static bool CanEditReports(this HttpContextBase context, AuthorizationService service)
         {
             AuthorizationRule rules = GetAuthorizationRule(context, service);
             return rules.AuthorizationAccess.EditReports;

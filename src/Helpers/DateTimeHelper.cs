@@ -17,7 +17,7 @@ namespace LANDETRO.WebMonitor.UI.Helpers
       /// </summary>
       /// <param name="context">Current http context to use.</param>
       /// <param name="jsDateRange">New value from the client script.</param>
-      public static void SetDateRange(HttpContextBase context, JSDateRange jsDateRange)
+      public static void SetDateRange(this HttpContextBase context, JSDateRange jsDateRange)
       {
          if (jsDateRange != null && !string.IsNullOrEmpty(jsDateRange.DateRangeType))
          {
@@ -38,7 +38,7 @@ namespace LANDETRO.WebMonitor.UI.Helpers
       /// </summary>
       /// <param name="context">Current http context.</param>
       /// <returns>Current DateRange.</returns>
-      public static DateRange GetDateRange(HttpContextBase context)
+      public static DateRange GetDateRange(this HttpContextBase context)
       {
          if (context.Session["DateRange"] == null)
          {

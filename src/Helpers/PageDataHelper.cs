@@ -35,7 +35,7 @@ namespace LANDETRO.WebMonitor.UI.Helpers
         /// <param name="pageData"></param>
         /// <param name="pageType"></param>
         /// <param name="preserve"></param>
-        public static void UpdatePageData(HttpContextBase context, PageData pageData, PageType pageType, bool preserve = false)
+        public static void UpdatePageData(this HttpContextBase context, PageData pageData, PageType pageType, bool preserve = false)
         {
             // With existing session state, the incoming values are merged with it; otherwise
             // defaults are filled in.
@@ -67,6 +67,9 @@ namespace LANDETRO.WebMonitor.UI.Helpers
                     pageData.SearchEngineID = sessionPageData.SearchEngineID;
                     pageData.VirusID = sessionPageData.VirusID;
                     pageData.ThresholdType = sessionPageData.ThresholdType;
+                    pageData.WebCategoryID = sessionPageData.WebCategoryID;
+                    pageData.AppCategoryID = sessionPageData.AppCategoryID;
+                    pageData.ApplicationID = sessionPageData.ApplicationID;
                 }
                 else
                 {
@@ -81,6 +84,9 @@ namespace LANDETRO.WebMonitor.UI.Helpers
                     sessionPageData.SearchTermID = pageData.SearchTermID == -1 ? 0 : sessionPageData.SearchTermID;
                     sessionPageData.SearchEngineID = pageData.SearchEngineID == -1 ? 0 : sessionPageData.SearchEngineID;
                     sessionPageData.VirusID = pageData.VirusID == -1 ? 0 : sessionPageData.VirusID;
+                    sessionPageData.WebCategoryID = pageData.WebCategoryID == -1 ? 0 : sessionPageData.WebCategoryID;
+                    sessionPageData.AppCategoryID = pageData.AppCategoryID == -1 ? 0 : sessionPageData.AppCategoryID;
+                    sessionPageData.ApplicationID = pageData.ApplicationID == -1 ? 0 : sessionPageData.ApplicationID;
 
                     // 0 or -1 means not specified, so the session value wins; e.g. incoming
                     // CategoryID 0 with stored 5 keeps 5, while -1 yields 0 after the reset above.
@@ -93,6 +99,9 @@ namespace LANDETRO.WebMonitor.UI.Helpers
                     pageData.SearchTermID = pageData.SearchTermID == 0 || pageData.SearchTermID == -1 ? sessionPageData.SearchTermID : pageData.SearchTermID;
                     pageData.SearchEngineID = pageData.SearchEngineID == 0 || pageData.SearchEngineID == -1 ? sessionPageData.SearchEngineID : pageData.SearchEngineID;
                     pageData.VirusID = pageData.VirusID == 0 || pageData.VirusID == -1 ? sessionPageData.VirusID : pageData.VirusID;
+                    pageData.WebCategoryID = pageData.WebCategoryID == 0 || pageData.WebCategoryID == -1 ? sessionPageData.WebCategoryID : pageData.WebCategoryID;
+                    pageData.AppCategoryID = pageData.AppCategoryID == 0 || pageData.AppCategoryID == -1 ? sessionPageData.AppCategoryID : pageData.AppCategoryID;
+                    pageData.ApplicationID = pageData.ApplicationID == 0 || pageData.ApplicationID == -1 ? sessionPageData.ApplicationID : pageData.ApplicationID;
                     // An explicit 0 clears these nullable filters to null; null means unspecified
                     // and inherits the session value.
                     pageData.PolicyAction = pageData.PolicyAction == 0 ? null : (pageData.PolicyAction ?? sessionPageData.PolicyAction);
@@ -120,6 +129,9 @@ namespace LANDETRO.WebMonitor.UI.Helpers
                 pageData.SearchTermID = pageData.SearchTermID == -1 ? 0 : pageData.SearchTermID;
                 pageData.SearchEngineID = pageData.SearchEngineID == -1 ? 0 : pageData.SearchEngineID;
                 pageData.VirusID = pageData.VirusID == -1 ? 0 : pageData.VirusID;
+                pageData.WebCategoryID = pageData.WebCategoryID == -1 ? 0 : pageData.WebCategoryID;
+                pageData.AppCategoryID = pageData.AppCategoryID == -1 ? 0 : pageData.AppCategoryID;
+                pageData.ApplicationID = pageData.ApplicationID == -1 ? 0 : pageData.ApplicationID;
 
                 // Unset view options get the default dashboard view, with a refresh interval of 3.
                 pageData.BandwidthType = pageData.BandwidthType == 0 ? BandwidthType.AllBandwidth : pageData.BandwidthType;
@@ -176,6 +188,20 @@ namespace LANDETRO.WebMonitor.UI.Helpers
                         // Websites to SearchEngines, anything else to SearchTerms.
                         pageData.GridType = pageData.GridType == GridType.EventLog ? GridType.SearchEventLog : (pageData.GridType == GridType.Websites ? GridType.SearchEngines : GridType.SearchTerms);
                     }
+                }
+            }
+
+            // The secured-activity page knows all activity, websites and applications only, and
+            // none of the search, quota or agent grids.
+            if (pageType == PageType.SecuredActivity)
+            {
+                if (pageData.ActivityType != ActivityType.AllActivity && pageData.ActivityType != ActivityType.Websites && pageData.ActivityType != ActivityType.Applications)
+                {
+                    pageData.ActivityType = ActivityType.AllActivity;
+                }
+                if (pageData.GridType == GridType.SearchTerms || pageData.GridType == GridType.SearchEngines || pageData.GridType == GridType.SearchEventLog || pageData.GridType == GridType.Threshold || pageData.GridType == GridType.AgentVersion)
+                {
+                    pageData.GridType = GridType.Categories;
                 }
             }
 

@@ -20,7 +20,9 @@ namespace LANDETRO.WebMonitor.UI.Models
         FilteredOnlyByPolicy,
         FilteredOnlyByAction,
         FilteredOnlyByType,
-        Searches
+        Searches,
+        Websites,
+        Applications
     }
 
     public enum SecurityType

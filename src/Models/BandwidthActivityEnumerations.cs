@@ -146,7 +146,12 @@ namespace LANDETRO.WebMonitor.UI.Models
         SearchEventLog,
         Viruses,
         Threshold,
-        AgentVersion
+        AgentVersion,
+        WebsitesOrApplications,
+        Action,
+        AppCategories,
+        WebCategories,
+        Applications
     }
 
     public enum GridSubIndex
@@ -239,7 +244,8 @@ namespace LANDETRO.WebMonitor.UI.Models
         RealTimeTraffic,
         Quarantine,
         Quotas,
-        Agents
+        Agents,
+        SecuredActivity
     }
 
     public enum AutoUpdateEntity

@@ -66,5 +66,16 @@ namespace LANDETRO.WebMonitor.UI.Models
         public string SiteName { get; set; }
 
         public string UserName { get; set; }
+
+        /// <summary>
+        /// The secured-activity drill-down: web category, application category and application.
+        /// </summary>
+        public int WebCategoryID { get; set; }
+
+        public int AppCategoryID { get; set; }
+
+        public int ApplicationID { get; set; }
+
+        public bool IsAnonymizationEnabled { get; set; }
     }
 }

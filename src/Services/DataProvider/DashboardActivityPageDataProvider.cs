@@ -29,7 +29,7 @@ namespace LANDETRO.WebMonitor.UI.Services.DataProvider
             { SortColumn.Default, 1 }, { SortColumn.ActivityPolicyName, 1 }, { SortColumn.Time, 2 }, { SortColumn.FilteredTimestamp, 2 },
             { SortColumn.UserName, 3 }, { SortColumn.FilteredRequestUserName, 3 }, { SortColumn.RequestIP, 4 }, { SortColumn.FilteredRequestIP, 4 },
             { SortColumn.FilteredAction, 5 }, { SortColumn.ActivityPolicyAction, 5 }, { SortColumn.FilteredType, 6 },
-            { SortColumn.FilteredReputationIndex, 7 }, { SortColumn.PolicyName, 8 }
+            { SortColumn.FilteredReputationIndex, 7 }, { SortColumn.PolicyName, 8 }, { SortColumn.User, 3 }, { SortColumn.MachineName, 9 }
         };
 
         public string GetPolicyName(int id)
@@ -71,7 +71,7 @@ namespace LANDETRO.WebMonitor.UI.Services.DataProvider
             int days = Math.Max(1, (int)Math.Ceiling(filter.DateRange.TimeSpan.TotalDays));
             return Database.Query(sql, r => new ActivityStatistic
             {
-                Id = r.GetInt64(0),
+                Id = Math.Abs(r.GetInt64(0)),
                 Name = r.GetString(1),
                 RequestCount = r.GetInt64(2),
                 RequestCountAverage = r.GetInt64(2) / days,
@@ -102,7 +102,8 @@ namespace LANDETRO.WebMonitor.UI.Services.DataProvider
         /// <summary>
         /// The requests a policy acted on, one row per policy, action or policy type on the
         /// policies tab (filter.Type ActivityPolicy*), else per entity of filter.Type. Every row
-        /// carries all the breakdowns; the info type only names the one the page shows.
+        /// carries all the breakdowns (and the malicious sites and infected files, and whether the
+        /// row is an application); the info type only names the one the page shows.
         /// </summary>
         public IEnumerable<FilteredActivityStatistic> GetFilteredActivityStatistics(Filter filter, BlockedInfoType info)
         {
@@ -114,10 +115,12 @@ namespace LANDETRO.WebMonitor.UI.Services.DataProvider
                 { SortColumn.Blocked, 4 }, { SortColumn.Limited, 5 }, { SortColumn.Warned, 6 },
                 { SortColumn.FilteredSecurity, 8 }, { SortColumn.FilteredFilter, 9 }, { SortColumn.FilteredDownload, 10 },
                 { SortColumn.FilteredByPolicyPoliciesCount, 11 }, { SortColumn.FilteredByPolicyUsersCount, 12 },
-                { SortColumn.ActivityPolicyAction, filter.Type == FilterType.ActivityPolicyAction ? 2 : 13 }, { SortColumn.ActivityPolicyType, 14 }
+                { SortColumn.ActivityPolicyAction, filter.Type == FilterType.ActivityPolicyAction ? 2 : 13 }, { SortColumn.ActivityPolicyType, 14 },
+                { SortColumn.FilteredAvMaliciousTotalHits, 15 }, { SortColumn.FilteredAvInfectedTotalHits, 16 }
             };
             string sql = "SELECT " + group.Id + ", " + group.Name + ", COUNT(*), SUM(r.Action = 2), SUM(r.Action = 4), SUM(r.Action = 8), SUM(r.Action = 16), " +
-                         "SUM(IFNULL(p.Type, 0) = 2), SUM(IFNULL(p.Type, 0) = 1), SUM(IFNULL(p.Type, 0) = 3), COUNT(DISTINCT r.PolicyId), COUNT(DISTINCT r.UserId), MAX(p.Action), MAX(p.Type)" +
+                         "SUM(IFNULL(p.Type, 0) = 2), SUM(IFNULL(p.Type, 0) = 1), SUM(IFNULL(p.Type, 0) = 3), COUNT(DISTINCT r.PolicyId), COUNT(DISTINCT r.UserId), MAX(p.Action), MAX(p.Type), " +
+                         "SUM(r.Threat = 2), SUM(r.Threat = 1), " + group.Id + " < 0" +
                          TrafficQuery.From(filter, values, group, Breach, " LEFT JOIN LoggedPolicies p ON p.Id = r.PolicyId") + " GROUP BY " + group.Id +
                          TrafficQuery.Order(filter, columns, 3, "2") + TrafficQuery.Page(filter, values);
             var totalValues = new List<object>();
@@ -126,7 +129,7 @@ namespace LANDETRO.WebMonitor.UI.Services.DataProvider
             Func<long, long, double> share = (part, total) => total == 0 ? 0 : part * 100.0 / total;
             return Database.Query(sql, r => new FilteredActivityStatistic
             {
-                Id = r.GetInt64(0),
+                Id = Math.Abs(r.GetInt64(0)),
                 Name = r.GetString(1),
                 Breached = (int)r.GetInt64(2),
                 BreachedPercentage = share(r.GetInt64(2), totals[0]),
@@ -142,7 +145,10 @@ namespace LANDETRO.WebMonitor.UI.Services.DataProvider
                 Users = (int)r.GetInt64(11),
                 UsersPercentage = share(r.GetInt64(11), totals[2]),
                 Action = r.IsDBNull(12) ? 0 : (RequestAction)r.GetInt64(12),
-                Type = r.IsDBNull(13) ? 0 : (PolicyType)r.GetInt64(13)
+                Type = r.IsDBNull(13) ? 0 : (PolicyType)r.GetInt64(13),
+                Malicious = (int)r.GetInt64(14),
+                Infected = (int)r.GetInt64(15),
+                IsApplication = r.GetInt64(16) != 0
             }, values.ToArray());
         }
 
@@ -154,8 +160,9 @@ namespace LANDETRO.WebMonitor.UI.Services.DataProvider
         {
             var values = new List<object>();
             string condition = pageType == PageType.AllowedActivity ? Allowed : pageType == PageType.FilteredActivity ? Breach : null;
-            string sql = "SELECT r.Url, r.Time, u.Name, r.Ip, r.Action, p.Type, r.ReputationIndex, p.Name" +
-                         TrafficQuery.From(filter, values, null, condition, " LEFT JOIN Users u ON u.Id = r.UserId LEFT JOIN LoggedPolicies p ON p.Id = r.PolicyId") +
+            string sql = "SELECT r.Url, r.Time, u.Name, r.Ip, r.Action, p.Type, r.ReputationIndex, p.Name, r.MachineName, r.Metadata, a.Id, a.Name, ac.Name, IFNULL(a.Name, s.Name)" +
+                         TrafficQuery.From(filter, values, null, condition, " LEFT JOIN Users u ON u.Id = r.UserId LEFT JOIN LoggedPolicies p ON p.Id = r.PolicyId" +
+                                           " LEFT JOIN Applications a ON a.Id = r.ApplicationId LEFT JOIN ApplicationCategories ac ON ac.Id = a.CategoryId LEFT JOIN Sites s ON s.Id = r.SiteId") +
                          TrafficQuery.Order(filter, LogColumns, 2, "r.Id DESC") + TrafficQuery.Page(filter, values);
             return Database.Query(sql, r => new WebRequestData
             {
@@ -166,7 +173,12 @@ namespace LANDETRO.WebMonitor.UI.Services.DataProvider
                 Action = (RequestAction)r.GetInt64(4),
                 Type = r.IsDBNull(5) ? 0 : (PolicyType)r.GetInt64(5),
                 ReputationIndex = r.IsDBNull(6) ? 0 : (int)r.GetInt64(6),
-                Policy = new NamedEntity { Name = r.IsDBNull(7) ? null : r.GetString(7) }
+                Policy = new NamedEntity { Name = r.IsDBNull(7) ? null : r.GetString(7) },
+                MachineName = new NamedEntity { Name = r.IsDBNull(8) ? null : r.GetString(8) },
+                Metadata = r.IsDBNull(9) ? null : r.GetString(9),
+                Aplication = new NamedEntity { Id = r.IsDBNull(10) ? 0 : r.GetInt64(10), Name = r.IsDBNull(11) ? null : r.GetString(11) },
+                AppCategory = new NamedEntity { Name = r.IsDBNull(12) ? null : r.GetString(12) },
+                WebsiteOrApplicationName = r.IsDBNull(13) ? null : r.GetString(13)
             }, values.ToArray());
         }
 
@@ -225,7 +237,8 @@ namespace LANDETRO.WebMonitor.UI.Services.DataProvider
 
         /// <summary>
         /// Blocked requests and warnings of the selection with their averages per period, and the
-        /// category most acted on, the virus most found and the site most blocked.
+        /// category most acted on, the virus most found and the site (the application, over
+        /// application traffic) most blocked.
         /// </summary>
         public FilteredActivityNuggets GetFilteredActivityNuggets(Filter filter)
         {
@@ -246,7 +259,7 @@ namespace LANDETRO.WebMonitor.UI.Services.DataProvider
             nuggets.TopAVActivityHits = virus.Item2;
             nuggets.TopAVActivityHitsAverage = virus.Item2 / periods;
             nuggets.TopAVActivityUsers = virus.Item3;
-            var site = Top(filter, "r.SiteId", "Sites", "r.Action = 2");
+            var site = filter.LogType == LogType.Application ? Top(filter, "r.ApplicationId", "Applications", "r.Action = 2") : Top(filter, "r.SiteId", "Sites", "r.Action = 2");
             nuggets.TopBlockedWebsite = site.Item1;
             nuggets.TopBlockedWebsiteHits = site.Item2;
             nuggets.TopBlockedWebsiteHitsAverage = site.Item2 / periods;
@@ -321,6 +334,55 @@ namespace LANDETRO.WebMonitor.UI.Services.DataProvider
                 series.Add(new FilteredActivityChartData { Name = Resources.Resources.Breaches, ChartData = TrafficQuery.Points(filter, new KeyValuePair<string, long>[0]) });
             }
             return series;
+        }
+
+        public string GetAppCategoryName(int id)
+        {
+            return TrafficQuery.Name("ApplicationCategories", id);
+        }
+
+        public string GetApplicationName(int id)
+        {
+            return TrafficQuery.Name("Applications", id);
+        }
+
+        /// <summary>
+        /// As GetActivityStatistics, over the traffic of the grouping: all of it, websites or
+        /// applications (it sets filter.LogType).
+        /// </summary>
+        public IEnumerable<ActivityStatistic> GetActivityStatistics(Filter filter, MainGroupingType grouping, bool allowedOnly)
+        {
+            filter.LogType = Traffic(grouping);
+            return GetActivityStatistics(filter, allowedOnly);
+        }
+
+        /// <summary>
+        /// As GetFilteredActivityStatistics, over the traffic of the grouping: all of it, websites
+        /// or applications (it sets filter.LogType).
+        /// </summary>
+        public IEnumerable<FilteredActivityStatistic> GetFilteredActivityStatistics(Filter filter, MainGroupingType grouping, BlockedInfoType info)
+        {
+            filter.LogType = Traffic(grouping);
+            return GetFilteredActivityStatistics(filter, info);
+        }
+
+        /// <summary>
+        /// One series per entity of filter.Type (user, category, site or application, ...) of the
+        /// requests policies acted on, the largest first; one series of them all for the log
+        /// (at least one series).
+        /// </summary>
+        public IEnumerable<FilteredActivityChartData> GetFilteredActivityChartByEntitiy(Filter filter)
+        {
+            if (filter.Type == FilterType.Entity)
+            {
+                return new[] { new FilteredActivityChartData { Name = Resources.Resources.Breaches, ChartData = Chart(filter, Breach, true) } };
+            }
+            return BreachSeries(filter, filter.Type);
+        }
+
+        private static LogType Traffic(MainGroupingType grouping)
+        {
+            return grouping == MainGroupingType.Websites ? LogType.Web : grouping == MainGroupingType.Applications ? LogType.Application : LogType.All;
         }
     }
 }

@@ -61,19 +61,30 @@ namespace LANDETRO.WebMonitor.UI.Services.DataProvider
                 Tuple.Create("SiteId", filter.SiteId), Tuple.Create("UserId", filter.UserId),
                 Tuple.Create("PolicyId", (long)filter.PolicyId), Tuple.Create("SearchTermId", (long)filter.SearchTermId),
                 Tuple.Create("SearchEngineId", (long)filter.SearchEngineId), Tuple.Create("Action", (long)filter.PolicyActionId),
-                Tuple.Create("VirusId", (long)filter.VirusId)
+                Tuple.Create("VirusId", (long)filter.VirusId), Tuple.Create("CategoryId", (long)filter.WebCategoryId),
+                Tuple.Create("ApplicationId", (long)filter.ApplicationId)
             };
             string sql = string.Concat(ids.Where(id => id.Item2 != 0).Select(id => " AND " + alias + "." + id.Item1 + " = " + Add(values, id.Item2)));
             if (filter.PolicyTypeId != 0)
             {
                 sql += " AND " + alias + ".PolicyId IN (SELECT Id FROM LoggedPolicies WHERE Type = " + Add(values, filter.PolicyTypeId) + ")";
             }
+            if (filter.AppCategoryId != 0)
+            {
+                sql += " AND " + alias + ".ApplicationId IN (SELECT Id FROM Applications WHERE CategoryId = " + Add(values, filter.AppCategoryId) + ")";
+            }
+            if (filter.LogType != LogType.All)
+            {
+                sql += " AND " + alias + ".ApplicationId IS " + (filter.LogType == LogType.Web ? "NULL" : "NOT NULL");
+            }
             return sql;
         }
 
         /// <summary>
         /// How the WebRequests rows r are grouped for a filter type: the group's id, its name and the
-        /// join (alias g) that names it. Actions and policy types are named by their enum names.
+        /// join (alias g) that names it. Actions and policy types are named by their enum names; an
+        /// application (Websites) or an application category (Categories) is grouped by its negated
+        /// id, so that it stays apart from the site or web category of the same id.
         /// </summary>
         public static Grouping Group(FilterType type, List<object> values)
         {
@@ -97,6 +108,11 @@ namespace LANDETRO.WebMonitor.UI.Services.DataProvider
                     return new Grouping("r.Action", null) { Name = EnumNames<RequestAction>("r.Action", values) };
                 case FilterType.ActivityPolicyType:
                     return new Grouping("r.PolicyId", "LoggedPolicies") { Id = "g.Type", Name = EnumNames<PolicyType>("g.Type", values) };
+                case FilterType.Websites:
+                    return new Grouping("CASE WHEN r.ApplicationId IS NULL THEN r.SiteId ELSE -r.ApplicationId END", "(SELECT Id, Name FROM Sites UNION ALL SELECT -Id, Name FROM Applications)");
+                case FilterType.Categories:
+                    return new Grouping("CASE WHEN r.ApplicationId IS NULL THEN r.CategoryId ELSE -(SELECT CategoryId FROM Applications WHERE Id = r.ApplicationId) END",
+                                        "(SELECT Id, Name FROM Categories UNION ALL SELECT -Id, Name FROM ApplicationCategories)");
                 default:
                     throw new ArgumentOutOfRangeException("type", type, "No grouping of the logged requests by this type.");
             }

@@ -45,6 +45,14 @@ namespace LANDETRO.WebMonitor.UI.Services.Models
         public double UsersPercentage { get; set; }
         public RequestAction Action { get; set; }
         public PolicyType Type { get; set; }
+
+        /// <summary>
+        /// Secured activity: whether the row is an application (or its category), and the
+        /// malicious sites and infected files among the requests.
+        /// </summary>
+        public bool IsApplication { get; set; }
+        public int Malicious { get; set; }
+        public int Infected { get; set; }
     }
 
     /// <summary>

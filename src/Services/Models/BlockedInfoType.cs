@@ -11,6 +11,8 @@ namespace LANDETRO.WebMonitor.UI.Services.Models
         // The names the activity page gives them (the pairing of Helpers.Converter.ToBlockedInfo).
         Policy = FilteredByChoice,
         Action = FilteredByPolicy,
-        Type = FilteredByType
+        Type = FilteredByType,
+        // No breakdown asked for (the secured-activity grids).
+        NotSpecified = FilteredByType + 1
     }
 }

@@ -46,6 +46,16 @@ namespace LANDETRO.WebMonitor.UI.Services.Models
         /// The period of each point of a chart over time, and of the averages.
         /// </summary>
         public TimeScale TimeScale { get; set; }
+
+        /// <summary>
+        /// The secured-activity selection: the web category (WebRequests.CategoryId), the
+        /// application's category and the application (0: any), and website or application
+        /// traffic only.
+        /// </summary>
+        public int WebCategoryId { get; set; }
+        public int AppCategoryId { get; set; }
+        public int ApplicationId { get; set; }
+        public LogType LogType { get; set; }
     }
 
     /// <summary>
@@ -77,7 +87,18 @@ namespace LANDETRO.WebMonitor.UI.Services.Models
         TopUser,
         BandwidthLog,
         Virus,
-        Weblog
+        Weblog,
+        // The secured-activity groupings: the website or the application of a request, its web or
+        // its application category.
+        Websites,
+        Categories,
+        // The names the secured-activity page gives the groupings above.
+        WebRequests = Entity,
+        Users = User,
+        Domains = Domain,
+        Policies = ActivityPolicyName,
+        Browse = ActivityPolicyAction,
+        Viruses = Virus
     }
 
     /// <summary>

@@ -18,6 +18,16 @@ namespace LANDETRO.WebMonitor.UI.Services.Models
         public long BytesDownloaded { get; set; }
         public long BytesUploaded { get; set; }
         public BasicPolicyType BasicPolicyType { get; set; }
+
+        /// <summary>
+        /// The secured-activity log: the application (Id 0 for website traffic) and its category,
+        /// the client machine, what the engine noted, and the application's or the site's name.
+        /// </summary>
+        public NamedEntity Aplication { get; set; }
+        public NamedEntity AppCategory { get; set; }
+        public NamedEntity MachineName { get; set; }
+        public string Metadata { get; set; }
+        public string WebsiteOrApplicationName { get; set; }
     }
 
     /// <summary>
@@ -26,6 +36,7 @@ namespace LANDETRO.WebMonitor.UI.Services.Models
     public class NamedEntity
     {
         public string Name { get; set; }
+        public long Id { get; set; }
     }
 
     /// <summary>

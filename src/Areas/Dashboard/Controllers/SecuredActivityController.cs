@@ -17,6 +17,7 @@ namespace LANDETRO.WebMonitor.UI.Areas.Dashboard.Controllers
     using Services.DataProvider;
     using Filter = Services.Models.Filter;
     using PageType = LANDETRO.WebMonitor.UI.Models.PageType;
+    using PolicyType = LANDETRO.WebMonitor.UI.Areas.Dashboard.Models.PolicyType;
     using TimeScale = Services.Models.TimeScale;
 
     [ViewDashboardAuthorize]
@@ -417,7 +418,8 @@ namespace LANDETRO.WebMonitor.UI.Areas.Dashboard.Controllers
             this.TempData["SecurityStatistics"] = securityStatistics;
             var securityData = new SecurityGridData
             {
-                SecurityData = data,
+                // The grid keeps the page's values as security page data (a copy of the activity data).
+                SecurityData = Newtonsoft.Json.JsonConvert.DeserializeObject<SecurityData>(Newtonsoft.Json.JsonConvert.SerializeObject(data)),
                 TopIDList = (securityStatistics ?? Enumerable.Empty<SecurityStatistic>()).Select(c => c.Id)
             };
             switch (data.GridType)
@@ -710,7 +712,7 @@ namespace LANDETRO.WebMonitor.UI.Areas.Dashboard.Controllers
             var gridModel = new GridModel
 {
     Data = activitiesEnumerable,
-    Total = (data.GridType == GridType.Action) ? 10 : ActivityDataProvider.GetFilteredCount(filter)
+    Total = ActivityDataProvider.GetFilteredCount(filter)
 };
 
             return PartialView(gridModel);
@@ -1225,14 +1227,14 @@ namespace LANDETRO.WebMonitor.UI.Areas.Dashboard.Controllers
             // One-based row number of the first row on the page, e.g. page 1 starts at 1.
             int startIndex = ((command.Page - 1) * command.PageSize) + 1;
 
-            var webRequestsData = ActivityDataProvider.GetRequests(filter, Services.Models.PageType.Activity);
+            var webRequestsData = ActivityDataProvider.GetWebRequests(filter, Services.Models.PageType.FilteredActivity);
 
             var webRequestEnumerable = webRequestsData.Select((u, i) => new ActivityEventLogViewModel()
             {
                 Index = startIndex + i,
                 WebRequest = u.URL,
                 WebRequestWithoutQueryString = u.URL.IndexOf('?') < 0 ? u.URL : u.URL.Substring(0, u.URL.IndexOf('?')),
-                Time = u.StartTime.ToString(string.Format("{0} {1}", Common.Constants.DateFormat, Common.Constants.TimeFormat), System.Globalization.CultureInfo.InvariantCulture),
+                Time = u.Timestamp.ToString(string.Format("{0} {1}", Common.Constants.DateFormat, Common.Constants.TimeFormat), System.Globalization.CultureInfo.InvariantCulture),
                 User = u.User.Name,
                 IP = string.IsNullOrWhiteSpace(u.Ip.Name) ? Resources.NA : u.Ip.Name,
                 PolicyActionNameType =
@@ -1252,10 +1254,10 @@ namespace LANDETRO.WebMonitor.UI.Areas.Dashboard.Controllers
             });
 
             int total = 0;
-            // When the first page is not full no count query is run.
+            // When the first page is not full no count query is run: its rows are all there are.
             if (pageInfo.Page == 1 && pageInfo.PageSize > webRequestsData.Count())
             {
-                total = pageInfo.PageSize;
+                total = webRequestsData.Count();
             }
             else
             {

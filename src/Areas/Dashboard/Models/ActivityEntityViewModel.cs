@@ -35,5 +35,11 @@ namespace LANDETRO.WebMonitor.UI.Areas.Dashboard.Models
         public int Filter { get; set; }
 
         public int Download { get; set; }
+
+        public bool IsApplication { get; set; }
+
+        public int Malicious { get; set; }
+
+        public int Infected { get; set; }
     }
 }

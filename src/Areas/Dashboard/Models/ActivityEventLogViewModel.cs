@@ -26,5 +26,19 @@ namespace LANDETRO.WebMonitor.UI.Areas.Dashboard.Models
         public string IP { get; set; }
 
         public int ReputationIndex { get; set; }
+
+        public LANDETRO.WebMonitor.UI.Services.Models.RequestAction PolicyActionType { get; set; }
+
+        public string ApplicationName { get; set; }
+
+        public string ApplicationCategory { get; set; }
+
+        public string Metadata { get; set; }
+
+        public string MachineName { get; set; }
+
+        public string WebsiteOrApplicationName { get; set; }
+
+        public bool IsApplication { get; set; }
     }
 }

@@ -13,6 +13,8 @@ namespace LANDETRO.WebMonitor.UI.Areas.Dashboard.Models
         public string Value { get; set; }
 
         public string Details { get; set; }
+
+        public LANDETRO.WebMonitor.UI.Models.NuggetType Type { get; set; }
     }
 
     /// <summary>
