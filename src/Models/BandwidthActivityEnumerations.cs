@@ -150,7 +150,11 @@ namespace LANDETRO.WebMonitor.UI.Models
         WebsitesOrApplications,
         AllViruses,
         WebBrowserActivities,
-        ApplicationActivities
+        ApplicationActivities,
+        Action,
+        AppCategories,
+        WebCategories,
+        Applications
     }
 
     public enum GridSubIndex
@@ -243,7 +247,8 @@ namespace LANDETRO.WebMonitor.UI.Models
         RealTimeTraffic,
         Quarantine,
         Quotas,
-        Agents
+        Agents,
+        SecuredActivity
     }
 
     public enum AutoUpdateEntity
