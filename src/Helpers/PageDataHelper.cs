@@ -203,6 +203,16 @@ namespace LANDETRO.WebMonitor.UI.Helpers
                 {
                     pageData.GridType = GridType.Categories;
                 }
+                // The insights' drill-down names the grids by their own names.
+                if (pageData.GridType == GridType.AllViruses)
+                {
+                    pageData.GridType = GridType.Viruses;
+                }
+                if (pageData.GridType == GridType.WebBrowserActivities || pageData.GridType == GridType.ApplicationActivities)
+                {
+                    pageData.ActivityType = pageData.GridType == GridType.WebBrowserActivities ? ActivityType.Websites : ActivityType.Applications;
+                    pageData.GridType = GridType.WebsitesOrApplications;
+                }
             }
 
             if (pageType == PageType.Security)

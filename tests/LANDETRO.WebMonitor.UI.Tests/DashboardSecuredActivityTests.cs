@@ -198,8 +198,15 @@ namespace LANDETRO.WebMonitor.UI.Tests
             var cleared = new ActivityData { WebCategoryID = -1 };
             PageDataHelper.UpdatePageData(context, cleared, Models.PageType.SecuredActivity);
 
+            var viruses = new ActivityData { GridType = GridType.AllViruses };
+            PageDataHelper.UpdatePageData(context, viruses, Models.PageType.SecuredActivity);
+            var applications = new ActivityData { GridType = GridType.ApplicationActivities };
+            PageDataHelper.UpdatePageData(context, applications, Models.PageType.SecuredActivity);
+
             Assert.Equal(new object[] { ActivityType.AllActivity, GridType.Categories, 2, 1 }, keptValues);
             Assert.Equal(new[] { 0, 1 }, new[] { cleared.WebCategoryID, cleared.ApplicationID });
+            Assert.Equal(GridType.Viruses, viruses.GridType);
+            Assert.Equal(new object[] { ActivityType.Applications, GridType.WebsitesOrApplications }, new object[] { applications.ActivityType, applications.GridType });
         }
 
         private static void Log(string time, int user, int site, int? app = null, int action = 1, int? policy = null, int threat = 0, int? virus = null, string url = "http://site/", string machine = null, string metadata = null)
