@@ -69,7 +69,7 @@ namespace LANDETRO.WebMonitor.UI.Services
         /// <summary>
         /// The schema version that Schema.sql creates.
         /// </summary>
-        private const int SchemaVersion = 1;
+        private const int SchemaVersion = 2;
 
         /// <summary>
         /// The mail settings; the server password is not handed out.
