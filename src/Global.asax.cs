@@ -37,8 +37,9 @@ namespace LANDETRO.WebMonitor.UI
             routes.MapRoute(
                 "Default0",
                 "{controller}/{action}/{id}",
-                new { action = "Index", id = UrlParameter.Optional }
-            );
+                new { action = "Index", id = UrlParameter.Optional },
+                new[] { "LANDETRO.WebMonitor.UI.Controllers" }
+            ).DataTokens["UseNamespaceFallback"] = false;
             
             routes.MapRoute(
                 "Default",

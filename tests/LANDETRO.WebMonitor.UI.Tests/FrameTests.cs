@@ -173,6 +173,17 @@ namespace LANDETRO.WebMonitor.UI.Tests
         }
 
         [Fact]
+        public void AreaControllersAreNotReachedWithoutTheirArea()
+        {
+            var routes = new RouteCollection();
+            MvcApplication.RegisterRoutes(routes);
+            var route = (Route)routes["Default0"];
+
+            Assert.Equal(new[] { typeof(HelpController).Namespace }, (string[])route.DataTokens["Namespaces"]);
+            Assert.Equal(false, route.DataTokens["UseNamespaceFallback"]);
+        }
+
+        [Fact]
         public void ViewerWithoutRightsGetsTheNotAuthorizedPage()
         {
             StoreRule(new Services.Models.AuthorizationAccess { ViewQuotas = true }, TestHost.AdminSid);
