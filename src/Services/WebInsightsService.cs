@@ -45,7 +45,7 @@ namespace LANDETRO.WebMonitor.UI.Services
         {
             TimeScale scale = filter.TimeScale == TimeScale.ThisPeriod ? TimeScale.Day : filter.TimeScale;
             int count = scale == TimeScale.Hour ? 24 : scale == TimeScale.Day ? 7 : scale == TimeScale.Week ? 4 : 12;
-            return Series(filter.Metrics, filter.ViewDataForUsers, scale, Step(scale, BucketStart(scale, DateTime.Now), 1 - count), count);
+            return Series(filter.Metrics, filter.ViewDataForUsers, scale, Step(scale, TrafficQuery.PeriodStart(scale, DateTime.Now), 1 - count), count);
         }
 
         /// <summary>
@@ -53,7 +53,7 @@ namespace LANDETRO.WebMonitor.UI.Services
         /// </summary>
         public IEnumerable<InsightTrend> GetWeekReport(Metric metric, WeekType weekType, IEnumerable<long> viewDataForUsers)
         {
-            DateTime sunday = BucketStart(TimeScale.Week, DateTime.Now).AddDays(weekType == WeekType.PreviousWeek ? -7 : 0);
+            DateTime sunday = TrafficQuery.PeriodStart(TimeScale.Week, DateTime.Now).AddDays(weekType == WeekType.PreviousWeek ? -7 : 0);
             return Series(metric, viewDataForUsers, TimeScale.Day, sunday, 7);
         }
 
@@ -102,7 +102,7 @@ namespace LANDETRO.WebMonitor.UI.Services
             string format = scale == TimeScale.Hour ? "yyyy-MM-dd HH" : "yyyy-MM-dd";
             var values = new List<object>();
             var rows = Database.Query("SELECT substr(r.Time, 1, " + format.Length + "), " + Sums(metric, true) + " FROM WebRequests r WHERE " + Where(metric, first, Step(scale, first, count).AddTicks(-1), users, values) + " GROUP BY 1",
-                r => new { Start = BucketStart(scale, DateTime.ParseExact(r.GetString(0), format, CultureInfo.InvariantCulture)), Total = r.GetInt64(1), First = r.GetInt64(2), Second = r.GetInt64(3) }, values.ToArray());
+                r => new { Start = TrafficQuery.PeriodStart(scale, DateTime.ParseExact(r.GetString(0), format, CultureInfo.InvariantCulture)), Total = r.GetInt64(1), First = r.GetInt64(2), Second = r.GetInt64(3) }, values.ToArray());
             return Enumerable.Range(0, count).Select(i => Step(scale, first, i)).Select(start => new InsightTrend
             {
                 TimeStamp = start,
@@ -152,24 +152,6 @@ namespace LANDETRO.WebMonitor.UI.Services
                 return sum(value, "1") + ", " + sum(value, "r.Threat IN (2, 3)") + ", " + sum(value, "r.Threat = 1");
             }
             return sum(value, "1") + ", " + sum(value, "r.ApplicationId IS NULL") + ", " + sum(value, "r.ApplicationId IS NOT NULL");
-        }
-
-        /// <summary>
-        /// The start of the hour, day, week (Sunday) or month that holds the time.
-        /// </summary>
-        private static DateTime BucketStart(TimeScale scale, DateTime time)
-        {
-            switch (scale)
-            {
-                case TimeScale.Hour:
-                    return time.Date.AddHours(time.Hour);
-                case TimeScale.Week:
-                    return time.Date.AddDays(-(int)time.DayOfWeek);
-                case TimeScale.Month:
-                    return new DateTime(time.Year, time.Month, 1);
-                default:
-                    return time.Date;
-            }
         }
 
         /// <summary>

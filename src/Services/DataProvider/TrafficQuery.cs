@@ -188,28 +188,30 @@ namespace LANDETRO.WebMonitor.UI.Services.DataProvider
         /// </summary>
         public static List<DateTime> Periods(Filter filter)
         {
-            DateTime start = filter.DateRange.StartDate;
-            switch (filter.TimeScale)
-            {
-                case TimeScale.Hour:
-                    start = start.Date.AddHours(start.Hour);
-                    break;
-                case TimeScale.Week:
-                    start = start.Date.AddDays(-(int)start.DayOfWeek);
-                    break;
-                case TimeScale.Month:
-                    start = new DateTime(start.Year, start.Month, 1);
-                    break;
-                default:
-                    start = start.Date;
-                    break;
-            }
             var periods = new List<DateTime>();
-            for (DateTime period = start; period <= filter.DateRange.EndDate; period = Next(filter.TimeScale, period))
+            for (DateTime period = PeriodStart(filter.TimeScale, filter.DateRange.StartDate); period <= filter.DateRange.EndDate; period = Next(filter.TimeScale, period))
             {
                 periods.Add(period);
             }
             return periods;
+        }
+
+        /// <summary>
+        /// The start of the hour, day, week (from Sunday) or month that holds the time.
+        /// </summary>
+        public static DateTime PeriodStart(TimeScale scale, DateTime time)
+        {
+            switch (scale)
+            {
+                case TimeScale.Hour:
+                    return time.Date.AddHours(time.Hour);
+                case TimeScale.Week:
+                    return time.Date.AddDays(-(int)time.DayOfWeek);
+                case TimeScale.Month:
+                    return new DateTime(time.Year, time.Month, 1);
+                default:
+                    return time.Date;
+            }
         }
 
         private static DateTime Next(TimeScale scale, DateTime period)
@@ -338,31 +340,12 @@ namespace LANDETRO.WebMonitor.UI.Services.DataProvider
         /// </summary>
         public static List<ChartData> Chart(Filter filter, IEnumerable<Tuple<DateTime, long>> hours)
         {
-            Func<DateTime, DateTime> start = time =>
-            {
-                switch (filter.TimeScale)
-                {
-                    case TimeScale.Hour:
-                        return time.Date.AddHours(time.Hour);
-                    case TimeScale.Week:
-                        return time.Date.AddDays(-(int)time.DayOfWeek);
-                    case TimeScale.Month:
-                        return new DateTime(time.Year, time.Month, 1);
-                    default:
-                        return time.Date;
-                }
-            };
-            Func<DateTime, DateTime> next = key => filter.TimeScale == TimeScale.Hour ? key.AddHours(1)
-                                                 : filter.TimeScale == TimeScale.Week ? key.AddDays(7)
-                                                 : filter.TimeScale == TimeScale.Month ? key.AddMonths(1) : key.AddDays(1);
-            var sums = hours.GroupBy(h => start(h.Item1)).ToDictionary(g => g.Key, g => g.Sum(h => h.Item2));
-            var chart = new List<ChartData>();
-            for (DateTime key = start(filter.DateRange.StartDate); key <= filter.DateRange.EndDate; key = next(key))
+            var sums = hours.GroupBy(h => PeriodStart(filter.TimeScale, h.Item1)).ToDictionary(g => g.Key, g => g.Sum(h => h.Item2));
+            return Periods(filter).Select(key =>
             {
                 long value;
-                chart.Add(new ChartData { Key = key, Value = sums.TryGetValue(key, out value) ? value : 0 });
-            }
-            return chart;
+                return new ChartData { Key = key, Value = sums.TryGetValue(key, out value) ? value : 0 };
+            }).ToList();
         }
     }
 }
