@@ -32,9 +32,10 @@ namespace LANDETRO.WebMonitor.UI.Infrastructure
                 //therefore we check first if it's really an ajax request
                 if (request.IsAjaxRequest())
                 {
-                    // Ajax posts must carry the token in a request header, since a JSON body has
-                    // no form field to hold it.
-                    AntiForgery.Validate(cookieValue, request.Headers["__RequestVerificationToken"]);
+                    // Ajax posts carry the token in a request header, since a JSON body has no
+                    // form field to hold it; where no such header arrives (a header whose name holds
+                    // underscores does not pass the FastCGI host), the posted form field is taken.
+                    AntiForgery.Validate(cookieValue, request.Headers["__RequestVerificationToken"] ?? request.Form["__RequestVerificationToken"]);
                     return;
                 }
                 else

@@ -594,3 +594,38 @@ namespace LANDETRO.WebMonitor.UI.Tests
         }
     }
 }
+
+namespace LANDETRO.WebMonitor.UI.Tests
+{
+    /// <summary>The proxy settings page as the host renders it, and its forms sent back.</summary>
+    public class ProxySettingsPageTests
+    {
+        [Fact]
+        public void EveryFormOfAFirstVisitIsAcceptedWithItsToken()
+        {
+            var tokens = FirstVisitTokens();
+            Assert.Equal(7, tokens.Count);
+            foreach (var token in tokens)
+            {
+                Assert.Contains("redirectUrl", PageHost.Instance.Send("POST", "/Settings/ProxySettings/SaveCaching",
+                    "__RequestVerificationToken=" + Uri.EscapeDataString(token) + "&Enabled=false&Size=100&Path=" + Uri.EscapeDataString(TestHost.WebRoot)));
+            }
+        }
+
+        [Fact]
+        public void TestButtonsAnswerAsScriptsWithTheFormsToken()
+        {
+            string token = "__RequestVerificationToken=" + Uri.EscapeDataString(FirstVisitTokens()[0]);
+            Assert.Contains("messageOnOk", PageHost.Instance.Send("POST", "/Settings/ProxySettings/TestChainedProxy", token + "&Enabled=true&Name=127.0.0.1&Port=1", ajax: true));
+            Assert.Contains("messageOnOk", PageHost.Instance.Send("POST", "/Settings/ProxySettings/TestTransparentProxy", token, ajax: true));
+        }
+
+        private static List<string> FirstVisitTokens()
+        {
+            PageHost.Instance.NewSession();
+            string page = PageHost.Instance.Send("GET", "/Settings/ProxySettings/Index");
+            return System.Text.RegularExpressions.Regex.Matches(page, "name=\"__RequestVerificationToken\" type=\"hidden\" value=\"([^\"]+)\"")
+                .Cast<System.Text.RegularExpressions.Match>().Select(m => m.Groups[1].Value).ToList();
+        }
+    }
+}
