@@ -1,4 +1,3 @@
-using LANDETRO.WebMonitor.UI.Services.Dal;
 using LANDETRO.WebMonitor.UI.Services.Models;
 using Stubs.Servers;
 
@@ -19,12 +18,11 @@ namespace LANDETRO.WebMonitor.UI.Services
         }
 
         /// <summary>
-        /// Whether the engine is turned on (setting "EngineState.&lt;engine&gt;"); engines are on
-        /// until turned off.
+        /// Whether the engine is turned on, as Settings > Security engines keeps it.
         /// </summary>
         public bool GetIsEngineEnabled(EngineStatusType engine)
         {
-            return SettingsStore.Get<bool?>("EngineState." + engine) ?? true;
+            return new SecurityEnginesSettingsService().GetState((EngineType)engine);
         }
 
         /// <summary>

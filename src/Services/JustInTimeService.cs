@@ -46,7 +46,7 @@ namespace LANDETRO.WebMonitor.UI.Services
 
         /// <summary>
         /// Bytes down and up logged today; the open connections' bytes per second, each split
-        /// between down and up as its bytes so far are. The logged data holds no latency: 0.
+        /// between down and up as its bytes so far are; their average latency (0 when none is open).
         /// </summary>
         public LiveBandwidthData GetBandwidthData()
         {
@@ -57,6 +57,7 @@ namespace LANDETRO.WebMonitor.UI.Services
                 r => Tuple.Create(r.GetInt64(0), r.GetInt64(1))).Single();
             data.DownloadThroughput = throughput.Item1;
             data.UploadThroughput = throughput.Item2;
+            data.LatencyValue = Scalar("SELECT CAST(COALESCE(ROUND(AVG(Latency)), 0) AS INTEGER) FROM LiveConnections WHERE EndTime IS NULL");
             return data;
         }
 

@@ -1,5 +1,6 @@
 using System;
 using System.Globalization;
+using System.Linq;
 using LANDETRO.WebMonitor.UI.Services.Models;
 using Stubs.Servers;
 
@@ -11,7 +12,9 @@ namespace LANDETRO.WebMonitor.UI.Services
     public class LicensingService
     {
         /// <summary>
-        /// The current licence: status, key and what it covers.
+        /// The current licence: status, key and what it covers. The engines are still to be
+        /// downloaded (light database) until the gateway engine reports an update of one of them
+        /// started.
         /// </summary>
         public LicenseInformation GetLicenseInformation()
         {
@@ -27,6 +30,8 @@ namespace LANDETRO.WebMonitor.UI.Services
                 IsWebFilteringActive = isEvaluation,
                 IsWebSecurityActive = isEvaluation,
                 IsValid = status == LicensingStatus.Active,
+                EnginesDownloadRequired = !Enum.GetValues(typeof(EngineType)).Cast<EngineType>()
+                    .Any(engine => engine != EngineType.ProductUpdates && new EngineStatusService().GetEngineUpdateStatus(engine).State == "Started"),
                 SubscriptionStart = DateTime.Today,
                 Subscription = "Evaluation ends " + DateTime.Today.AddDays(LicenseServer.EvaluationDaysRemaining).ToString("dd/MM/yyyy", CultureInfo.InvariantCulture),
                 ProductVersion = version.ToString(2),

@@ -267,35 +267,35 @@ namespace LANDETRO.WebMonitor.UI.Services
 
         public bool GetAntiphishingState()
         {
-            return SettingsStore.Get<bool>("AntiphishingState");
+            return new SecurityEnginesSettingsService().GetState(EngineType.AntiPhishing);
         }
 
         public void SetAntiphishingState(bool enabled)
         {
-            SettingsStore.Set("AntiphishingState", enabled);
+            new SecurityEnginesSettingsService().SetState(EngineType.AntiPhishing, enabled);
         }
 
         public bool GetThreatTrackState()
         {
-            return SettingsStore.Get<bool>("ThreatTrackState");
+            return new SecurityEnginesSettingsService().GetState(EngineType.ThreatTrack);
         }
 
         public void SetThreatTrackState(bool enabled)
         {
-            SettingsStore.Set("ThreatTrackState", enabled);
+            new SecurityEnginesSettingsService().SetState(EngineType.ThreatTrack, enabled);
         }
 
         /// <summary>
-        /// Whether the antivirus engine scans downloads.
+        /// Whether the antivirus engine scans downloads (its number is its EngineType's).
         /// </summary>
         public bool GetAVState(AntivirusEngine engine)
         {
-            return SettingsStore.Get<bool>(engine + "State");
+            return new SecurityEnginesSettingsService().GetState((EngineType)engine);
         }
 
         public void SetAVState(AntivirusEngine engine, bool enabled)
         {
-            SettingsStore.Set(engine + "State", enabled);
+            new SecurityEnginesSettingsService().SetState((EngineType)engine, enabled);
         }
 
         public AntivirusScanningEngineOptions GetKasperskySecurityDetails()

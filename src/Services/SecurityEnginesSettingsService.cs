@@ -4,19 +4,20 @@ using LANDETRO.WebMonitor.UI.Services.Models;
 namespace LANDETRO.WebMonitor.UI.Services
 {
     /// <summary>
-    /// The security engines: each one on or off, the Kaspersky options and WebGrade's online
-    /// lookup, kept in the settings store.
+    /// The security engines: each one on or off (setting "EngineState.&lt;number&gt;", the one the
+    /// Security policies page and Manage's engine choice read too; on until turned off), the
+    /// Kaspersky options and WebGrade's online lookup, kept in the settings store.
     /// </summary>
     public class SecurityEnginesSettingsService
     {
         public bool GetState(EngineType type)
         {
-            return SettingsStore.Get<bool>("EngineState." + (int)type);
+            return SettingsStore.Get<bool?>("EngineState." + (int)type) ?? true;
         }
 
         public void SetState(EngineType type, bool enabled)
         {
-            SettingsStore.Set("EngineState." + (int)type, enabled);
+            SettingsStore.Set<bool?>("EngineState." + (int)type, enabled);
         }
 
         public KasperskyDetails GetKasperskySettings()

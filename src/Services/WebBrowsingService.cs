@@ -9,11 +9,12 @@ namespace LANDETRO.WebMonitor.UI.Services
 {
     /// <summary>
     /// Web browsing quotas of the users: what each user has used of the time and bandwidth limits
-    /// of the policies (table QuotaUse, the policies' own definitions in table Policies).
+    /// of the policies (table QuotaUse, the policies' own definitions in table Policies, or in
+    /// PolicySettings for the Settings area's web-browsing policies).
     /// </summary>
     public class WebBrowsingService
     {
-        private const string Tables = " FROM QuotaUse q JOIN Users u ON u.Id = q.UserId JOIN Policies p ON p.Id = q.PolicyId";
+        private const string Tables = " FROM QuotaUse q JOIN Users u ON u.Id = q.UserId JOIN (SELECT Id, Name FROM Policies UNION SELECT Id, Name FROM PolicySettings) p ON p.Id = q.PolicyId";
 
         /// <summary>
         /// The filter's page of quotas by user and policy, sorted on its column (user, policy,
@@ -55,6 +56,18 @@ namespace LANDETRO.WebMonitor.UI.Services
 
             var policies = new FilterRuleSettingsService().GetAllUnifiedPolicy().Concat(new RemoteRulesSettingsService().GetAllUnifiedPolicy())
                                                           .ToDictionary(p => p.ID.ToString());
+            // A Settings web-browsing policy limits one threshold type in its own period.
+            var settings = new PolicySettingsService();
+            foreach (var info in settings.GetPolicies(PolicySettings.PolicySettingType.WebBrowsing))
+            {
+                var browsing = settings.GetWebBrosingPolicy(info.ID);
+                var period = (TimeIntervalType)browsing.LimitPeriod;
+                policies[info.ID.ToString()] = new UnifiedPolicySettings
+                {
+                    Enabled = info.Enabled, Order = info.Order, IncludedWebCategories = browsing.LimitedCategories.Select(c => c.Name).ToList(),
+                    ExcludedSites = browsing.ExcludedSites, TimeThreshold = { TimeScale = period }, BandwidthThreshold = { TimeScale = period }
+                };
+            }
             foreach (var item in items)
             {
                 var policy = policies[item.PolicyId];

@@ -194,11 +194,21 @@ namespace LANDETRO.WebMonitor.UI.Tests
         }
 
         [Fact]
-        public void LightDatabaseAlertIsOffWhileNoEngineDownloadIsDue()
+        public void LightDatabaseAlertShowsUntilAnEngineUpdateIsStarted()
         {
-            var result = (PartialViewResult)Overview("LightDatabaseAlert").LightDatabaseAlert();
+            // The gateway engine's update requests outlive a test: none left running, as when fresh.
+            var engines = TestHost.Controller<UI.Areas.Settings.Controllers.SecurityEnginesController>("Settings", "SecurityEngines", "UpdateNow");
+            foreach (AutoUpdateEntity engine in Enum.GetValues(typeof(AutoUpdateEntity)))
+            {
+                engines.CancelUpdate(engine);
+            }
+            Func<bool> alert = () => (bool)((PartialViewResult)Overview("LightDatabaseAlert").LightDatabaseAlert()).ViewBag.ShowLightDatabaseAlert;
 
-            Assert.False((bool)result.ViewBag.ShowLightDatabaseAlert);
+            var fresh = alert();
+            engines.UpdateNow(AutoUpdateEntity.Kaspersky);
+
+            Assert.True(fresh);
+            Assert.False(alert());
         }
 
         [Fact]

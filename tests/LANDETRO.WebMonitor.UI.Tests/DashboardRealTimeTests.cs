@@ -265,6 +265,28 @@ namespace LANDETRO.WebMonitor.UI.Tests
         }
 
         [Fact]
+        public void QuotaItemsListTheSettingsWebBrowsingPoliciesAlike()
+        {
+            Quotas();
+            var lunch = Guid.NewGuid();
+            new PolicySettingsService().AddOrUpdateWebBrowsingPolicy(new WebBrowsingPolicy
+            {
+                Id = lunch, Name = "Lunch", Enabled = true, Users = new PolicyUser[0], LimitPeriod = Services.Models.TimeScale.Week,
+                LimitedCategories = new[] { new Services.Models.CategorySubType { Name = "Games" } }, ExcludedSites = new[] { "school.example" }
+            });
+            Database.Execute("INSERT INTO QuotaUse (UserId, PolicyId, ThresholdType, Threshold, Used) VALUES (2, @p0, 1, 120, 90)", lunch.ToString());
+
+            var grid = QuotaItems(TestHost.Controller<QuotasController>("Dashboard", "Quotas", "GetQuotaItems"), new QuotasData { SearchText = "Lunch" }, null, ListSortDirection.Ascending);
+
+            var row = grid.Data.Cast<QuotasGridLine>().Single();
+            Assert.Equal(1, grid.Total);
+            Assert.Equal("LANDETRO\\bob:Lunch:Time (Minutes):120:90:25", string.Join(":", row.User, row.PolicyName, row.ThresholdType, row.Threshold, row.CurrentThreshold, row.QuotaProgressStatus));
+            Assert.Contains("Week", row.QuotaStatisticsMessage);
+            Assert.Contains("Games", row.QuotaStatisticsMessage);
+            Assert.Contains("school.example", row.QuotaStatisticsMessage);
+        }
+
+        [Fact]
         public void QuotaStatisticsCountThePoliciesOfEachThresholdType()
         {
             Quotas();

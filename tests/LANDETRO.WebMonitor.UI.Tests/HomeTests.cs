@@ -121,6 +121,18 @@ namespace LANDETRO.WebMonitor.UI.Tests
         }
 
         [Fact]
+        public void BandwidthLatencyIsTheOpenConnectionsAverage()
+        {
+            var idle = Model<BandwidthTrends>(c => c.BandwidthTrends());
+            Connect(1, null, latency: 40);
+            Connect(2, null, latency: 90);
+            Database.Execute("INSERT INTO LiveConnections (StartTime, EndTime, Latency) VALUES (@p0, @p0, 1000)", DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"));
+
+            Assert.Equal(0, idle.Latency);
+            Assert.Equal(65, Model<BandwidthTrends>(c => c.BandwidthTrends()).Latency);
+        }
+
+        [Fact]
         public void TileChoiceIsStored()
         {
             var before = Model<OverviewStatus>(c => c.OverviewStatus());
@@ -261,10 +273,10 @@ namespace LANDETRO.WebMonitor.UI.Tests
                              time.ToString("yyyy-MM-dd HH:mm:ss"), user, ip, category, application, bytesDown, bytesUp, action, policy, threat);
         }
 
-        private static void Connect(int? user, string ip, long bytesDown = 0, long bytesUp = 0, long bytesPerSecond = 0)
+        private static void Connect(int? user, string ip, long bytesDown = 0, long bytesUp = 0, long bytesPerSecond = 0, long latency = 0)
         {
-            Database.Execute("INSERT INTO LiveConnections (StartTime, UserId, Ip, Url, BytesDown, BytesUp, Throughput) VALUES (@p0, @p1, @p2, 'http://site.example/', @p3, @p4, @p5)",
-                             DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"), user, ip, bytesDown, bytesUp, bytesPerSecond);
+            Database.Execute("INSERT INTO LiveConnections (StartTime, UserId, Ip, Url, BytesDown, BytesUp, Throughput, Latency) VALUES (@p0, @p1, @p2, 'http://site.example/', @p3, @p4, @p5, @p6)",
+                             DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"), user, ip, bytesDown, bytesUp, bytesPerSecond, latency);
         }
 
         /// <summary>A rule giving the signed-in account the rights, over the data of the given user.</summary>

@@ -325,7 +325,7 @@ namespace LANDETRO.WebMonitor.UI.Tests
         [Fact]
         public void AntivirusChoiceShowsEachEngineOnAndLicensedAndKeepsTheChoice()
         {
-            SettingsStore.Set<bool?>("EngineState.Kaspersky", false);
+            new SecurityEnginesSettingsService().SetState(EngineType.Kaspersky, false);
 
             var settings = (AvSettings)((PartialViewResult)Controller<TemplatesController>("Templates", "AvEnginesConfigModal")
                 .AvEnginesConfigModal(new AvSettings { UseKaspersky = false })).Model;

@@ -341,16 +341,36 @@ namespace LANDETRO.WebMonitor.UI.Tests
         public void SecurityPoliciesPageShowsTheEngineSwitchesAndThePolicies()
         {
             var controller = Controller<SecurityPoliciesController>("SecurityPolicies", "Index");
-            controller.UpdateBitDefenderStatus(true);
-            controller.UpdateAntiPhishingStatus(true);
+            controller.UpdateBitDefenderStatus(false);
+            controller.UpdateAntiPhishingStatus(false);
             controller.VirusScanningPolicy(new VirusScanningPolicy { Id = Guid.Empty, PolicyName = "Scan", ApplyPolicyTo = new[] { Auditor } });
 
             var result = (ViewResult)Controller<SecurityPoliciesController>("SecurityPolicies", "Index").Index();
 
-            Assert.True((bool)result.ViewBag.BitDefenderState);
-            Assert.False((bool)result.ViewBag.VipreState);
-            Assert.True((bool)result.ViewBag.AntiphishingState);
+            Assert.False((bool)result.ViewBag.BitDefenderState);
+            Assert.True((bool)result.ViewBag.VipreState);
+            Assert.False((bool)result.ViewBag.AntiphishingState);
             Assert.Equal(new[] { "Scan" }, ((IEnumerable<Policy>)result.Model).Select(p => p.PolicyName).ToArray());
+        }
+
+        [Fact]
+        public void EngineSwitchIsOneSettingOnTheEnginesPoliciesAndManagePages()
+        {
+            var engines = Controller<SecurityEnginesController>("SecurityEngines", "TurnEngineOnOff");
+            engines.TurnEngineOnOff(false, UI.Models.AutoUpdateEntity.Kaspersky);
+            Controller<SecurityPoliciesController>("SecurityPolicies", "UpdateAntiPhishingStatus").UpdateAntiPhishingStatus(false);
+
+            var policies = (ViewResult)Controller<SecurityPoliciesController>("SecurityPolicies", "Index").Index();
+            var manage = (UI.Areas.Manage.Models.AvSettings)((PartialViewResult)TestHost.Controller<UI.Areas.Manage.Controllers.TemplatesController>("Manage", "Templates", "AvEnginesConfigModal")
+                .AvEnginesConfigModal(new UI.Areas.Manage.Models.AvSettings())).Model;
+            Func<UI.Models.AutoUpdateEntity, bool> tile = type => ((SecurityEnginesModel)((PartialViewResult)engines.Engine(type)).Model).IsEngineEnabled;
+
+            Assert.False((bool)policies.ViewBag.KasperskyState);
+            Assert.False(manage.EnginesStatus[UI.Models.AutoUpdateEntity.Kaspersky].IsEnabled);
+            Assert.False(tile(UI.Models.AutoUpdateEntity.AntiPhishing));
+            Assert.True(tile(UI.Models.AutoUpdateEntity.ThreatTrack));
+            Assert.True((bool)policies.ViewBag.ThreatTrackState);
+            Assert.True(manage.EnginesStatus[UI.Models.AutoUpdateEntity.BitDefender].IsEnabled);
         }
 
         [Fact]

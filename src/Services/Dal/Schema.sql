@@ -147,7 +147,7 @@ CREATE TABLE IF NOT EXISTS PolicyListEntries (List TEXT NOT NULL, UserType TEXT,
 --   UserId, Ip: who (the user, NULL when unknown, and the client's address). Url, SiteId, DomainId,
 --   CategoryId: what. StartTime: when it opened. BytesDown, BytesUp: bytes received from and sent
 --   to the site so far. Throughput: bytes per second now. Status: what the engine does with it
---   (Connecting, Downloading, Scanning, ...).
+--   (Connecting, Downloading, Scanning, ...). Latency: the site's response time, in milliseconds.
 CREATE TABLE IF NOT EXISTS LiveConnections (
     Id INTEGER PRIMARY KEY AUTOINCREMENT,
     KillPass INTEGER NOT NULL DEFAULT 0,
@@ -162,7 +162,8 @@ CREATE TABLE IF NOT EXISTS LiveConnections (
     BytesDown INTEGER NOT NULL DEFAULT 0,
     BytesUp INTEGER NOT NULL DEFAULT 0,
     Throughput INTEGER NOT NULL DEFAULT 0,
-    Status TEXT);
+    Status TEXT,
+    Latency INTEGER NOT NULL DEFAULT 0);
 
 -- What each user has used of the quotas of the policies (the Id of Policies or, for the
 -- Settings area's web-browsing policies, of PolicySettings) in the current period:
