@@ -37,6 +37,11 @@ namespace LANDETRO.WebMonitor.UI.Helpers
         /// <param name="preserve"></param>
         public static void UpdatePageData(this HttpContextBase context, PageData pageData, PageType pageType, bool preserve = false)
         {
+            if (pageData.ClearPreviousFilters)
+            {
+                context.Session["PageData"] = null;
+            }
+
             // With existing session state, the incoming values are merged with it; otherwise
             // defaults are filled in.
             if (context.Session["PageData"] != null)
@@ -217,6 +222,8 @@ namespace LANDETRO.WebMonitor.UI.Helpers
 
             if (pageType == PageType.Security)
             {
+                // The insights' drill-down names the viruses grid by its own name.
+                pageData.GridType = pageData.GridType == GridType.AllViruses ? GridType.Viruses : pageData.GridType;
                 if (pageData.GridType != GridType.Viruses && pageData.GridType != GridType.Policies && pageData.GridType != GridType.Categories && pageData.GridType != GridType.Websites && pageData.GridType != GridType.Users && pageData.GridType != GridType.EventLog)
                 {
                     pageData.GridType = GridType.Categories;

@@ -77,5 +77,11 @@ namespace LANDETRO.WebMonitor.UI.Models
         public int ApplicationID { get; set; }
 
         public bool IsAnonymizationEnabled { get; set; }
+
+        /// <summary>
+        /// Set by the insights' drill-down links: the page starts from the link's own filters, not
+        /// from those kept in the session.
+        /// </summary>
+        public bool ClearPreviousFilters { get; set; }
     }
 }

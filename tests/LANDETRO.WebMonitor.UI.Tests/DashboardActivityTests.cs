@@ -254,6 +254,25 @@ namespace LANDETRO.WebMonitor.UI.Tests
             Assert.Equal(new object[] { "LANDETRO\\alice", 1, "100.00 %" }, new object[] { filteredPolicy.Single().Name, filteredPolicy.Single().Breached, filteredPolicy.Single().BreachedPercentage });
         }
 
+        [Fact]
+        public void InsightsDrillDownLinkStartsFromItsOwnUserAndCategory()
+        {
+            string today = DateTime.Today.ToString("yyyy-MM-dd");
+            Log(today + " 09:00:00", 1, 1);
+            Log(today + " 09:10:00", 2, 2);
+            Log(today + " 09:20:00", 2, 2);
+            Log(today + " 09:30:00", 2, 1);
+            var context = Period(DateTime.Today, DateTime.Today);
+            Activity("Index", context).Index(new JSDateRange(), new ActivityData { UserID = 1, CategoryID = 1 });
+            var range = new JSDateRange { DateRangeType = "Custom", StartDate = DateTimeHelper.ConvertDate(DateTime.Today), EndDate = DateTimeHelper.ConvertDate(DateTime.Today) };
+
+            var index = (ViewResult)Activity("Index", context).Index(range, new ActivityData { UserID = 2, CategoryID = 2, ClearPreviousFilters = true });
+            var general = General(context, new ActivityData { TimeScale = Models.TimeScale.Day });
+
+            Assert.Equal(new object[] { "LANDETRO\\bob", "Gambling" }, new object[] { index.ViewBag.UserName, index.ViewBag.CategoryName });
+            Assert.Equal("2", Nuggets(general)[0].Value);
+        }
+
         private static void Log(string time, int user, int site, int action = 1, int? policy = null, int surfSeconds = 0, int threat = 0, string url = "http://site/", string ip = null, int? reputation = null, int? engine = null, int? term = null)
         {
             Database.Execute("INSERT INTO WebRequests (Time, UserId, Ip, Url, SiteId, DomainId, CategoryId, SurfSeconds, Action, PolicyId, Threat, VirusId, ReputationIndex, SearchEngineId, SearchTermId) " +

@@ -131,6 +131,18 @@ namespace LANDETRO.WebMonitor.UI.Tests
         }
 
         [Fact]
+        public void ThreatExposureLinkListsTheVirusesInTheSecurityGrid()
+        {
+            General(ActivityType.AllActivity, GridType.Categories);
+            var grid = (SecurityGridData)((PartialViewResult)Secured("SecurityGrid", period).SecurityGrid(new ActivityData { ActivityType = ActivityType.AllActivity, GridType = GridType.AllViruses }, null)).Model;
+            var asRouted = Newtonsoft.Json.JsonConvert.DeserializeObject<ActivityData>(Newtonsoft.Json.JsonConvert.SerializeObject(grid.SecurityData));
+            var items = (GridModel)((PartialViewResult)Secured("GetSecuredVirusItems", period).GetSecuredVirusItems(Command(1, 10, null, ListSortDirection.Ascending), asRouted)).Model;
+
+            Assert.Equal("Virus", grid.ColumnName);
+            Assert.Equal(new[] { "EICAR", "Zeus" }, Rows<SecurityGridViewModel>(items).Select(v => v.Name).OrderBy(n => n).ToArray());
+        }
+
+        [Fact]
         public void EventLogListsTheBreachesNewestFirstWithTheirApplication()
         {
             var all = EventLog(new ActivityData { ActivityType = ActivityType.AllActivity }, 1, 10);
