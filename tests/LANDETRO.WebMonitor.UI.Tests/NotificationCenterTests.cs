@@ -121,6 +121,17 @@ namespace LANDETRO.WebMonitor.UI.Tests
         }
 
         [Fact]
+        public void DeleteInvalidConfirmListsTheUsersOfTheInvalidRequestsOnce()
+        {
+            long stranger = Insert(DateTime.Now, Request, "stranger asks", "LANDETRO\\nobody", "d.example");
+
+            var dialog = Confirm(NotificationAction.DeleteInvalid, stranger, "LANDETRO\\nobody", "LANDETRO\\ghost", "LANDETRO\\nobody");
+
+            Assert.True(dialog.IsValid);
+            Assert.Equal(string.Format(Text("DeleteInvalidRequestsMessage"), "LANDETRO\\nobody<br>LANDETRO\\ghost"), dialog.MessageContent);
+        }
+
+        [Fact]
         public void DeletingRemovesExactlyTheChosenNotifications()
         {
             long warning = Insert(DateTime.Now, "Warning", "Disk almost full");
@@ -156,9 +167,9 @@ namespace LANDETRO.WebMonitor.UI.Tests
             return (NotificationData)result.Model;
         }
 
-        private static ConfirmDialog Confirm(NotificationAction action, long id)
+        private static ConfirmDialog Confirm(NotificationAction action, long id, params string[] invalidUsers)
         {
-            var result = (PartialViewResult)Controller("ConfirmDialog").ConfirmDialog(new NotificationActionData { NotificationAction = action, ID = new[] { id } });
+            var result = (PartialViewResult)Controller("ConfirmDialog").ConfirmDialog(new NotificationActionData { NotificationAction = action, ID = new[] { id }, InvalidUsers = invalidUsers });
             return (ConfirmDialog)result.Model;
         }
     }
