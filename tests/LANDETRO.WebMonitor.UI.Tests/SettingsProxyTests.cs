@@ -597,9 +597,27 @@ namespace LANDETRO.WebMonitor.UI.Tests
 
 namespace LANDETRO.WebMonitor.UI.Tests
 {
-    /// <summary>The proxy settings page as the host renders it, and its forms sent back.</summary>
+    /// <summary>Proxy and cache settings pages as the host renders them, and their forms sent back.</summary>
     public class ProxySettingsPageTests
     {
+        [Fact]
+        public void CachePageSavesAnExistingFolderAndItsSizeAndRefusesAMissingOne()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "webmonitor-cache");
+            Directory.CreateDirectory(folder);
+            PageHost.Instance.NewSession();
+            string form = "__RequestVerificationToken=" + Uri.EscapeDataString(Tokens(PageHost.Instance.Send("GET", "/Settings/Caching"))[0]) + "&Enabled=true&Size=2048&Path=";
+
+            PageHost.Instance.Send("POST", "/Settings/Caching", form + Uri.EscapeDataString(folder));
+            string saved = PageHost.Instance.Send("GET", "/Settings/Caching");
+            string refused = PageHost.Instance.Send("POST", "/Settings/Caching", form + Uri.EscapeDataString(folder + "-missing"));
+
+            Assert.Contains("value=\"" + folder + "\"", saved);
+            Assert.Contains("value=\"2048\"", saved);
+            Assert.Contains("The cache path does not exist.", refused);
+            Assert.Contains("<h2>Settings</h2>", PageHost.Instance.Send("GET", "/Settings"));
+        }
+
         [Fact]
         public void EveryFormOfAFirstVisitIsAcceptedWithItsToken()
         {
@@ -623,7 +641,11 @@ namespace LANDETRO.WebMonitor.UI.Tests
         private static List<string> FirstVisitTokens()
         {
             PageHost.Instance.NewSession();
-            string page = PageHost.Instance.Send("GET", "/Settings/ProxySettings/Index");
+            return Tokens(PageHost.Instance.Send("GET", "/Settings/ProxySettings/Index"));
+        }
+
+        private static List<string> Tokens(string page)
+        {
             return System.Text.RegularExpressions.Regex.Matches(page, "name=\"__RequestVerificationToken\" type=\"hidden\" value=\"([^\"]+)\"")
                 .Cast<System.Text.RegularExpressions.Match>().Select(m => m.Groups[1].Value).ToList();
         }

@@ -15,12 +15,12 @@ namespace LANDETRO.WebMonitor.UI.Areas.Settings
 
         public override void RegisterArea(AreaRegistrationContext context) 
         {
-            // Every settings URL maps here; a bare "Settings/" goes to Main/Index, and the route
-            // name must stay unique among all registered routes.
+            // Every settings URL maps here; a bare "Settings/" goes to the settings main page,
+            // Settings/Index, and the route name must stay unique among all registered routes.
             context.MapRoute(
                     "Settings_default",
                     "Settings/{controller}/{action}/{id}",
-                    new { controller = "Main", action = "Index", id = UrlParameter.Optional }
+                    new { controller = "Settings", action = "Index", id = UrlParameter.Optional }
                 );
         }
     }

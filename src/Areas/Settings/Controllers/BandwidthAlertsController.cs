@@ -305,7 +305,7 @@ namespace LANDETRO.WebMonitor.UI.Areas.Settings.Controllers
                 // A bare drive such as "C:" is turned into "C:\" first so it matches the root
                 // returned by GetPathRoot; without this "C:" would slip past the system-root
                 // check.
-                if (System.IO.Path.GetPathRoot(Environment.SystemDirectory).Equals(path, StringComparison.InvariantCultureIgnoreCase))
+                if (System.IO.Path.GetPathRoot(Environment.SystemDirectory + System.IO.Path.DirectorySeparatorChar).Equals(path, StringComparison.InvariantCultureIgnoreCase))
                 {
                     ModelState.AddModelError("Path", Resources.Resources.CachingPathIsSystemRoot);
                 }
@@ -378,7 +378,7 @@ namespace LANDETRO.WebMonitor.UI.Areas.Settings.Controllers
                 }
 
                 //check for system root folder
-                if (System.IO.Path.GetPathRoot(Environment.SystemDirectory).Equals(path.EndsWith(":") ? path.Replace(":", @":\") : path, StringComparison.InvariantCultureIgnoreCase))
+                if (System.IO.Path.GetPathRoot(Environment.SystemDirectory + System.IO.Path.DirectorySeparatorChar).Equals(path.EndsWith(":") ? path.Replace(":", @":\") : path, StringComparison.InvariantCultureIgnoreCase))
                 {
                     return Json(new { ErrorCode = -2, ErrorMessage = Resources.Resources.CachingPathIsSystemRoot });
                 }
