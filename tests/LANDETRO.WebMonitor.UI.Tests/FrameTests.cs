@@ -259,3 +259,48 @@ namespace LANDETRO.WebMonitor.UI.Tests
         }
     }
 }
+
+namespace LANDETRO.WebMonitor.UI.Tests
+{
+    /// <summary>
+    /// The requests the gateway's block pages send, answered in Application_BeginRequest, and the
+    /// 404 page of Application_Error, through the whole pipeline as the host runs it.
+    /// </summary>
+    public class SiteTests
+    {
+        [Fact]
+        public void BreacherEmailLookupAnswersTheDirectorysAddressAndNoneForAnAddress()
+        {
+            const string lookup = "/23796cc6-c331-401d-8a27-146dad5d194f/lookup";
+
+            Assert.Equal("{\"item\":\"administrator@landetro.example\"}", PageHost.Site.Send("POST", lookup, "{\"BreachedUser\":\"LANDETRO\\\\administrator\"}", contentType: "application/json"));
+            Assert.Equal("{\"item\":\"\"}", PageHost.Site.Send("POST", lookup, "{\"BreachedUser\":\"10.0.0.1\"}", contentType: "application/json"));
+        }
+
+        [Fact]
+        public void AccessApprovalRequestIsAcknowledged()
+        {
+            Assert.Equal("The URL approval request was succesfully send.", PageHost.Site.Send("POST", "/9a5ad141-5482-4dda-b2ea-1684d05bba5e/approve", "url=x"));
+        }
+
+        [Fact]
+        public void ScannedDownloadsAreServedFromTheScanningFolder()
+        {
+            string scanning = (string)Microsoft.Win32.Registry.LocalMachine.OpenSubKey(@"SOFTWARE\LANDETRO\WebMonitor").GetValue("ScanningDirectory");
+            Directory.CreateDirectory(scanning);
+            File.WriteAllText(Path.Combine(scanning, "inline.bin"), "scanned inline");
+            File.WriteAllText(Path.Combine(scanning, "cached.bin"), "scanned and cached");
+            const string cache = "12031974-DAFA-FADA-DAFA-123456789001GateWayXWM4X1";
+
+            Assert.Equal("scanned inline", PageHost.Site.Send("POST", "/download", "GateWayXWM4X1url=inline.binXMysM0&GateWayXWM4X1Cache=N"));
+            Assert.Equal("scanned and cached", PageHost.Site.Send("POST", "/download",
+                cache + "CachedFileName=cached.bin&" + cache + "ContentType=text/plain&" + cache + "ContentDisposition=attachment"));
+        }
+
+        [Fact]
+        public void UnknownAddressAnswersTheNotFoundPage()
+        {
+            Assert.Contains("<h2>Page not found</h2>", PageHost.Site.Send("GET", "/NoSuchController/Index"));
+        }
+    }
+}

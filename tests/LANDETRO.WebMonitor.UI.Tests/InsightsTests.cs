@@ -167,6 +167,21 @@ namespace LANDETRO.WebMonitor.UI.Tests
             Assert.Equal(0, service.GetNuggetValue(new WebInsightsFilter { TimeScale = TimeScale.Month, Metrics = Metric.Download, ViewDataForUsers = new long[] { 2 } }).Total);
         }
 
+        [Fact]
+        public void TimeScaleChosenOnOneInsightsPageHoldsOnTheOthers()
+        {
+            Log(now, 1, bytesDown: 3000);
+            Log(now.AddDays(-2), 1, bytesDown: 7000);
+            Bandwidth("Index").Index(InsightTimeScale.Daily);
+
+            Productivity("General").General(new InsightData { TimeScale = InsightTimeScale.Hourly });
+            var trend = Bandwidth("TrendChart");
+            trend.TrendChart();
+
+            Assert.Equal(24, ((DateTime[])trend.ViewBag.TimePoint).Length);
+            Assert.Equal(3000, ((long[])trend.ViewBag.Total).Sum());
+        }
+
         private void Log(DateTime time, int user, long bytesDown = 0, long bytesUp = 0, int surfSeconds = 0, int action = 1, int threat = 0, int category = 1, int? application = null)
         {
             Database.Execute("INSERT INTO WebRequests (Time, UserId, Url, CategoryId, ApplicationId, BytesDown, BytesUp, SurfSeconds, Action, Threat) VALUES (@p0, @p1, 'http://site.example/', @p2, @p3, @p4, @p5, @p6, @p7, @p8)",

@@ -60,6 +60,22 @@ namespace LANDETRO.WebMonitor.UI.Tests
         }
 
         [Fact]
+        public void BlockedListSavedOnTheNewerPageShowsOnTheOlderAndRefusesABadAddress()
+        {
+            var refused = (ViewResult)Controller<AlwaysBlockedController>("AlwaysBlocked", "Index").Index(new BlacklistViewModel { Ips = new[] { "10.0.0" } });
+            var post = Controller<AlwaysBlockedController>("AlwaysBlocked", "Index")
+                .Index(new BlacklistViewModel { Users = new[] { Auditor }, Ips = new[] { "10.0.0.0/24" }, Sites = new[] { "bad.example" } });
+
+            var older = (BlacklistViewModel)((ViewResult)Controller<BlacklistController>("Blacklist", "Index").Index()).Model;
+            var newer = (BlacklistViewModel)((ViewResult)Controller<AlwaysBlockedController>("AlwaysBlocked", "Index").Index()).Model;
+            Assert.Equal("'10.0.0' is not a valid IP address.", refused.ViewData.ModelState["Ips"].Errors.Single().ErrorMessage);
+            Assert.IsType<RedirectToRouteResult>(post);
+            Assert.Equal(new[] { Auditor }, older.Users.ToArray());
+            Assert.Equal(new[] { "10.0.0.0/24" }, newer.Ips.ToArray());
+            Assert.Equal(new[] { "bad.example" }, newer.Sites.ToArray());
+        }
+
+        [Fact]
         public void BlacklistRefusesUnknownUsersAndKeepsUsersAddressesAndSites()
         {
             var refused = (ViewResult)Controller<BlacklistController>("Blacklist", "Index")

@@ -605,17 +605,17 @@ namespace LANDETRO.WebMonitor.UI.Tests
         {
             string folder = Path.Combine(Path.GetTempPath(), "webmonitor-cache");
             Directory.CreateDirectory(folder);
-            PageHost.Instance.NewSession();
-            string form = "__RequestVerificationToken=" + Uri.EscapeDataString(Tokens(PageHost.Instance.Send("GET", "/Settings/Caching"))[0]) + "&Enabled=true&Size=2048&Path=";
+            PageHost.Pages.NewSession();
+            string form = "__RequestVerificationToken=" + Uri.EscapeDataString(Tokens(PageHost.Pages.Send("GET", "/Settings/Caching"))[0]) + "&Enabled=true&Size=2048&Path=";
 
-            PageHost.Instance.Send("POST", "/Settings/Caching", form + Uri.EscapeDataString(folder));
-            string saved = PageHost.Instance.Send("GET", "/Settings/Caching");
-            string refused = PageHost.Instance.Send("POST", "/Settings/Caching", form + Uri.EscapeDataString(folder + "-missing"));
+            PageHost.Pages.Send("POST", "/Settings/Caching", form + Uri.EscapeDataString(folder));
+            string saved = PageHost.Pages.Send("GET", "/Settings/Caching");
+            string refused = PageHost.Pages.Send("POST", "/Settings/Caching", form + Uri.EscapeDataString(folder + "-missing"));
 
             Assert.Contains("value=\"" + folder + "\"", saved);
             Assert.Contains("value=\"2048\"", saved);
             Assert.Contains("The cache path does not exist.", refused);
-            Assert.Contains("<h2>Settings</h2>", PageHost.Instance.Send("GET", "/Settings"));
+            Assert.Contains("<h2>Settings</h2>", PageHost.Pages.Send("GET", "/Settings"));
         }
 
         [Fact]
@@ -625,7 +625,7 @@ namespace LANDETRO.WebMonitor.UI.Tests
             Assert.Equal(7, tokens.Count);
             foreach (var token in tokens)
             {
-                Assert.Contains("redirectUrl", PageHost.Instance.Send("POST", "/Settings/ProxySettings/SaveCaching",
+                Assert.Contains("redirectUrl", PageHost.Pages.Send("POST", "/Settings/ProxySettings/SaveCaching",
                     "__RequestVerificationToken=" + Uri.EscapeDataString(token) + "&Enabled=false&Size=100&Path=" + Uri.EscapeDataString(TestHost.WebRoot)));
             }
         }
@@ -634,14 +634,14 @@ namespace LANDETRO.WebMonitor.UI.Tests
         public void TestButtonsAnswerAsScriptsWithTheFormsToken()
         {
             string token = "__RequestVerificationToken=" + Uri.EscapeDataString(FirstVisitTokens()[0]);
-            Assert.Contains("messageOnOk", PageHost.Instance.Send("POST", "/Settings/ProxySettings/TestChainedProxy", token + "&Enabled=true&Name=127.0.0.1&Port=1", ajax: true));
-            Assert.Contains("messageOnOk", PageHost.Instance.Send("POST", "/Settings/ProxySettings/TestTransparentProxy", token, ajax: true));
+            Assert.Contains("messageOnOk", PageHost.Pages.Send("POST", "/Settings/ProxySettings/TestChainedProxy", token + "&Enabled=true&Name=127.0.0.1&Port=1", ajax: true));
+            Assert.Contains("messageOnOk", PageHost.Pages.Send("POST", "/Settings/ProxySettings/TestTransparentProxy", token, ajax: true));
         }
 
         private static List<string> FirstVisitTokens()
         {
-            PageHost.Instance.NewSession();
-            return Tokens(PageHost.Instance.Send("GET", "/Settings/ProxySettings/Index"));
+            PageHost.Pages.NewSession();
+            return Tokens(PageHost.Pages.Send("GET", "/Settings/ProxySettings/Index"));
         }
 
         private static List<string> Tokens(string page)
