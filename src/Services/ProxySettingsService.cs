@@ -161,9 +161,13 @@ namespace LANDETRO.WebMonitor.UI.Services
         public CACertificateInformation CreateCACertificate(string name, DateTime notBefore, DateTime notAfter)
         {
             var key = new RSACryptoServiceProvider(2048);
+            // A positive serial number whose first byte is not 0: readers refuse a certificate
+            // whose serial starts with a zero byte before one below 0x80.
+            var serialNumber = Guid.NewGuid().ToByteArray();
+            serialNumber[0] = (byte)((serialNumber[0] & 0x3F) | 0x40);
             var builder = new X509CertificateBuilder(3)
             {
-                SerialNumber = Guid.NewGuid().ToByteArray(),
+                SerialNumber = serialNumber,
                 IssuerName = "CN=" + name,
                 SubjectName = "CN=" + name,
                 NotBefore = notBefore.ToUniversalTime(),
