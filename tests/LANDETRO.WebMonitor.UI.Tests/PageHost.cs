@@ -108,6 +108,16 @@ namespace LANDETRO.WebMonitor.UI.Tests
             cookies.Clear();
         }
 
+        /// <summary>Runs a statement on the application's own database, as the gateway's engine writes it.</summary>
+        public void Execute(string sql, params object[] values)
+        {
+            Services.Dal.Database.Execute(sql, values);
+        }
+
+        /// <summary>The status and content type of the last answer of Pages.</summary>
+        public int Status { get; private set; }
+        public string ContentType { get; private set; }
+
         /// <summary>
         /// Sends a request as a browser of this session would (its cookies, a posted form, an
         /// XMLHttpRequest's header when ajax) and answers the page; the cookies set are kept.
@@ -115,7 +125,8 @@ namespace LANDETRO.WebMonitor.UI.Tests
         public string Send(string method, string path, string form = null, bool ajax = false, string contentType = "application/x-www-form-urlencoded")
         {
             var output = new StringWriter();
-            var request = new Request(method, path.TrimStart('/'), form, output, contentType);
+            string[] pathAndQuery = path.TrimStart('/').Split(new[] { '?' }, 2);
+            var request = new Request(method, pathAndQuery[0], pathAndQuery.Length > 1 ? pathAndQuery[1] : string.Empty, form, output, contentType);
             foreach (var cookie in cookies)
             {
                 request.Cookies.Add(cookie.Key + "=" + cookie.Value);
@@ -146,9 +157,12 @@ namespace LANDETRO.WebMonitor.UI.Tests
                     cookies[name] = context.Response.Cookies[name].Value;
                 }
                 context.Response.Flush();
+                Status = context.Response.StatusCode;
+                ContentType = context.Response.ContentType;
             }
             catch (Exception e)
             {
+                Status = 500;
                 return e.GetBaseException().Message;
             }
             finally
@@ -167,8 +181,8 @@ namespace LANDETRO.WebMonitor.UI.Tests
             public readonly List<string> Cookies = new List<string>();
             public readonly System.Threading.ManualResetEvent Done = new System.Threading.ManualResetEvent(false);
 
-            public Request(string method, string page, string form, TextWriter output, string contentType)
-                : base(page, string.Empty, output)
+            public Request(string method, string page, string query, string form, TextWriter output, string contentType)
+                : base(page, query, output)
             {
                 this.method = method;
                 this.contentType = contentType;

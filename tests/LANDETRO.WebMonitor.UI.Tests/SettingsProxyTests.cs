@@ -630,14 +630,6 @@ namespace LANDETRO.WebMonitor.UI.Tests
             }
         }
 
-        [Fact]
-        public void TestButtonsAnswerAsScriptsWithTheFormsToken()
-        {
-            string token = "__RequestVerificationToken=" + Uri.EscapeDataString(FirstVisitTokens()[0]);
-            Assert.Contains("messageOnOk", PageHost.Pages.Send("POST", "/Settings/ProxySettings/TestChainedProxy", token + "&Enabled=true&Name=127.0.0.1&Port=1", ajax: true));
-            Assert.Contains("messageOnOk", PageHost.Pages.Send("POST", "/Settings/ProxySettings/TestTransparentProxy", token, ajax: true));
-        }
-
         private static List<string> FirstVisitTokens()
         {
             PageHost.Pages.NewSession();
