@@ -52,8 +52,13 @@ namespace Stubs.Servers
                 : AccountCheck.NotAnAdministrator;
         }
 
+        /// <summary>Throws for an account the directory does not know, whose SID can't be looked up.</summary>
         public static void GrantLogonAsService(string userName)
         {
+            if (CheckAdministrator(userName, null) == AccountCheck.UnknownUser)
+            {
+                throw new InvalidOperationException("No mapping between account names and security IDs was done.");
+            }
             LogonAsServiceAccount = userName;
         }
 

@@ -21,13 +21,27 @@ namespace LANDETRO.WebMonitor.UI.Tests
         [Fact]
         public void ReportListsStarAndRemoveAReportAndShowTheListAgain()
         {
-            PageScript.Submit("/Reports/Activity/ReportDetails?createSchedule=True", "ReportDetails", null, "Name", "Brand new report");
+            // The name goes into the confirm's script string of the Remove form.
+            const string name = "Bob's \"brand new\" report";
+            PageScript.Submit("/Reports/Activity/ReportDetails?createSchedule=True", "ReportDetails", null, "Name", name);
             int starred = Stars();
 
             Assert.Equal("reloaded", PageScript.Submit("/Reports/Reports/Index", "SetReportFavourite"));
             Assert.Equal(1, Math.Abs(Stars() - starred));
             Assert.Equal("reloaded", PageScript.Submit("/Reports/Reports/Index", "RemoveReport"));
-            Assert.DoesNotContain("Brand new report", PageHost.Pages.Send("GET", "/Reports/Reports/Index"));
+            Assert.DoesNotContain(System.Web.HttpUtility.HtmlEncode(name), PageHost.Pages.Send("GET", "/Reports/Reports/Index"));
+        }
+
+        [Fact]
+        public void DashboardPagesShowTheirReportWhoseScheduleIsListedUnderReports()
+        {
+            foreach (var page in new[] { "Activity", "Bandwidth", "Security" })
+            {
+                string report = Link(PageHost.Pages.Send("GET", "/Dashboard/" + page + "/Index"), "Show as a report");
+                PageScript.Submit(Link(PageHost.Pages.Send("GET", report), "Schedule this report"), "ReportDetails", null, "Name", page + " scheduled");
+
+                Assert.Contains(page + " scheduled", PageHost.Pages.Send("GET", "/Reports/Reports/Index"));
+            }
         }
 
         [Fact]
@@ -124,6 +138,7 @@ namespace LANDETRO.WebMonitor.UI.Tests
             Assert.Equal(!online, PageHost.Pages.Send("GET", "/Settings/SecurityPolicies/Index").Contains("Online lookup: on"));
             Assert.Equal("reloaded", PageScript.Submit("/Settings/SecurityPolicies/Index", "UpdateNow", "Update now"));
             Assert.Contains("ScriptDefenses: Started", PageScript.Submit("/Settings/SecurityPolicies/Index", "GetAllEngineUpdateStatus"));
+            Assert.Contains("SaveKasperskyDetails", PageScript.Click("/Settings/SecurityPolicies/Index", "KasperskySettings"));
             Assert.Equal("The Kaspersky options are saved.", PageScript.Submit("/Settings/SecurityEngines/KasperskySettings", "SaveKasperskyDetails", null, "BlockSuspicious", "true"));
             Assert.Contains("<input checked=\"checked\" id=\"BlockSuspicious\"", PageHost.Pages.Send("GET", "/Settings/SecurityEngines/KasperskySettings"));
         }
@@ -140,9 +155,24 @@ namespace LANDETRO.WebMonitor.UI.Tests
             Assert.Contains("Automatic product updates: " + (on ? "off" : "on"), PageHost.Pages.Send("GET", "/Settings/AutoUpdate/Index"));
         }
 
+        [Fact]
+        public void ARefusedServicesAccountShowsItsMessageAndKeepsTheForm()
+        {
+            foreach (var page in new[] { "/Settings/Settings/Index", "/Settings/PostInstall/Index" })
+            {
+                Assert.Equal("The password for 'LANDETRO\\administrator' is incorrect.",
+                    PageScript.Submit(page, "ValidateAdminCredentials", null, "username", "LANDETRO\\administrator", "password", "guess"));
+            }
+        }
+
         private static int Stars()
         {
             return PageHost.Pages.Send("GET", "/Reports/Reports/Index").Count(c => c == '\u2605');
+        }
+
+        private static string Link(string page, string text)
+        {
+            return System.Web.HttpUtility.HtmlDecode(Regex.Match(page, "href=\"([^\"]*)\">" + text + "</a>").Groups[1].Value);
         }
 
         /// <summary>The gateway's rules as the list shows them: name and whether it is on.</summary>

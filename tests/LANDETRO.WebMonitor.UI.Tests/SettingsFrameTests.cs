@@ -454,6 +454,7 @@ namespace LANDETRO.WebMonitor.UI.Tests
             dynamic wrong = controller.ValidateAdminCredentials("LANDETRO\\administrator", "guess").Data;
             dynamic notAdmin = controller.ValidateAdminCredentials("LANDETRO\\auditor", "audit").Data;
             dynamic saved = controller.SaveAdminCredentials("LANDETRO\\administrator", "secret").Data;
+            dynamic refused = controller.SaveAdminCredentials("LANDETRO\\nobody", "x").Data;
 
             Assert.Equal("true", valid.Data);
             Assert.Equal(Resource("AdminCredentialsValid"), valid.Message);
@@ -462,6 +463,7 @@ namespace LANDETRO.WebMonitor.UI.Tests
             Assert.Equal(string.Format(Resource("UserIsNotAnAdministratorErrorFormat"), "LANDETRO\\auditor"), notAdmin.Message);
             Assert.Equal("false", notAdmin.Data);
             Assert.Equal("true", saved.Data);
+            Assert.Equal(string.Format(Resource("AdminCredentialsErrorFormat"), "LANDETRO\\nobody"), refused.Message);
             Assert.Equal("LANDETRO\\administrator", ServiceControl.ServiceAccount);
             Assert.Equal("LANDETRO\\administrator", ServiceControl.LogonAsServiceAccount);
         }
