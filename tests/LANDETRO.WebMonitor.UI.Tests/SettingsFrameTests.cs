@@ -124,7 +124,7 @@ namespace LANDETRO.WebMonitor.UI.Tests
             Assert.Equal(string.Format(Resource("ValidationNOTValidCategory"), "Nothing"), Errors(result, "ExcludedCategoryToAdd").Single());
             Assert.Equal(string.Format(Resource("ActivityLoggingEntityExcluded"), "example.com"), Errors(result, "FullUrlDomainToAdd").Single());
             Assert.Equal(Resource("OptionsDetailedRetentionValue"), Errors(result, "DetailedRetentionDays").Single());
-            Assert.Equal(0, new LoggingSettingsService().GetLoggingSettings().RetentionDays);
+            Assert.Equal(1, new LoggingSettingsService().GetLoggingSettings().RetentionDays);
         }
 
         [Fact]

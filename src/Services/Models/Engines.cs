@@ -3,13 +3,14 @@ using System;
 namespace LANDETRO.WebMonitor.UI.Services.Models
 {
     /// <summary>
-    /// How an engine is updated: automatic update on or off, the check interval in hours, the
+    /// How an engine is updated: automatic update on or off, the check interval in hours (at first
+    /// 30, the least that every engine's page takes: WebGrade's from 30, the others' from 1), the
     /// mail after a successful update, and for product updates the weekly day and time.
     /// </summary>
     public class EngineSettings
     {
         public bool Enabled { get; set; }
-        public int CheckInterval { get; set; }
+        public int CheckInterval { get; set; } = 30;
         public bool NotifySuccessfullUpdates { get; set; }
         public DayOfWeek DayOfWeek { get; set; }
         public DateTime RunAt { get; set; }

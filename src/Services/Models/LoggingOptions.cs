@@ -14,8 +14,8 @@ namespace LANDETRO.WebMonitor.UI.Services.Models
         public IEnumerable<string> FullUrlEntities { get; set; }
         public IEnumerable<string> FullUrlCategories { get; set; }
         public IEnumerable<string> FullUrlDomains { get; set; }
-        public int RetentionDays { get; set; }
-        public int DetailedRetentionDays { get; set; }
+        public int RetentionDays { get; set; } = 1;
+        public int DetailedRetentionDays { get; set; } = 1;
         public LoggingStatus Status { get; set; }
     }
 }

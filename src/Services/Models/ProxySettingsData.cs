@@ -25,13 +25,14 @@ namespace LANDETRO.WebMonitor.UI.Services.Models
     }
 
     /// <summary>
-    /// The proxy's download cache.
+    /// The proxy's download cache; its size starts at 1 MB, the least both cache pages take (one in
+    /// MB, the other in KB).
     /// </summary>
     public class ProxyCacheSettingsData
     {
         public bool Enabled { get; set; }
         public string Path { get; set; }
-        public int MaxSizeKb { get; set; }
+        public int MaxSizeKb { get; set; } = 1024;
     }
 
     /// <summary>

@@ -9,12 +9,12 @@ namespace LANDETRO.WebMonitor.UI.Services.Models
     /// </summary>
     public class SettingsOptions
     {
-        public int DownloadedFilesRetention { get; set; }
+        public int DownloadedFilesRetention { get; set; } = 1;
         public Language Language { get; set; }
         public bool AnonymizationEnabled { get; set; }
         public string Password1 { get; set; }
         public string Password2 { get; set; }
-        public int TemporaryWhitelistHours { get; set; }
+        public int TemporaryWhitelistHours { get; set; } = 1;
         public string ProxyArrayIpAddress { get; set; }
     }
 
