@@ -18,8 +18,9 @@ csharp -e "var k = Microsoft.Win32.Registry.LocalMachine.CreateSubKey(@\"SOFTWAR
 k.SetValue(\"Path\", \"$web/\"); k.SetValue(\"logdir\", \"$run/logs\"); k.SetValue(\"ScanningDirectory\", \"$run/scanning/\");
 if (k.GetValue(\"ID\") == null) k.SetValue(\"ID\", System.Guid.NewGuid().ToString());
 k.Close();"
-# The installation folder's installers of the remote agents and the relay go here.
-mkdir -p "$web/Agent" "$web/Relay"
+# The installation folder's installers of the remote agents and the relay go here, and its
+# Cache folder is the proxy cache's default folder.
+mkdir -p "$web/Agent" "$web/Relay" "$web/Cache"
 
 # The directory stand-in's file: the account Web.config signs every request in as.
 if [ ! -f "$web/App_Data/Directory.xml" ]; then

@@ -37,8 +37,9 @@ namespace LANDETRO.WebMonitor.UI.Tests
             Assert.Empty(Saved<GeneralController, ProxySettings>(Shown<GeneralController>(c => c.Index()), (c, m) => c.Index(m)));
             Assert.Empty(Saved<ProxySettingsController, ProxySettings>(Shown<ProxySettingsController>(c => c.General()), (c, m) => c.SaveGeneral(m)));
             Assert.Empty(Saved<ProxySettingsController, Caching>(Shown<ProxySettingsController>(c => c.Caching()), (c, m) => c.SaveCaching(m)));
-            // The older cache page's action also wants its folder to exist, which none makes here.
-            Assert.Empty(Saved<CachingController, Caching>(Shown<CachingController>(c => c.Index()), null));
+            // The older cache page's action also wants its folder, which the installer makes.
+            System.IO.Directory.CreateDirectory(new Services.ProxySettingsService().GetDefaultCachePath());
+            Assert.Empty(Saved<CachingController, Caching>(Shown<CachingController>(c => c.Index()), (c, m) => c.Index(m)));
             Assert.Empty(Saved<SecurityEnginesController, WebGradeEngineModel>(Shown<SecurityEnginesController>(c => c.WebGradeEngine()), null));
             foreach (var engine in new[] { AutoUpdateEntity.BitDefender, AutoUpdateEntity.Vipre, AutoUpdateEntity.Kaspersky, AutoUpdateEntity.AntiPhishing,
                                            AutoUpdateEntity.ThreatTrack, AutoUpdateEntity.WebGrade, AutoUpdateEntity.IMBlocking, AutoUpdateEntity.StreamingBlocking })
