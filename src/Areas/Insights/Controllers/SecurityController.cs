@@ -138,7 +138,7 @@ namespace LANDETRO.WebMonitor.UI.Areas.Insights.Controllers
             var baseFilter = new WebInsightsFilter
             {
                 TimeScale = TimeScale.Day.ConvertTimeScale(),
-                Metrics = Mapper.Map<ServiceMetric>(Metric.SecurityHits),
+                Metrics = Mapper.Map<ServiceMetric>(Metric.BlockedHits),
                 ViewDataForUsers = HttpContext.CanViewDataFor(AuthorizationService)
             };
             var avg = WebInsightsService.GetAverage(baseFilter);
@@ -153,7 +153,7 @@ namespace LANDETRO.WebMonitor.UI.Areas.Insights.Controllers
                 Values = new Tuple<long, long, long>(cd.Series0, cd.Series1, cd.Series2)
             });
 
-            // Every point of the week report is paired with the same seven-day SecurityHits
+            // Every point of the week report is paired with the same seven-day BlockedHits
             // average, so the average series is a flat line with one entry per day.
             var chartAvgData = metricData.Select(cd => avg);
 
