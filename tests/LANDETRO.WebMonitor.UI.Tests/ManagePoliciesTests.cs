@@ -240,7 +240,7 @@ namespace LANDETRO.WebMonitor.UI.Tests
             Assert.True(summary.Notify.User);
             Assert.Equal(1, summary.Exceptions.Urls);
             Assert.Equal(Res("Monday") + "," + Res("Friday") + " from " + new DateTime(1, 1, 1, 9, 0, 0).ToShortTimeString() + " - " + new DateTime(1, 1, 1, 17, 30, 0).ToShortTimeString(), summary.Schedule.FirstInterval);
-            Assert.True(((PolicySettingsConfig)((ViewResult)controller.Index()).Model).IsPoliciesListEmpty);
+            Assert.False(((PolicySettingsConfig)((ViewResult)controller.Index()).Model).IsPoliciesListEmpty);
         }
 
         [Fact]

@@ -318,7 +318,7 @@ namespace LANDETRO.WebMonitor.UI.Areas.Manage.Controllers
         {
             var model = new PolicySettingsConfig
             {
-                IsPoliciesListEmpty = FilterRuleSettingsService.GetRulesInfo().Count() > 0,
+                IsPoliciesListEmpty = FilterRuleSettingsService.GetRulesInfo().Count() == 0,
                 IsRemote = false,
                 ShowListPolicyEditTutorial = GeneralSettingsService.GetWarningModalShowFlags().ShowManagePoliciesTutorial
             };
