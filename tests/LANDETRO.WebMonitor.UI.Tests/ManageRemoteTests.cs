@@ -224,7 +224,7 @@ namespace LANDETRO.WebMonitor.UI.Tests
 
             var config = (PolicySettingsConfig)((ViewResult)controller.Index()).Model;
             Assert.True(config.IsRemote);
-            Assert.True(config.IsPoliciesListEmpty);
+            Assert.False(config.IsPoliciesListEmpty);
             var sideBar = (SideBar)((PartialViewResult)controller.SideBar(null)).Model;
             Assert.True(sideBar.IsForRemotePolicy);
             Assert.Equal(new[] { "A", "Default" }, sideBar.ListOfPolicies.Select(p => p.PolicyName));

@@ -282,10 +282,10 @@ namespace LANDETRO.WebMonitor.UI.Areas.Manage.Controllers
         private PolicySettingsConfig GetBasePolicySettingsConfig()
         {
             // Unlike the local config, ShowListPolicyEditTutorial is not set here.
-            // IsPoliciesListEmpty is true when at least one remote rule exists.
+            // IsPoliciesListEmpty is true when no remote rule exists.
             var model = new PolicySettingsConfig
             {
-                IsPoliciesListEmpty = RemoteRulesSettingsService.GetRulesInfo().Count() > 0,
+                IsPoliciesListEmpty = RemoteRulesSettingsService.GetRulesInfo().Count() == 0,
                 IsRemote = true
             };
 
