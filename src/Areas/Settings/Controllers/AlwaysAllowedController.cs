@@ -78,7 +78,7 @@ namespace LANDETRO.WebMonitor.UI.Areas.Settings.Controllers
             {
                 // Null lists become empty, so a post with no entries saves an empty policy.
                 var users = (model.Users ?? new List<string>()).Select(u => new PolicyUser { Type = PolicyUserType.Username, Value = u });
-                var ips = (model.Ips ?? new List<string>()).Select(u => new PolicyUser { Type = PolicyUserType.Ip4, Value = u });
+                var ips = (model.Ips ?? new List<string>()).Select(u => new PolicyUser { Type = NetworkService.GetPolicyUserType(u, true), Value = u });
 
                 // Sites are saved as posted, with no per-item check in this action.
                 var whitelist = new WhitelistPolicy
