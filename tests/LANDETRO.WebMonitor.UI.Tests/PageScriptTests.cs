@@ -153,6 +153,7 @@ namespace LANDETRO.WebMonitor.UI.Tests
             Assert.Single(Regex.Matches(page, "function settingsSend").Cast<Match>());
             Assert.Equal("reloaded", PageScript.Submit("/Settings/AutoUpdate/Index", "TurnProductUpdatesOnOff"));
             Assert.Contains("Automatic product updates: " + (on ? "off" : "on"), PageHost.Pages.Send("GET", "/Settings/AutoUpdate/Index"));
+            Assert.Equal("reloaded", PageScript.Submit("/Settings/AutoUpdate/Index", "UpdateAUState"));
         }
 
         [Fact]

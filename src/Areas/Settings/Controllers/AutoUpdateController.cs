@@ -54,6 +54,7 @@ namespace LANDETRO.WebMonitor.UI.Areas.Settings.Controllers
         /// Returns no content; the caller learns only whether the request succeeded.
         /// </summary>
         [AjaxOnly]
+        [HttpPost, ValidateAntiForgeryToken]
         public void UpdateAUState(bool active, AutoUpdateEntity type)
         {
 
