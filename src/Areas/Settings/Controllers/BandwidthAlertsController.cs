@@ -229,9 +229,9 @@ namespace LANDETRO.WebMonitor.UI.Areas.Settings.Controllers
                 // Users and Ips can bind to null when the form posts no entries; an empty list
                 // then clears that part of the block list instead of throwing.
                 var users = (model.Users ?? new List<string>()).Select(u => new LANDETRO.WebMonitor.UI.Services.Models.PolicyUser() { Type = LANDETRO.WebMonitor.UI.Services.Models.PolicyUserType.Windows, Value = u });
-                // Every IP entry is stored as IpAddress, even one the check above classed as
-                // SubnetIpAddress; the GET action reads both types back into the same list.
-                var ips = (model.Ips ?? new List<string>()).Select(u => new LANDETRO.WebMonitor.UI.Services.Models.PolicyUser() { Type = LANDETRO.WebMonitor.UI.Services.Models.PolicyUserType.IpAddress, Value = u });
+                // Each IP entry is stored with the type the check above gave it (IpAddress or
+                // SubnetIpAddress); the GET action reads both types back into the same list.
+                var ips = (model.Ips ?? new List<string>()).Select(u => new LANDETRO.WebMonitor.UI.Services.Models.PolicyUser() { Type = NetworkService.GetPolicyUserType(u, true), Value = u });
 
                 var blacklistPolicy = new LANDETRO.WebMonitor.UI.Services.Models.BlacklistPolicy()
                 {
