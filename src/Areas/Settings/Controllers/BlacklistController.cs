@@ -81,9 +81,9 @@ namespace LANDETRO.WebMonitor.UI.Areas.Settings.Controllers
                 IEnumerable<PolicyUser> users =
                     (model.Users == null ? new List<string>() : model.Users).Select(u =>
                         new PolicyUser { Type = PolicyUserType.User, Value = u });
-                // Every IP entry is saved with type Ip, even when it was validated as IpRange.
+                // Every IP entry is saved with the type it was validated as, Ip or IpRange.
                 IEnumerable<PolicyUser> ips = (model.Ips == null ? new List<string>() : model.Ips).Select(u =>
-                    new PolicyUser { Type = PolicyUserType.Ip, Value = u });
+                    new PolicyUser { Type = NetworkService.GetPolicyUserType(u, true), Value = u });
 
                 var policy = new BlacklistPolicy
                 {
