@@ -106,10 +106,12 @@ namespace LANDETRO.WebMonitor.UI.Areas.Settings.Controllers
         {
             try
             {
-                // When model binding fails, the view is returned without AvailableDevices or the
-                // policy list being filled in.
+                // When model binding fails, AvailableDevices and the policy list are filled in
+                // before the view is returned.
                 if (!this.TryUpdateModel(gatewaySettings))
                 {
+                    gatewaySettings.AvailableDevices = GetAvaliableDevicesDescription();
+                    ViewBag.InterceptorFilteringPolicies = PoliciesStore.Value.GetPoliciesList();
                     return View(gatewaySettings);
                 }
                 LANDETRO.WebMonitor.UI.Services.GatewaySettings.GatewaySettingsData webSettings = GatewaySettingsService.GetGatewaySettings();
@@ -130,6 +132,7 @@ namespace LANDETRO.WebMonitor.UI.Areas.Settings.Controllers
                 // selector. AvailableDevices is set to an empty list when needed so the view can
                 // render.
                 this.ModelState.AddModelError("SelectedDevice", ex.Message);
+                ViewBag.InterceptorFilteringPolicies = PoliciesStore.Value.GetPoliciesList();
                 if (gatewaySettings.AvailableDevices == null)
                 {
                     gatewaySettings.AvailableDevices = new List<string>();
