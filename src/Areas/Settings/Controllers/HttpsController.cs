@@ -107,7 +107,21 @@ namespace LANDETRO.WebMonitor.UI.Areas.Settings.Controllers
                 return RedirectToAction("Index");
             }
 
-            return View(httpsScanning);
+            var wizardData = new WizardData
+            {
+                Title = Resources.Resources.HttpsWizardPageTitle,
+                Pages = new[]
+                        {
+                            "WizardWelcome", 
+                            "WizardWarning",
+                            "WizardCreateCertificate", 
+                            "WizardCertificateChecks",
+                            "WizardExportCertificate"
+                        },
+                WizardModel = httpsScanning
+            };
+
+            return PartialView("Wizard", wizardData);
         }
 
         public ActionResult SaveCertificate(HttpPostedFileBase certificate)
