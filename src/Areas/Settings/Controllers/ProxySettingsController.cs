@@ -766,10 +766,9 @@ namespace LANDETRO.WebMonitor.UI.Areas.Settings.Controllers
         [AjaxOnly]
         public JsonResult ValidateCachingFolderEmpty(string CachingPath)
         {
-            // The emptiness check runs only for valid, non-default paths.
-            // EnumerateFileSystemEntries throws if the folder does not exist.
+            // The emptiness check runs only for valid, non-default paths of an existing folder.
             if(IsValidPathCharacters(CachingPath) && !Path.GetFullPath(CachingPath).Equals(Path.GetFullPath(ProxySettingsService.GetDefaultCachePath()), StringComparison.InvariantCultureIgnoreCase)
-                 && Directory.EnumerateFileSystemEntries(CachingPath).Any())
+                 && Directory.Exists(CachingPath) && Directory.EnumerateFileSystemEntries(CachingPath).Any())
             {
                 return Json( new { success = false, error = Resources.CachingPathFolderIsNotEmpty }, JsonRequestBehavior.AllowGet);
             }
