@@ -187,6 +187,8 @@ namespace LANDETRO.WebMonitor.UI.Tests
             Assert.Equal(openPort, model.RelayPort);
             Assert.Equal(1, Data(valid, "status"));
             Assert.Equal(-1, Data(invalid, "status"));
+            // A refused port is shown with its message, not dropped.
+            Assert.Contains("field-validation-error", PageScript.Submit("/Settings/RelaySettings/Index", "RelaySettings", null, "RelayPort", "70000"));
         }
 
         [Fact]

@@ -49,6 +49,7 @@ namespace LANDETRO.WebMonitor.UI.Areas.Settings.Controllers
                         RelayPort = getSettings.RelayPort,
                         isEnabled = getSettings.RelayIsEnabled
                     };
+                return View(relaySettings);
             }
 
             return RedirectToAction("Index");
