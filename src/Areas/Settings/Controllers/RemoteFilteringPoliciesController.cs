@@ -105,6 +105,7 @@ namespace LANDETRO.WebMonitor.UI.Areas.Settings.Controllers
                     Name = st.Name
                 }).ToList(),
                 PolicyName = remoteFilteringPolicy.Name,
+                Order = remoteFilteringPolicy.Order,
                 ExcludedSites = remoteFilteringPolicy.ExcludedSites,
                 FilterOnReputation = remoteFilteringPolicy.FilterOnReputation,
                 FilterOnReputationIndex = remoteFilteringPolicy.FilterOnReputationIndex,
