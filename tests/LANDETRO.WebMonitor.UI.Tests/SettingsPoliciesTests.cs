@@ -396,7 +396,11 @@ namespace LANDETRO.WebMonitor.UI.Tests
             var policy = new VirusScanningPolicy
             {
                 Id = Guid.Empty, PolicyName = "Scan", ApplyPolicyTo = new[] { Auditor },
-                EntityPolicyList = new List<FileType> { new FileType { ID = 1, Name = "exe", PolicyAction = PolicyActionType.Block, IsScanned = true, ProgressWindow = true } }
+                EntityPolicyList = new List<FileType>
+                {
+                    new FileType { ID = 1, Name = "exe", PolicyAction = PolicyActionType.Block, IsScanned = true, ProgressWindow = true },
+                    new FileType { ID = 2, Name = "pdf", PolicyAction = PolicyActionType.Block }
+                }
             };
             var refused = (ViewResult)Controller<SecurityPoliciesController>("SecurityPolicies", "VirusScanningPolicy").VirusScanningPolicy(policy);
             policy.UseVipre = true;
@@ -410,6 +414,8 @@ namespace LANDETRO.WebMonitor.UI.Tests
             var exe = ((IEnumerable<FileTypeCategory>)edit.ViewBag.FileCategories).SelectMany(c => c.FileTypes).Single(t => t.Name == "exe");
             Assert.True(exe.IsScanned && exe.ProgressWindow);
             Assert.Equal(PolicyActionType.Block, exe.PolicyAction);
+            // An unscanned type keeps its own action.
+            Assert.Equal(PolicyActionType.Block, ((IEnumerable<FileTypeCategory>)edit.ViewBag.FileCategories).SelectMany(c => c.FileTypes).Single(t => t.Name == "pdf").PolicyAction);
         }
 
         [Fact]

@@ -565,7 +565,7 @@ namespace LANDETRO.WebMonitor.UI.Areas.Settings.Controllers
 									ID = ft.ID,
 									Name = ft.Name,
 									ProgressWindow = entityPolicyList.Any(e => e.ID == ft.ID) ? entityPolicyList.First(e => e.ID == ft.ID).ProgressWindow : false,
-									PolicyAction = entityPolicyList.Any(e => e.ID == ft.ID) && entityPolicyList.First(e => e.ID == ft.ID).IsScanned ? entityPolicyList.First(e => e.ID == ft.ID).PolicyAction : PolicyActionType.Allow,
+									PolicyAction = entityPolicyList.Any(e => e.ID == ft.ID) ? entityPolicyList.First(e => e.ID == ft.ID).PolicyAction : PolicyActionType.Allow,
 									IsScanned = entityPolicyList.Any(e => e.ID == ft.ID) ? entityPolicyList.First(e => e.ID == ft.ID).IsScanned : false
 								}
 				};
