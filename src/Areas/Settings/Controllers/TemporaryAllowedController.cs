@@ -115,7 +115,7 @@ namespace LANDETRO.WebMonitor.UI.Areas.Settings.Controllers
 
                 var ips = (model.Ips ?? new List<TemporaryWhitelistEntry>()).Select(u => new TemporaryWhitelistPolicyEntry
                 {
-                    User = new PolicyUser { Type = PolicyUserType.Ip4, Value = u.Name },
+                    User = new PolicyUser { Type = NetworkService.GetPolicyUserType(u.Name, true), Value = u.Name },
                     Site = u.Site,
                     EndTime = u.ValidUntil,
                 });
