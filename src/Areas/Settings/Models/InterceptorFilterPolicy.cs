@@ -16,7 +16,7 @@ namespace LANDETRO.WebMonitor.UI.Areas.Settings.Models
 
         public bool Equals(InterceptorFilterPolicy policy)
         {
-            return (base.Equals(policy) && DestinationPortRange.Equals(policy.DestinationPortRange) && Action == policy.Action && Protocol == policy.Protocol);
+            return (base.Equals(policy) && string.Equals(DestinationPortRange, policy.DestinationPortRange) && string.Equals(DestinationAddressRange, policy.DestinationAddressRange) && string.Equals(SourceAddressRange, policy.SourceAddressRange) && Action == policy.Action && Protocol == policy.Protocol);
         }
     }
 }
