@@ -141,12 +141,12 @@ namespace LANDETRO.WebMonitor.UI
                     else
                     {
                         context.Response.ContentType = "text/plain";
+                        Trace.WriteLine("Wrong or expired post request: " + physFilename, "WebMonWebLog");
                         context.Response.Write("Wrong or expired post request.\r\n" +
                            "Most likely your download was scanned long time ago and expired, " +
                            "please re-download it again.\r\n\r\n" +
                            "Information for support personnel:" + ISAServerUniqueID + "\r\n" +
-                           physFilename + "\r\n" +
-                           context.Request.Params.ToString() + "\r\n");
+                           fileName + "\r\n");
                         context.Response.Flush();
                         context.Response.Close();
                     }
