@@ -569,7 +569,7 @@ namespace LANDETRO.WebMonitor.UI
             {
                 string root = string.IsNullOrEmpty(baseDir)
                                   ? Path.GetFullPath(".") + Path.DirectorySeparatorChar
-                                  : Path.GetFullPath(baseDir);
+                                  : Path.GetFullPath(baseDir).TrimEnd(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar) + Path.DirectorySeparatorChar;
                 return Path.GetFullPath(path).StartsWith(root, StringComparison.OrdinalIgnoreCase);
             }
             catch (Exception)
