@@ -160,7 +160,7 @@ namespace LANDETRO.WebMonitor.UI.Helpers
             var model = new ChartModel
             {
                 Title = title,
-                Data = $"{{Categories: {JsonSerializer.SerializeObject(categories, typeof(IEnumerable<string>))}, Series: {JsonSerializer.SerializeObject(series, typeof(IEnumerable<long>))}, SeriesName: '{seriesName}'}}",
+                Data = $"{{Categories: {JsonSerializer.SerializeObject(categories, typeof(IEnumerable<string>))}, Series: {JsonSerializer.SerializeObject(series, typeof(IEnumerable<long>))}, SeriesName: {JsonSerializer.SerializeObject(seriesName, typeof(string))}}}",
                 Enabled = enabled
             };
 
