@@ -702,8 +702,7 @@ namespace LANDETRO.WebMonitor.UI.Helpers
         }
 
         /// <summary>
-        /// UserName is URL-encoded before it is stored in the route values. The other filters are
-        /// added as they stand.
+        /// UserName and the other filters are stored in the route values as they stand.
         /// </summary>
         private MvcHtmlString BuildQuarantineActionLink(string linkText, string actionName, string controllerName, string entityType, string entityID, QuarantineData data)
         {
@@ -723,7 +722,7 @@ namespace LANDETRO.WebMonitor.UI.Helpers
             if (data.PolicyType.HasValue)
                 routeValueDictionary["PolicyType"] = data.PolicyType.Value.ToString();
             if (!string.IsNullOrEmpty(data.UserName))
-                routeValueDictionary["UserName"] = HttpUtility.UrlEncode(data.UserName);
+                routeValueDictionary["UserName"] = data.UserName;
 
             return this.helper.ActionLink(linkText, actionName, controllerName, routeValueDictionary, null);
         }
@@ -750,7 +749,7 @@ namespace LANDETRO.WebMonitor.UI.Helpers
             if (data.ThresholdType.HasValue)
                 routeValueDictionary["ThresholdType"] = data.ThresholdType.Value.ToString();
             if (!string.IsNullOrEmpty(data.UserName))
-                routeValueDictionary["UserName"] = HttpUtility.UrlEncode(data.UserName);
+                routeValueDictionary["UserName"] = data.UserName;
 
             return this.helper.ActionLink(linkText, actionName, controllerName, routeValueDictionary, null);
         }

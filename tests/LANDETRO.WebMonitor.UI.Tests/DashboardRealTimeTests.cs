@@ -181,6 +181,12 @@ namespace LANDETRO.WebMonitor.UI.Tests
             Assert.Equal("10.0.0.1", rows[0].Ip);
             Assert.Equal(new[] { 2 }, security.Data.Cast<QuarantineGridLine>().Select(r => r.Id).ToArray());
             Assert.Equal(new[] { 2 }, search.Data.Cast<QuarantineGridLine>().Select(r => r.Id).ToArray());
+
+            // A policy type's drill-down keeps the page's user filter, encoded once.
+            PageHost.Pages.NewSession();
+            PageHost.Pages.Execute("INSERT OR REPLACE INTO Users (Id, Name) VALUES (901, 'LANDETRO\\carol')");
+            PageHost.Pages.Execute("INSERT INTO Quarantine (Time, UserId, Url) VALUES (@p0, 901, 'http://www.news.example/e.exe')", DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"));
+            Assert.Contains("PolicyType=0&amp;UserName=LANDETRO%5Ccarol\"", PageHost.Pages.Send("GET", "/Dashboard/Quarantine/Index?UserName=LANDETRO%5Ccarol"));
         }
 
         [Fact]
