@@ -5,9 +5,9 @@ namespace LANDETRO.WebMonitor.UI.Infrastructure
   {
     public override void OnActionExecuting(ActionExecutingContext filterContext)
     {
-      // Both conditions are required: a request that is a child action but not Ajax, or Ajax but
-      // not a child action, gets a 404.
-      if (!filterContext.Controller.ControllerContext.IsChildAction ||
+      // Either condition is sufficient: only a request that is neither a child action nor Ajax
+      // gets a 404.
+      if (!filterContext.Controller.ControllerContext.IsChildAction &&
         !AjaxRequestExtensions.IsAjaxRequest(filterContext.HttpContext.Request))
       {
         filterContext.Result = new HttpNotFoundResult();
