@@ -28,9 +28,9 @@ namespace LANDETRO.WebMonitor.UI.Infrastructure
 
         w.Write("Globalize.culture(\"" + culture + "\"); Globalize.addCultureInfo( \"" + culture + "\", { messages: {");
 
-        // The resource set for CurrentCulture falls back to parent cultures, so missing
-        // translations still yield a value.
-        ResourceSet resourceSet = Resources.ScriptResources.ResourceManager.GetResourceSet(CultureInfo.CurrentCulture, true, true);
+        // The neutral resource set lists every key; each value is looked up for CurrentCulture,
+        // which falls back to parent cultures, so missing translations still yield a value.
+        ResourceSet resourceSet = Resources.ScriptResources.ResourceManager.GetResourceSet(CultureInfo.InvariantCulture, true, true);
 
         foreach (System.Collections.DictionaryEntry entry in resourceSet)
         {
@@ -38,7 +38,7 @@ namespace LANDETRO.WebMonitor.UI.Infrastructure
           // Double quotes become single quotes and whitespace runs, including newlines, collapse
           // to one space, so each value stays a valid one-line string literal; backslashes are
           // left unchanged.
-          string val = entry.Value.ToString().Replace("\"", "'");
+          string val = Resources.ScriptResources.ResourceManager.GetObject(key.ToString(), CultureInfo.CurrentCulture).ToString().Replace("\"", "'");
           val = Regex.Replace(val, @"\s+", " ");
           // Each entry ends with a comma, so the object literal always has a trailing comma.
           w.Write(string.Format("\"{0}\":\"{1}\",", key, val));
