@@ -136,6 +136,7 @@ namespace LANDETRO.WebMonitor.UI.Tests
             Assert.Single(Regex.Matches(page, "function settingsSend").Cast<Match>());
             Assert.Equal("reloaded", PageScript.Submit("/Settings/SecurityPolicies/Index", "WebGradeUseOnlyLocalDatabase"));
             Assert.Equal(!online, PageHost.Pages.Send("GET", "/Settings/SecurityPolicies/Index").Contains("Online lookup: on"));
+            Assert.Equal("reloaded", PageScript.Submit("/Settings/SecurityPolicies/Index", "UpdateAUState"));
             Assert.Equal("reloaded", PageScript.Submit("/Settings/SecurityPolicies/Index", "UpdateNow", "Update now"));
             Assert.Contains("ScriptDefenses: Started", PageScript.Submit("/Settings/SecurityPolicies/Index", "GetAllEngineUpdateStatus"));
             Assert.Contains("SaveKasperskyDetails", PageScript.Click("/Settings/SecurityPolicies/Index", "KasperskySettings"));

@@ -166,6 +166,7 @@ namespace LANDETRO.WebMonitor.UI.Areas.Settings.Controllers
         }
 
         [AjaxOnly]
+        [HttpPost, ValidateAntiForgeryToken]
         public void UpdateAUState(bool active, AutoUpdateEntity type)
         {
             var engine = AutoUpdateService.GetAutoUpdateEngineData(type.ToEngineType());
