@@ -548,8 +548,7 @@ namespace LANDETRO.WebMonitor.UI
                                 Response.Write(
                                     "Wrong or expired post request.\r\nMost likely your download was scanned long time ago and expired, please re-download it again.\r\n\r\n" +
                                     "Information for support personnel:" + prefix + "\r\n" +
-                                    filename2 + "\r\n" +
-                                    Request.Params.ToString() + "\r\n");
+                                    filename2 + "\r\n");
                                 Response.Flush();
                                 Response.Close();
                             }

@@ -295,6 +295,13 @@ namespace LANDETRO.WebMonitor.UI.Tests
             Assert.Equal("scanned inline", PageHost.Site.Send("POST", "/download", "GateWayXWM4X1url=inline.binXMysM0&GateWayXWM4X1Cache=N"));
             Assert.Equal("scanned and cached", PageHost.Site.Send("POST", "/download",
                 cache + "CachedFileName=cached.bin&" + cache + "ContentType=text/plain&" + cache + "ContentDisposition=attachment"));
+
+            // An expired download is told so, without the request's variables or the folder's path.
+            string expired = PageHost.Site.Send("POST", "/download", "GateWayXWM4X1url=gone.binXMysM0&GateWayXWM4X1Cache=N")
+                + PageHost.Site.Send("POST", "/download", cache + "CachedFileName=gone.bin&" + cache + "ContentType=text/plain");
+            Assert.StartsWith("Wrong or expired post request.", expired);
+            Assert.DoesNotContain("REQUEST_METHOD", expired);
+            Assert.DoesNotContain(scanning, expired);
         }
 
         [Fact]
