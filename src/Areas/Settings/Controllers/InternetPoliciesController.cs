@@ -247,6 +247,7 @@ namespace LANDETRO.WebMonitor.UI.Areas.Settings.Controllers
                                 CategoryTypeAction = st.CategoryTypeAction
                             }).ToList(),
                             PolicyName = wfpLoaded.Name,
+                            Order = wfpLoaded.Order,
                             ExcludedSites = wfpLoaded.ExcludedSites,
                             FilterOnReputation = wfpLoaded.FilterOnReputation,
                             FilterOnReputationIndex = wfpLoaded.FilterOnReputationIndex,
