@@ -147,7 +147,7 @@ namespace LANDETRO.WebMonitor.UI.Areas.Settings.Controllers
         /// <summary>
         /// Gets selected filtering policy data by policy unique ID
         /// </summary>
-        /// <param name="policyId">Interceptor purist unique ID</param>
+        /// <param name="policyId">Interceptor policy unique ID</param>
         /// <returns>View of selected policy(Add, Edit)</returns>
         [HttpGet]
         public ActionResult GatewayFilteringPolicy(Guid policyId)

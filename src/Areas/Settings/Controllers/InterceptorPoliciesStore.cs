@@ -32,13 +32,13 @@ namespace LANDETRO.WebMonitor.UI.Areas.Settings.Controllers
         {
             // Every stored policy is converted through the parser, so the returned list keeps the
             // stored order, which is the order the policies appear in on the settings page.
-            GatewayPolicies purists = this.policySettingsService.GetGatewayPolicies();
-            List<InterceptorFilterPolicy> existingPurists = new List<InterceptorFilterPolicy>();
-            foreach (var purist in purists.List)
+            GatewayPolicies policies = this.policySettingsService.GetGatewayPolicies();
+            List<InterceptorFilterPolicy> existingPolicies = new List<InterceptorFilterPolicy>();
+            foreach (var policy in policies.List)
             {
-                existingPurists.Add(policyParser.GetGatewayFilter(purist));
+                existingPolicies.Add(policyParser.GetGatewayFilter(policy));
             }
-            return existingPurists;
+            return existingPolicies;
         }
         
         /// <summary>
