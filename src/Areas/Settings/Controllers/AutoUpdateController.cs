@@ -60,11 +60,11 @@ namespace LANDETRO.WebMonitor.UI.Areas.Settings.Controllers
 
             // The current settings are read first so that only the Enabled flag changes and the
             // interval and notification choice are written back as they were.
-            var tmpAutoUpdateSettingsBitDefender = 
+            var autoUpdateSettings = 
                 AutoUpdateSettingsService.GetAutoUpdateSettings(Helpers.Converter.ToEngineType(type));
 
-            tmpAutoUpdateSettingsBitDefender.Enabled = active;
-            AutoUpdateSettingsService.SetAutoUpdateSettings(tmpAutoUpdateSettingsBitDefender);
+            autoUpdateSettings.Enabled = active;
+            AutoUpdateSettingsService.SetAutoUpdateSettings(autoUpdateSettings);
         }
 
         [HttpGet]

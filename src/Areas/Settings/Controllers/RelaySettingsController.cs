@@ -32,14 +32,14 @@ namespace LANDETRO.WebMonitor.UI.Areas.Settings.Controllers
         [ValidateAntiForgeryToken]
         public ActionResult Index(RelaySettingsModel relaySettings)
         {
-            var autoUpdateSettings = Mapper.Map<LANDETRO.WebMonitor.UI.Services.Models.RelaySettings>(relaySettings);
+            var serviceRelaySettings = Mapper.Map<LANDETRO.WebMonitor.UI.Services.Models.RelaySettings>(relaySettings);
 
             var getSettings = (new RelaySettingsService()).GetRelaySettings();
 
             if (ModelState.IsValid)
             {
                 var settingsService = new RelaySettingsService();
-                settingsService.SetRelaySettings(autoUpdateSettings);
+                settingsService.SetRelaySettings(serviceRelaySettings);
             }
             else
             {
