@@ -59,7 +59,7 @@ namespace LANDETRO.WebMonitor.UI.Areas.Insights.Controllers
             filter.Metrics = Mapper.Map<Services.Models.Metric>(Metric.Upload);
             var upload = WebInsightsService.GetNuggetValue(filter);
 
-            var downloadUnit = Converter.ToSize(average);
+            var averageSize = Converter.ToSize(average);
             // The total is the sum of download and upload, not a separate bandwidth query; the
             // average, by contrast, comes from the bandwidth metric.
             var totalBandwidth = download.Total + upload.Total;
@@ -67,8 +67,8 @@ namespace LANDETRO.WebMonitor.UI.Areas.Insights.Controllers
 
             // The larger of the two units reported by Converter.ToSize is used for every figure,
             // so the average and the total are shown in the same unit.
-            var unit = totalUnit.Item2 > downloadUnit.Item2 ? totalUnit.Item2 : downloadUnit.Item2;
-            var pageContext = new BandwithInsigthTopMetrics
+            var unit = totalUnit.Item2 > averageSize.Item2 ? totalUnit.Item2 : averageSize.Item2;
+            var topMetrics = new BandwithInsigthTopMetrics
             {
                 MeasureUnit = unit,
                 TotalBandwidth = new TotalBandwidth { Value = download.Total + upload.Total },
@@ -78,9 +78,9 @@ namespace LANDETRO.WebMonitor.UI.Areas.Insights.Controllers
             };
             // The resource key is the enum member name, so renaming a time scale member needs a
             // matching resource entry.
-            pageContext.TimePeriod = Resources.Resources.ResourceManager.GetString(pageData.TimeScale.ToString());
+            topMetrics.TimePeriod = Resources.Resources.ResourceManager.GetString(pageData.TimeScale.ToString());
 
-            return PartialView(pageContext);
+            return PartialView(topMetrics);
         }
 
         public ActionResult TrendChart()
