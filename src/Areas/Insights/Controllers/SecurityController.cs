@@ -58,7 +58,7 @@ namespace LANDETRO.WebMonitor.UI.Areas.Insights.Controllers
             var blockedMetricData = WebInsightsService.GetNuggetValue(insightFilter);
             var blockedAverage = WebInsightsService.GetAverage(insightFilter);
 
-            var filterDescription = new SecurityInsigthTopMetrics
+            var topMetrics = new SecurityInsigthTopMetrics
             {
                 SecurityStatistics = new SecurityStatistics
                 {
@@ -78,8 +78,8 @@ namespace LANDETRO.WebMonitor.UI.Areas.Insights.Controllers
 
             // The time period label is looked up in the resources by the time scale's enum name,
             // so each enum value needs a matching resource key.
-            filterDescription.TimePeriod = Resources.Resources.ResourceManager.GetString(insightData.TimeScale.ToString());
-            return PartialView(filterDescription);
+            topMetrics.TimePeriod = Resources.Resources.ResourceManager.GetString(insightData.TimeScale.ToString());
+            return PartialView(topMetrics);
         }
 
         public ActionResult TrendChart()
