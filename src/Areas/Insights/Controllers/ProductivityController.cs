@@ -38,50 +38,50 @@ namespace LANDETRO.WebMonitor.UI.Areas.Insights.Controllers
 
         public ActionResult TopMetrics()
         {
-            var type = InsightPageDataHelper.GetPageData(HttpContext);
+            var pageData = InsightPageDataHelper.GetPageData(HttpContext);
             // ViewDataForUsers limits every query to the users the current account is allowed to
             // see.
             var webFilter = new WebInsightsFilter
             {
-                TimeScale = type.TimeScale.ConvertInsightTimeScale(),
+                TimeScale = pageData.TimeScale.ConvertInsightTimeScale(),
                 ViewDataForUsers = AuthorizationHelper.CanViewDataFor(HttpContext, this.AuthorizationService)
             };
             // The same filter object is reused for both metrics, so each pair of calls must follow
             // the assignment of its metric; reordering would report hits figures as surf time or
             // the reverse.
             webFilter.Metrics = Mapper.Map<ServiceMetric>(Metric.Hits);
-            var nugetValue = this.WebInsightsService.GetNuggetValue(webFilter);
+            var hitsNugget = this.WebInsightsService.GetNuggetValue(webFilter);
             var average = this.WebInsightsService.GetAverage(webFilter);
             webFilter.Metrics = Mapper.Map<ServiceMetric>(Metric.SurfTime);
-            var nugetValue2 = this.WebInsightsService.GetNuggetValue(webFilter);
-            var average2 = this.WebInsightsService.GetAverage(webFilter);
+            var surfTimeNugget = this.WebInsightsService.GetNuggetValue(webFilter);
+            var surfTimeAverage = this.WebInsightsService.GetAverage(webFilter);
             var productivityInisightStatistics = new ProductivityInisightStatistics
             {
                 HitsStatistics = new HitsStatistics
                 {
                     Average = average,
-                    Website = nugetValue.SitesorMalicious,
-                    Application = nugetValue.AppsOrInfected,
-                    Value = nugetValue.Total
+                    Website = hitsNugget.SitesorMalicious,
+                    Application = hitsNugget.AppsOrInfected,
+                    Value = hitsNugget.Total
                 },
                 SurfTimeStatistics = new SurfTimeStatistics
                 {
-                    Average = average2,
-                    Website = nugetValue2.SitesorMalicious,
-                    Application = nugetValue2.AppsOrInfected,
-                    Value = nugetValue2.Total
+                    Average = surfTimeAverage,
+                    Website = surfTimeNugget.SitesorMalicious,
+                    Application = surfTimeNugget.AppsOrInfected,
+                    Value = surfTimeNugget.Total
                 }
             };
-            productivityInisightStatistics.TimePeriod = type.TimeScale;
+            productivityInisightStatistics.TimePeriod = pageData.TimeScale;
             return PartialView(productivityInisightStatistics);
         }
 
         public ActionResult TrendChart()
         {
-            var type = InsightPageDataHelper.GetPageData(HttpContext);
+            var pageData = InsightPageDataHelper.GetPageData(HttpContext);
             var webFilter = new WebInsightsFilter
             {
-                TimeScale = type.TimeScale.ConvertInsightTimeScale(),
+                TimeScale = pageData.TimeScale.ConvertInsightTimeScale(),
                 Metrics = Mapper.Map<ServiceMetric>(Metric.Hits),
                 ViewDataForUsers = AuthorizationHelper.CanViewDataFor(HttpContext, this.AuthorizationService)
             };
@@ -96,7 +96,7 @@ namespace LANDETRO.WebMonitor.UI.Areas.Insights.Controllers
                 ViewBag.Total = insightsTrend.Select(cd => cd.Series0).ToArray();
                 ViewBag.Website = insightsTrend.Select(cd => cd.Series1).ToArray();
                 ViewBag.Application = insightsTrend.Select(cd => cd.Series2).ToArray();
-                ViewBag.TimeScale = type.TimeScale;
+                ViewBag.TimeScale = pageData.TimeScale;
                 ViewBag.Avg = WebInsightsService.GetAverage(webFilter);
             }
             else
@@ -116,14 +116,14 @@ namespace LANDETRO.WebMonitor.UI.Areas.Insights.Controllers
             ViewBag.Enabled = hasData;
             // The page time scale is the model even when sample data is shown, while
             // ViewBag.TimeScale then carries the sample's daily scale.
-            return PartialView(type.TimeScale);
+            return PartialView(pageData.TimeScale);
         }
 
         public ActionResult TopUnproductiveUsersChart()
         {
-            var type = InsightPageDataHelper.GetPageData(HttpContext);
+            var pageData = InsightPageDataHelper.GetPageData(HttpContext);
             var viewDataFor = AuthorizationHelper.CanViewDataFor(HttpContext, this.AuthorizationService);
-            var source = this.WebInsightsService.GetTopUnproductiveUserData(type.TimeScale.ConvertInsightTimeScale(), viewDataFor).Select(topUser => new TopUnproductiveUserData
+            var source = this.WebInsightsService.GetTopUnproductiveUserData(pageData.TimeScale.ConvertInsightTimeScale(), viewDataFor).Select(topUser => new TopUnproductiveUserData
             {
                 ID = topUser.ID,
                 UserName = topUser.UserName,
@@ -142,12 +142,12 @@ namespace LANDETRO.WebMonitor.UI.Areas.Insights.Controllers
             }
             ViewBag.ChartData = source;
             ViewBag.Enabled = hasData;
-            return PartialView(type.TimeScale);
+            return PartialView(pageData.TimeScale);
         }
 
         public ActionResult TopUnproductiveDaysChart(WeekType weekType)
         {
-            var type = InsightPageDataHelper.GetPageData(HttpContext);
+            var pageData = InsightPageDataHelper.GetPageData(HttpContext);
             // The average for the weekday chart is always computed over a one-day scale with surf
             // time, independent of the time scale chosen on the page.
             var webFilter = new WebInsightsFilter
@@ -169,7 +169,7 @@ namespace LANDETRO.WebMonitor.UI.Areas.Insights.Controllers
                 ViewBag.Total = insightsTrend.Select(cd => cd.Series0).ToArray();
                 ViewBag.WebSurf = insightsTrend.Select(cd => cd.Series1).ToArray();
                 ViewBag.AppSurf = insightsTrend.Select(cd => cd.Series2).ToArray();
-                ViewBag.TimeScale = type.TimeScale;
+                ViewBag.TimeScale = pageData.TimeScale;
                 ViewBag.Avg = WebInsightsService.GetAverage(webFilter);
             }
             else
