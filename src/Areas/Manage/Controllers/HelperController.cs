@@ -100,16 +100,16 @@ namespace LANDETRO.WebMonitor.UI.Areas.Manage.Controllers
         }
 
         /// <summary>
-        /// Returns group names even though the local variable is called emails; a blank term
+        /// Returns group names; a blank term
         /// returns every group.
         /// </summary>
         [Infrastructure.AjaxOnly]
         public ActionResult GetAllGroups(string searchTerm)
         {
-            IEnumerable<string> emails = NetworkService.GetNetworkGroups();
+            IEnumerable<string> groups = NetworkService.GetNetworkGroups();
             if(!string.IsNullOrWhiteSpace(searchTerm))
-                emails = emails.Where(item => item.StartsWith(searchTerm.ToLower(), StringComparison.InvariantCultureIgnoreCase));
-            return Json(emails.OrderBy(s => s), JsonRequestBehavior.AllowGet);
+                groups = groups.Where(item => item.StartsWith(searchTerm.ToLower(), StringComparison.InvariantCultureIgnoreCase));
+            return Json(groups.OrderBy(s => s), JsonRequestBehavior.AllowGet);
         }
 
         /// <summary>
@@ -283,27 +283,27 @@ namespace LANDETRO.WebMonitor.UI.Areas.Manage.Controllers
         {
             // Read-modify-write: the whole flag set is loaded, one flag is changed, and the whole
             // set is saved. Two requests at the same moment can overwrite each other's change.
-            var i = GeneralSettingsService.GetWarningModalShowFlags();
+            var flags = GeneralSettingsService.GetWarningModalShowFlags();
             switch (ruleType)
             {
                 // Unknown RuleType values fall to default and change nothing, but the unchanged
                 // flags are still saved.
                 case RuleType.Default:
-                    i.ShowWarningForDefaultPolicy = status;
+                    flags.ShowWarningForDefaultPolicy = status;
                     break;
                 case RuleType.AlwaysAllow:
-                    i.ShowWarningForWhitelist = status;
+                    flags.ShowWarningForWhitelist = status;
                     break;
                 case RuleType.AlwaysBlock:
-                    i.ShowWarningForBlacklist = status;
+                    flags.ShowWarningForBlacklist = status;
                     break;
                 case RuleType.Regular:
-                    i.ShowEditPolicyTutorial = status;
+                    flags.ShowEditPolicyTutorial = status;
                     break;
                 default:
                     break;
             }
-            GeneralSettingsService.SetWarningModalShowFlags(i);
+            GeneralSettingsService.SetWarningModalShowFlags(flags);
         }
 
         /// <summary>
@@ -314,9 +314,9 @@ namespace LANDETRO.WebMonitor.UI.Areas.Manage.Controllers
         public void SetDoNotShowManageTutorial(bool status)
         {
             // Same read-modify-write of the shared flag set as the warning modal flags.
-            var i = GeneralSettingsService.GetWarningModalShowFlags();
-            i.ShowManagePoliciesTutorial = status;
-            GeneralSettingsService.SetWarningModalShowFlags(i);
+            var flags = GeneralSettingsService.GetWarningModalShowFlags();
+            flags.ShowManagePoliciesTutorial = status;
+            GeneralSettingsService.SetWarningModalShowFlags(flags);
         }
 
         /// <summary>
@@ -326,9 +326,9 @@ namespace LANDETRO.WebMonitor.UI.Areas.Manage.Controllers
         [Infrastructure.AjaxOnly]
         public void SetDoNotShowCreateTutorial(bool status)
         {
-            var i = GeneralSettingsService.GetWarningModalShowFlags();
-            i.ShowCreatePolicyTutorial = status;
-            GeneralSettingsService.SetWarningModalShowFlags(i);
+            var flags = GeneralSettingsService.GetWarningModalShowFlags();
+            flags.ShowCreatePolicyTutorial = status;
+            GeneralSettingsService.SetWarningModalShowFlags(flags);
         }
 
         /// <summary>
@@ -338,9 +338,9 @@ namespace LANDETRO.WebMonitor.UI.Areas.Manage.Controllers
         [Infrastructure.AjaxOnly]
         public void SetDoNotShowProxyAuthOffWarning(bool status)
         {
-            var i = GeneralSettingsService.GetWarningModalShowFlags();
-            i.ShowWarningForProxyAuthOff = status;
-            GeneralSettingsService.SetWarningModalShowFlags(i);
+            var flags = GeneralSettingsService.GetWarningModalShowFlags();
+            flags.ShowWarningForProxyAuthOff = status;
+            GeneralSettingsService.SetWarningModalShowFlags(flags);
         }
 
         /// <summary>
@@ -350,9 +350,9 @@ namespace LANDETRO.WebMonitor.UI.Areas.Manage.Controllers
         [Infrastructure.AjaxOnly]
         public void SetHideDisabledPolicies(bool status)
         {
-            var i = GeneralSettingsService.GetWarningModalShowFlags();
-            i.HideDisabledPolicies = status;
-            GeneralSettingsService.SetWarningModalShowFlags(i);
+            var flags = GeneralSettingsService.GetWarningModalShowFlags();
+            flags.HideDisabledPolicies = status;
+            GeneralSettingsService.SetWarningModalShowFlags(flags);
         }
     }
 }
