@@ -160,29 +160,29 @@ namespace LANDETRO.WebMonitor.UI.Areas.Manage.Controllers
         {
             // Starts from an empty local policy model. This is replaced when an existing policy is
             // loaded.
-            var policyFilterAction = PolicySettingsConverterHelper.GetEmptyPolicyModel(false);
+            var policyViewModel = PolicySettingsConverterHelper.GetEmptyPolicyModel(false);
             // PolicyID must be a valid GUID string; the Guid constructor throws on null or
             // malformed text. An all-zero GUID means "create new".
             var parsedGuid = new Guid(filter.PolicyID);
             if (parsedGuid != Guid.Empty)
             {
                 var policy = FilterRuleSettingsService.GetUnifiedPolicy(parsedGuid);
-                policyFilterAction = PolicySettingsConverterHelper.ConvertPolicyServiceModelToPolicyViewModel(policy, false);
+                policyViewModel = PolicySettingsConverterHelper.ConvertPolicyServiceModelToPolicyViewModel(policy, false);
             }
             else
             {
                 // Only the create path reads the tutorial flag, so the create warning modal never
                 // appears when editing an existing policy.
-                policyFilterAction.ShowCreateWarningModal = GeneralSettingsService.GetWarningModalShowFlags().ShowCreatePolicyTutorial;
+                policyViewModel.ShowCreateWarningModal = GeneralSettingsService.GetWarningModalShowFlags().ShowCreatePolicyTutorial;
             }
 
             // Quick-filter values are merged after loading, so values from the link take effect
             // over the stored policy.
-            PolicySettingsConverterHelper.MergeQuickFilters(policyFilterAction, filter);
+            PolicySettingsConverterHelper.MergeQuickFilters(policyViewModel, filter);
             
-            this.SetProxyAuthStatusFlags(policyFilterAction);
+            this.SetProxyAuthStatusFlags(policyViewModel);
 
-            return this.PartialView("PolicySettings/EditPolicy", policyFilterAction);
+            return this.PartialView("PolicySettings/EditPolicy", policyViewModel);
         }
 
         [HttpGet]

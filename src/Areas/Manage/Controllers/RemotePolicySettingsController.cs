@@ -86,25 +86,25 @@ namespace LANDETRO.WebMonitor.UI.Areas.Manage.Controllers
         public ActionResult EditPolicy(PolicyQuickFilter filter)
         {
             // This starting model is always replaced in one branch or the other.
-            var policyFilterAction = new UnifiedPolicySettingsViewModel();
+            var policyViewModel = new UnifiedPolicySettingsViewModel();
             // PolicyID must parse as a GUID, or the constructor throws. An all-zero GUID opens an
             // empty remote policy.
             var parsedGuid = new Guid(filter.PolicyID);
             if (parsedGuid != Guid.Empty)
             {
                 var policy = RemoteRulesSettingsService.GetUnifiedPolicy(parsedGuid);
-                policyFilterAction = PolicySettingsConverterHelper.ConvertPolicyServiceModelToPolicyViewModel(policy, true);
+                policyViewModel = PolicySettingsConverterHelper.ConvertPolicyServiceModelToPolicyViewModel(policy, true);
             }
             else
             {
-                policyFilterAction = PolicySettingsConverterHelper.GetEmptyPolicyModel(true);
+                policyViewModel = PolicySettingsConverterHelper.GetEmptyPolicyModel(true);
             }
             
             // Link values are applied over the loaded or empty policy. Unlike the local
             // controller, no proxy-authentication flags are set here.
-            PolicySettingsConverterHelper.MergeQuickFilters(policyFilterAction, filter);
+            PolicySettingsConverterHelper.MergeQuickFilters(policyViewModel, filter);
 
-            return this.PartialView("PolicySettings/EditPolicy", policyFilterAction);
+            return this.PartialView("PolicySettings/EditPolicy", policyViewModel);
         }
 
         /// <summary>
