@@ -38,11 +38,11 @@ namespace LANDETRO.WebMonitor.UI.Areas.Manage.Controllers
         [HttpPost]
         public void Delete(string id)
         {
-            int resp;
+            int customFileTypeId;
             // An id that is not an integer is ignored silently, and the request still succeeds.
-            if (int.TryParse(id, out resp))
+            if (int.TryParse(id, out customFileTypeId))
             {
-                FileTypeSettingsService.DeleteCustomFileType(resp);
+                FileTypeSettingsService.DeleteCustomFileType(customFileTypeId);
             }
         }
 
@@ -52,15 +52,15 @@ namespace LANDETRO.WebMonitor.UI.Areas.Manage.Controllers
         /// <returns>Returns the list of custom file types, with a default text for empty descriptions.</returns>
         private IEnumerable<CustomFileType> GetCustomFileTypes()
         {
-            var resp = FileTypeSettingsService.GetCustomFileTypes().ToList();
-            foreach (var t in resp)
+            var customFileTypes = FileTypeSettingsService.GetCustomFileTypes().ToList();
+            foreach (var t in customFileTypes)
             {
                 // Only an exact empty string is replaced with the resource text; null or
                 // whitespace descriptions are passed on unchanged.
                 t.Description = t.Description == string.Empty ? Resources.Resources.NoDescriptionAvailable : t.Description;
             }
             // The mapping is deferred and runs each time the result is enumerated.
-            return resp.Select(cft => Mapper.Map<CustomFileType>(cft));
+            return customFileTypes.Select(cft => Mapper.Map<CustomFileType>(cft));
         }
     }
 }
