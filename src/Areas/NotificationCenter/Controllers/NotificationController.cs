@@ -124,9 +124,9 @@ namespace LANDETRO.WebMonitor.UI.Areas.NotificationCenter.Controllers
             filter.SortOrder = sortOrder;
 
             IEnumerable<LANDETRO.WebMonitor.UI.Services.Models.Notification> notifications = NotificationCenterService.GetNotifications(filter);
-            IEnumerable<Models.Notification> notificationNotifications = notifications.Select(n => AutoMapper.Mapper.Map<Models.Notification>(n));
+            IEnumerable<Models.Notification> notificationModels = notifications.Select(n => AutoMapper.Mapper.Map<Models.Notification>(n));
 
-            var gridModel = new GridModel { Data = notificationNotifications, Total = NotificationCenterService.GetNotificationCount(filter) };
+            var gridModel = new GridModel { Data = notificationModels, Total = NotificationCenterService.GetNotificationCount(filter) };
 
             return this.PartialView(gridModel);
         }
