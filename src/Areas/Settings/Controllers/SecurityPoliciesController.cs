@@ -441,15 +441,15 @@ namespace LANDETRO.WebMonitor.UI.Areas.Settings.Controllers
 		[HttpGet]
 		public ActionResult ThreatTrackSecurityDetails()
 		{
-			var apNotifications = PolicySettingsService.GetThreatTrackNotifications();
+			var threatTrackNotifications = PolicySettingsService.GetThreatTrackNotifications();
 
 			SecurityNotifications notifications = new SecurityNotifications()
 			{
-				NotifyAdministrators = apNotifications.NotifyAdministrators,
-				NotifyAdministratorsEmails = apNotifications.AdminNotificationEmails,
-				NotifyAdministratorsMessage = apNotifications.AdminMessage,
-				NotifyBreacher = apNotifications.NotifyUsers,
-				NotifyBreacherMessage = apNotifications.UserMessage
+				NotifyAdministrators = threatTrackNotifications.NotifyAdministrators,
+				NotifyAdministratorsEmails = threatTrackNotifications.AdminNotificationEmails,
+				NotifyAdministratorsMessage = threatTrackNotifications.AdminMessage,
+				NotifyBreacher = threatTrackNotifications.NotifyUsers,
+				NotifyBreacherMessage = threatTrackNotifications.UserMessage
 			};
 
 			return View(notifications);
