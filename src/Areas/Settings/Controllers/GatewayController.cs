@@ -86,10 +86,10 @@ namespace LANDETRO.WebMonitor.UI.Areas.Settings.Controllers
         public ActionResult Index()
         {
             GatewaySettings resultObject = new GatewaySettings();
-            LANDETRO.WebMonitor.UI.Services.GatewaySettings.GatewaySettingsData webSettings = GatewaySettingsService.GetGatewaySettings();
-            resultObject.IsActive = webSettings.Enabled;
+            LANDETRO.WebMonitor.UI.Services.GatewaySettings.GatewaySettingsData gatewaySettingsData = GatewaySettingsService.GetGatewaySettings();
+            resultObject.IsActive = gatewaySettingsData.Enabled;
             resultObject.AvailableDevices = GetAvaliableDevicesDescription();
-            resultObject.SelectedDevice = GetSelectedDevice(webSettings.IncomingInterface);
+            resultObject.SelectedDevice = GetSelectedDevice(gatewaySettingsData.IncomingInterface);
             // The view reads the policy list from ViewBag, so every path that renders Index must
             // set it.
             ViewBag.InterceptorFilteringPolicies = PoliciesStore.Value.GetPoliciesList();
@@ -114,14 +114,14 @@ namespace LANDETRO.WebMonitor.UI.Areas.Settings.Controllers
                     ViewBag.InterceptorFilteringPolicies = PoliciesStore.Value.GetPoliciesList();
                     return View(gatewaySettings);
                 }
-                LANDETRO.WebMonitor.UI.Services.GatewaySettings.GatewaySettingsData webSettings = GatewaySettingsService.GetGatewaySettings();
+                LANDETRO.WebMonitor.UI.Services.GatewaySettings.GatewaySettingsData gatewaySettingsData = GatewaySettingsService.GetGatewaySettings();
                 // Only Enabled and IncomingInterface are overwritten, and every other stored
                 // gateway setting is saved back unchanged.
-                webSettings.Enabled = gatewaySettings.IsActive;
-                webSettings.IncomingInterface = GetDeviceNameFromDescription(gatewaySettings.SelectedDevice);
+                gatewaySettingsData.Enabled = gatewaySettings.IsActive;
+                gatewaySettingsData.IncomingInterface = GetDeviceNameFromDescription(gatewaySettings.SelectedDevice);
                 ViewBag.InterceptorFilteringPolicies = PoliciesStore.Value.GetPoliciesList();
 
-                GatewaySettingsService.UpdateGatewaySettings(webSettings);
+                GatewaySettingsService.UpdateGatewaySettings(gatewaySettingsData);
                 gatewaySettings.AvailableDevices = GetAvaliableDevicesDescription();
                 
                 return View(gatewaySettings);
@@ -152,12 +152,12 @@ namespace LANDETRO.WebMonitor.UI.Areas.Settings.Controllers
         [HttpGet]
         public ActionResult GatewayFilteringPolicy(Guid policyId)
         {
-            InterceptorFilterPolicy defaultPolicy = null;
+            InterceptorFilterPolicy policy = null;
             // Guid.Empty opens the add form with defaults, and SubmitPolicy later treats that Id
             // as new and inserts the policy at the top.
             if (policyId == Guid.Empty)
             {
-                defaultPolicy = new InterceptorFilterPolicy()
+                policy = new InterceptorFilterPolicy()
                 {
                     Id = policyId,
                     Action = GatewayPolicyActionType.Allow,
@@ -170,10 +170,10 @@ namespace LANDETRO.WebMonitor.UI.Areas.Settings.Controllers
             }
             else
             {
-                defaultPolicy = PoliciesStore.Value.GetPolicy(policyId);
+                policy = PoliciesStore.Value.GetPolicy(policyId);
             }
             
-            return View("InterceptorFilteringPolicy",defaultPolicy);
+            return View("InterceptorFilteringPolicy",policy);
         }
 
         /// <summary>
@@ -193,10 +193,10 @@ namespace LANDETRO.WebMonitor.UI.Areas.Settings.Controllers
                 // This model and the ViewBag value are discarded by the redirect, and Index
                 // rebuilds them.
                 GatewaySettings resultObject = new GatewaySettings();
-                LANDETRO.WebMonitor.UI.Services.GatewaySettings.GatewaySettingsData webSettings = GatewaySettingsService.GetGatewaySettings();
-                resultObject.IsActive = webSettings.Enabled;
+                LANDETRO.WebMonitor.UI.Services.GatewaySettings.GatewaySettingsData gatewaySettingsData = GatewaySettingsService.GetGatewaySettings();
+                resultObject.IsActive = gatewaySettingsData.Enabled;
                 resultObject.AvailableDevices = GetAvaliableDevicesDescription();
-                resultObject.SelectedDevice = GetSelectedDevice(webSettings.IncomingInterface);
+                resultObject.SelectedDevice = GetSelectedDevice(gatewaySettingsData.IncomingInterface);
                 ViewBag.InterceptorFilteringPolicies = PoliciesStore.Value.GetPoliciesList();
 
                 return RedirectToAction("Index");
