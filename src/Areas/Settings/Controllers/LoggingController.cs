@@ -170,12 +170,12 @@ namespace LANDETRO.WebMonitor.UI.Areas.Settings.Controllers
             ValidateDuplicateEntities(options.ExcludedDomains, options.FullUrlDomains, "FullUrlDomainToAdd");
         }
 
-        private void ValidateDuplicateEntities(IEnumerable<string> excluded, IEnumerable<string> fullUrl, string modelValidator)
+        private void ValidateDuplicateEntities(IEnumerable<string> excluded, IEnumerable<string> fullUrl, string modelStateKey)
         {
             if (excluded.Any(e => fullUrl.Contains(e)))
             {
                 ModelState.AddModelError(
-                    modelValidator,
+                    modelStateKey,
                     string.Format(
                         Resources.ActivityLoggingEntityExcluded,
                         excluded.First(e => fullUrl.Contains(e))));
