@@ -22,15 +22,15 @@ namespace LANDETRO.WebMonitor.UI.Areas.Settings.Controllers
         /// </summary>
         public ActionResult Index()
         {
-            var model = from dcp in PolicySettingsService.GetPolicies(PolicySettingType.RemoteFiltering)
+            var model = from rfp in PolicySettingsService.GetPolicies(PolicySettingType.RemoteFiltering)
                         select new Policy
                                {
-                                   Id = dcp.ID,
-                                   IsDefault = dcp.Default,
-                                   PolicyDescription = Converter.ComputeInternetPolicyDescription(dcp.ApplyPolicyTo),
-                                   PolicyEnabled = dcp.Enabled,
-                                   PolicyName = dcp.Name,
-                                   Order = dcp.Order
+                                   Id = rfp.ID,
+                                   IsDefault = rfp.Default,
+                                   PolicyDescription = Converter.ComputeInternetPolicyDescription(rfp.ApplyPolicyTo),
+                                   PolicyEnabled = rfp.Enabled,
+                                   PolicyName = rfp.Name,
+                                   Order = rfp.Order
                                };
 
             return View(model);
