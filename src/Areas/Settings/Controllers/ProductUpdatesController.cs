@@ -14,13 +14,13 @@ namespace LANDETRO.WebMonitor.UI.Areas.Settings.Controllers
     {
         public ActionResult Index()
         {
-            EngineData status = AutoUpdateService.GetAutoUpdateEngineData(EngineType.ProductUpdate);
+            EngineData engineData = AutoUpdateService.GetAutoUpdateEngineData(EngineType.ProductUpdate);
 
             ProductUpdatesModel settings = new ProductUpdatesModel
             {
-                IsEnabled = status.EngineSettings.Enabled,
-                ProductUpdateDayOfWeek = status.EngineSettings.DayOfWeek,
-                ProductUpdateTime = status.EngineSettings.RunAt
+                IsEnabled = engineData.EngineSettings.Enabled,
+                ProductUpdateDayOfWeek = engineData.EngineSettings.DayOfWeek,
+                ProductUpdateTime = engineData.EngineSettings.RunAt
             };
 
             settings.SendSuccessfullUpdatesNotifications = AutoUpdateService.GetNotifySuccessfulAppliedPatches();
