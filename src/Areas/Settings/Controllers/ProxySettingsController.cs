@@ -497,12 +497,10 @@ namespace LANDETRO.WebMonitor.UI.Areas.Settings.Controllers
             const string Pkcs12ContentType = "application/x-pkcs12";
 
             // Type 0 exports a .cer; any other type exports a .pfx.
-            var file = File(
+            return File(
                 ProxySettingsService.ExportCACertificate((SslCertificateType)type),
                 type == 0 ? CertificateContentType : Pkcs12ContentType,
                 type == 0 ? $"{certificateName}.cer" : $"{certificateName}.pfx");
-            
-            return file;
         }
 
         [ChildActionOnly]
@@ -562,7 +560,7 @@ namespace LANDETRO.WebMonitor.UI.Areas.Settings.Controllers
 
             // Access counts as remote when the referrer host differs from the requested host. A
             // missing referrer counts as local.
-            ViewBag.IsRemoteAccess = Request.UrlReferrer != null && Request.UrlReferrer.Host != Request.Url.Host ? true : false;
+            ViewBag.IsRemoteAccess = Request.UrlReferrer != null && Request.UrlReferrer.Host != Request.Url.Host;
             
             return PartialView(transparentProxySettingsModel);
         }
@@ -581,7 +579,7 @@ namespace LANDETRO.WebMonitor.UI.Areas.Settings.Controllers
             ViewBag.IsEditable = true;
             ViewBag.IsOsSupported = true;
             ViewBag.IsIsaTMGInstalled = false;
-            ViewBag.IsRemoteAccess = Request.UrlReferrer != null && Request.UrlReferrer.Host != Request.Url.Host ? true : false;
+            ViewBag.IsRemoteAccess = Request.UrlReferrer != null && Request.UrlReferrer.Host != Request.Url.Host;
 
             // When disabled, the stored port is kept and any port the form sent is ignored.
             if (!transparentProxySettings.Enabled)
@@ -806,7 +804,7 @@ namespace LANDETRO.WebMonitor.UI.Areas.Settings.Controllers
         /// </summary>
         private DateTime ConvertToLocalDateFormat(long jsTicks)
         {
-            return new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc).AddMilliseconds(jsTicks).ToLocalTime();
+            return Constants.JsMinDate.AddMilliseconds(jsTicks).ToLocalTime();
         }
 
         private LanAdapter[] GetLocalLanAdapters()
