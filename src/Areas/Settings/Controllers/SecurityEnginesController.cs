@@ -141,8 +141,7 @@ namespace LANDETRO.WebMonitor.UI.Areas.Settings.Controllers
                 }
             }
 
-            var res = Json(new { status = elements });
-            return res;
+            return Json(new { status = elements });
         }
 
         
