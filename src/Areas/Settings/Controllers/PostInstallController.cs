@@ -109,7 +109,7 @@ namespace LANDETRO.WebMonitor.UI.Areas.Settings.Controllers
                     return Json(new Fail<string, string>("false", string.Format(Resources.Resources.UnknownUserErrorMessageFormat, username)));
                 }
 
-                return Json(new Success<string, string>("true", Resources.Resources.AdminCredentialsValid.ToString()));
+                return Json(new Success<string, string>("true", Resources.Resources.AdminCredentialsValid));
             }
             catch (WrongPasswordException)
             {
