@@ -51,7 +51,7 @@ namespace LANDETRO.WebMonitor.UI
                 var contentType = GetContentType(context);
                 var url = GetUrl(context);
                 var fileName = GetChachedFileName(context);
-                var cacheControl = GetContentDisposition(context);
+                var contentDisposition = GetContentDisposition(context);
                 var contentEncoding = GetContentEncoding(context);
 
                 Stream readStream = null;
@@ -74,7 +74,7 @@ namespace LANDETRO.WebMonitor.UI
                         context.Response.ContentType = Decode(contentType);
                         // set headers
                         context.Response.AddHeader("content-disposition",
-                                                   cacheControl);
+                                                   contentDisposition);
 
                         if (!string.IsNullOrEmpty(contentEncoding))
                             context.Response.AddHeader("content-encoding", contentEncoding);
