@@ -592,8 +592,8 @@ namespace LANDETRO.WebMonitor.UI.Infrastructure
 
             if ((report.Filter.IncludeContentTypes.IsNullOrEmpty() == false) || (report.Filter.ExcludeContentTypes.IsNullOrEmpty() == false))
             {
-                DateTime StartDate = report.Filter.DateRangeEnd;
-                TimeSpan ts = StartDate.Subtract(report.Filter.DateRangeStart);
+                DateTime endDate = report.Filter.DateRangeEnd;
+                TimeSpan ts = endDate.Subtract(report.Filter.DateRangeStart);
                 // Because && binds tighter than ||, this reads as (Custom and longer than 7 days)
                 // or ThisMonth or LastMonth. With any content-type filter, month ranges are always
                 // rejected. A Custom range from the 1st to the 9th (8 days) is also rejected,
@@ -608,8 +608,8 @@ namespace LANDETRO.WebMonitor.UI.Infrastructure
             // accepted here.
             if (report.TemplateID == "SurfTime")
             {
-                DateTime StartDate = report.Filter.DateRangeEnd;
-                TimeSpan ts = StartDate.Subtract(report.Filter.DateRangeStart);
+                DateTime endDate = report.Filter.DateRangeEnd;
+                TimeSpan ts = endDate.Subtract(report.Filter.DateRangeStart);
                 if ((ts.TotalDays > 7) && (report.Filter.DateRangeType == ReportDateRangeType.Custom))
                 {
                     modelState.AddModelError("Filter.DateRangeType", Resources.Resources.ValidationSurfDateRangeLimited);
@@ -628,11 +628,11 @@ namespace LANDETRO.WebMonitor.UI.Infrastructure
             #region validate schedule
 
             // warn user if there are restricted users in the current report's filter
-            var unauthorizedUsers = AuthorizationHelper.CanViewDataFor(this.HttpContext, this.AuthorizationService);
+            var viewableUsers = AuthorizationHelper.CanViewDataFor(this.HttpContext, this.AuthorizationService);
             // A user who is restricted from seeing some data may not save an enabled schedule,
             // because the scheduled run would not apply that user's restriction. Unscheduled
             // reports can still be saved.
-            if (!unauthorizedUsers.IsNullOrEmpty() && report.Schedule.ScheduleEnabled)
+            if (!viewableUsers.IsNullOrEmpty() && report.Schedule.ScheduleEnabled)
                 modelState.AddModelError("Schedule", Resources.Resources.UnauthorizedSaveReportScheduleMessage);
 
             // validate RunOnceDateTime if necessary
@@ -968,7 +968,7 @@ namespace LANDETRO.WebMonitor.UI.Infrastructure
                     {
                         ID = st.ID,
                         Name = st.Name,
-                        CategoryTypeAction = categorySubTypes != null && categorySubTypes.Any(c => c.ID == st.ID) ? (CategoryTypeAction)categorySubTypes.First(c => c.ID == st.ID).CategoryTypeAction : 0
+                        CategoryTypeAction = categorySubTypes != null && categorySubTypes.Any(c => c.ID == st.ID) ? categorySubTypes.First(c => c.ID == st.ID).CategoryTypeAction : 0
                     }).ToList()
                 }).ToList();
         }
