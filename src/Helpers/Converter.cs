@@ -207,36 +207,36 @@ namespace LANDETRO.WebMonitor.UI.Helpers
             {
                // From five counted entries on, counts are summarised in a fixed order: users,
                // groups, then IP ranges, with singular wording when a count is exactly one.
-               var sb = new List<string>();
+               var parts = new List<string>();
 
                if (usrs > 1)
                {
-                  sb.Add(string.Format(Resources.Resources.PolicyDescriptionUsers, usrs));
+                  parts.Add(string.Format(Resources.Resources.PolicyDescriptionUsers, usrs));
                }
                else if (usrs > 0)
                {
-                  sb.Add(Resources.Resources.PolicyDescriptionUser);
+                  parts.Add(Resources.Resources.PolicyDescriptionUser);
                }
 
                if (groups > 1)
                {
-                  sb.Add(string.Format(Resources.Resources.PolicyDescriptionGroups, groups));
+                  parts.Add(string.Format(Resources.Resources.PolicyDescriptionGroups, groups));
                }
                else if (groups > 0)
                {
-                  sb.Add(Resources.Resources.PolicyDescriptionGroup);
+                  parts.Add(Resources.Resources.PolicyDescriptionGroup);
                }
 
                if (ips > 1)
                {
-                  sb.Add(string.Format(Resources.Resources.PolicyDescriptionIps, ips));
+                  parts.Add(string.Format(Resources.Resources.PolicyDescriptionIps, ips));
                }
                else if (ips > 0)
                {
-                  sb.Add(Resources.Resources.PolicyDescriptionIp);
+                  parts.Add(Resources.Resources.PolicyDescriptionIp);
                }
 
-               description.Append(string.Join(", ", sb));
+               description.Append(string.Join(", ", parts));
             }
          }
          else
