@@ -16,7 +16,7 @@ using Microsoft.Win32;
 using MvcMiniProfiler;
 using MiniProfiler = MvcMiniProfiler.MiniProfiler;
 using Ninject.Web.Mvc;
-using AutoMapperReportModels = LANDETRO.WebMonitor.UI.Services.Models;
+using ServiceModels = LANDETRO.WebMonitor.UI.Services.Models;
 
 
 namespace LANDETRO.WebMonitor.UI
@@ -132,69 +132,69 @@ namespace LANDETRO.WebMonitor.UI
             // AutoMapper 8 takes every map in one configuration; its parameter is named Mapper so
             // that the CreateMap calls below read as they did with the static API.
             AutoMapper.Mapper.Initialize(Mapper => {
-            Mapper.CreateMap<AutoMapperReportModels.Report, Areas.Reports.Models.Report>();
-            Mapper.CreateMap<AutoMapperReportModels.ReportFilter, Areas.Reports.Models.ReportFilter>();
-            Mapper.CreateMap<AutoMapperReportModels.ReportSchedule, Areas.Reports.Models.ReportSchedule>();
-            Mapper.CreateMap<AutoMapperReportModels.ReportDistribution, Areas.Reports.Models.ReportDistribution>();
-            Mapper.CreateMap<AutoMapperReportModels.HttpsScanningSettings, Areas.Settings.Models.HTTPSScanning>();
+            Mapper.CreateMap<ServiceModels.Report, Areas.Reports.Models.Report>();
+            Mapper.CreateMap<ServiceModels.ReportFilter, Areas.Reports.Models.ReportFilter>();
+            Mapper.CreateMap<ServiceModels.ReportSchedule, Areas.Reports.Models.ReportSchedule>();
+            Mapper.CreateMap<ServiceModels.ReportDistribution, Areas.Reports.Models.ReportDistribution>();
+            Mapper.CreateMap<ServiceModels.HttpsScanningSettings, Areas.Settings.Models.HTTPSScanning>();
 
 
-            Mapper.CreateMap<Areas.Reports.Models.Report, AutoMapperReportModels.Report>();
-            Mapper.CreateMap<Areas.Reports.Models.ReportFilter, AutoMapperReportModels.ReportFilter>();
-            Mapper.CreateMap<Areas.Reports.Models.ReportSchedule, AutoMapperReportModels.ReportSchedule>();
-            Mapper.CreateMap<Areas.Reports.Models.ReportDistribution, AutoMapperReportModels.ReportDistribution>();
-            Mapper.CreateMap<Areas.Settings.Models.HTTPSScanning, AutoMapperReportModels.HttpsScanningSettings>();
+            Mapper.CreateMap<Areas.Reports.Models.Report, ServiceModels.Report>();
+            Mapper.CreateMap<Areas.Reports.Models.ReportFilter, ServiceModels.ReportFilter>();
+            Mapper.CreateMap<Areas.Reports.Models.ReportSchedule, ServiceModels.ReportSchedule>();
+            Mapper.CreateMap<Areas.Reports.Models.ReportDistribution, ServiceModels.ReportDistribution>();
+            Mapper.CreateMap<Areas.Settings.Models.HTTPSScanning, ServiceModels.HttpsScanningSettings>();
 
 
-            Mapper.CreateMap<Areas.Settings.Models.DatabaseSettings, AutoMapperReportModels.DatabaseSettings>();
-            Mapper.CreateMap<AutoMapperReportModels.DatabaseSettings, Areas.Settings.Models.DatabaseSettings>();
+            Mapper.CreateMap<Areas.Settings.Models.DatabaseSettings, ServiceModels.DatabaseSettings>();
+            Mapper.CreateMap<ServiceModels.DatabaseSettings, Areas.Settings.Models.DatabaseSettings>();
 
-            Mapper.CreateMap<AutoMapperReportModels.ReportHistory, Areas.Reports.Models.ReportHistory>();
+            Mapper.CreateMap<ServiceModels.ReportHistory, Areas.Reports.Models.ReportHistory>();
 
-            Mapper.CreateMap<AutoMapperReportModels.Alert, Areas.Settings.Models.Alert>();
-            Mapper.CreateMap<AutoMapperReportModels.AlertDetails, Areas.Settings.Models.AlertDetails>();
-            Mapper.CreateMap<AutoMapperReportModels.AdvancedAlert, Areas.Settings.Models.AdvancedAlert>();
-            Mapper.CreateMap<AutoMapperReportModels.BandwidthAlert, Areas.Settings.Models.BandwidthAlert>();
-            Mapper.CreateMap<AutoMapperReportModels.MonitoringAlert, Areas.Settings.Models.MonitoringAlert>();
-            Mapper.CreateMap<AutoMapperReportModels.SecurityAlert, Areas.Settings.Models.SecurityAlert>();
+            Mapper.CreateMap<ServiceModels.Alert, Areas.Settings.Models.Alert>();
+            Mapper.CreateMap<ServiceModels.AlertDetails, Areas.Settings.Models.AlertDetails>();
+            Mapper.CreateMap<ServiceModels.AdvancedAlert, Areas.Settings.Models.AdvancedAlert>();
+            Mapper.CreateMap<ServiceModels.BandwidthAlert, Areas.Settings.Models.BandwidthAlert>();
+            Mapper.CreateMap<ServiceModels.MonitoringAlert, Areas.Settings.Models.MonitoringAlert>();
+            Mapper.CreateMap<ServiceModels.SecurityAlert, Areas.Settings.Models.SecurityAlert>();
 
-            Mapper.CreateMap<Areas.Settings.Models.Alert, AutoMapperReportModels.Alert>();
-            Mapper.CreateMap<Areas.Settings.Models.AlertDetails, AutoMapperReportModels.AlertDetails>();
-            Mapper.CreateMap<Areas.Settings.Models.AdvancedAlert, AutoMapperReportModels.AdvancedAlert>();
-            Mapper.CreateMap<Areas.Settings.Models.BandwidthAlert, AutoMapperReportModels.BandwidthAlert>();
-            Mapper.CreateMap<Areas.Settings.Models.MonitoringAlert, AutoMapperReportModels.MonitoringAlert>();
-            Mapper.CreateMap<Areas.Settings.Models.SecurityAlert, AutoMapperReportModels.SecurityAlert>();
+            Mapper.CreateMap<Areas.Settings.Models.Alert, ServiceModels.Alert>();
+            Mapper.CreateMap<Areas.Settings.Models.AlertDetails, ServiceModels.AlertDetails>();
+            Mapper.CreateMap<Areas.Settings.Models.AdvancedAlert, ServiceModels.AdvancedAlert>();
+            Mapper.CreateMap<Areas.Settings.Models.BandwidthAlert, ServiceModels.BandwidthAlert>();
+            Mapper.CreateMap<Areas.Settings.Models.MonitoringAlert, ServiceModels.MonitoringAlert>();
+            Mapper.CreateMap<Areas.Settings.Models.SecurityAlert, ServiceModels.SecurityAlert>();
 
-            Mapper.CreateMap<AutoMapperReportModels.AlertLog, Areas.Dashboard.Models.AlertLog>();
-            Mapper.CreateMap<AutoMapperReportModels.TaskAlert, Areas.Dashboard.Models.TaskItem>();
-            Mapper.CreateMap<AutoMapperReportModels.OverviewFilterNuggets, Areas.Dashboard.Models.FilterNuggets>();
-            Mapper.CreateMap<AutoMapperReportModels.OverviewSecurityNuggets, Areas.Dashboard.Models.SecurityNuggets>();
-            Mapper.CreateMap<AutoMapperReportModels.OverviewMonitorNuggets, Areas.Dashboard.Models.MonitorNuggets>();
+            Mapper.CreateMap<ServiceModels.AlertLog, Areas.Dashboard.Models.AlertLog>();
+            Mapper.CreateMap<ServiceModels.TaskAlert, Areas.Dashboard.Models.TaskItem>();
+            Mapper.CreateMap<ServiceModels.OverviewFilterNuggets, Areas.Dashboard.Models.FilterNuggets>();
+            Mapper.CreateMap<ServiceModels.OverviewSecurityNuggets, Areas.Dashboard.Models.SecurityNuggets>();
+            Mapper.CreateMap<ServiceModels.OverviewMonitorNuggets, Areas.Dashboard.Models.MonitorNuggets>();
 
-            Mapper.CreateMap<Areas.Settings.Models.NotificationsSettings, AutoMapperReportModels.NotificationsSettings>();
-            Mapper.CreateMap<AutoMapperReportModels.NotificationsSettings, Areas.Settings.Models.NotificationsSettings>();
-            Mapper.CreateMap<Areas.Settings.Models.WindowsAccount, AutoMapperReportModels.WindowsAccount>();
-            Mapper.CreateMap<AutoMapperReportModels.WindowsAccount, Areas.Settings.Models.WindowsAccount>();
-            Mapper.CreateMap<Areas.Settings.Models.AuthorizationAccess, AutoMapperReportModels.AuthorizationAccess>();
-            Mapper.CreateMap<AutoMapperReportModels.AuthorizationAccess, Areas.Settings.Models.AuthorizationAccess>();
-            Mapper.CreateMap<Areas.Settings.Models.AuthorizationRuleSettings, AutoMapperReportModels.AuthorizationRuleSettings>();
-            Mapper.CreateMap<AutoMapperReportModels.AuthorizationRuleSettings, Areas.Settings.Models.AuthorizationRuleSettings>();
-            Mapper.CreateMap<AutoMapperReportModels.LoggingOptions, Areas.Settings.Models.LoggingOptions>();
-            Mapper.CreateMap<Areas.Settings.Models.LoggingOptions, AutoMapperReportModels.LoggingOptions>();
-            Mapper.CreateMap<AutoMapperReportModels.Notification, Areas.NotificationCenter.Models.Notification>();
+            Mapper.CreateMap<Areas.Settings.Models.NotificationsSettings, ServiceModels.NotificationsSettings>();
+            Mapper.CreateMap<ServiceModels.NotificationsSettings, Areas.Settings.Models.NotificationsSettings>();
+            Mapper.CreateMap<Areas.Settings.Models.WindowsAccount, ServiceModels.WindowsAccount>();
+            Mapper.CreateMap<ServiceModels.WindowsAccount, Areas.Settings.Models.WindowsAccount>();
+            Mapper.CreateMap<Areas.Settings.Models.AuthorizationAccess, ServiceModels.AuthorizationAccess>();
+            Mapper.CreateMap<ServiceModels.AuthorizationAccess, Areas.Settings.Models.AuthorizationAccess>();
+            Mapper.CreateMap<Areas.Settings.Models.AuthorizationRuleSettings, ServiceModels.AuthorizationRuleSettings>();
+            Mapper.CreateMap<ServiceModels.AuthorizationRuleSettings, Areas.Settings.Models.AuthorizationRuleSettings>();
+            Mapper.CreateMap<ServiceModels.LoggingOptions, Areas.Settings.Models.LoggingOptions>();
+            Mapper.CreateMap<Areas.Settings.Models.LoggingOptions, ServiceModels.LoggingOptions>();
+            Mapper.CreateMap<ServiceModels.Notification, Areas.NotificationCenter.Models.Notification>();
 
-            Mapper.CreateMap<AutoMapperReportModels.CustomFileType, Areas.Manage.Models.CustomFileType>();
-            Mapper.CreateMap<Areas.Manage.Models.CustomFileType, AutoMapperReportModels.CustomFileType>();
-            Mapper.CreateMap<AutoMapperReportModels.PolicyBlocks, Areas.Manage.Models.Blocks>();
-            Mapper.CreateMap<AutoMapperReportModels.PolicyAppliesTo, Areas.Manage.Models.AppliesTo>();
-            Mapper.CreateMap<AutoMapperReportModels.PolicyThresholds, Areas.Manage.Models.Thresholds>();
-            Mapper.CreateMap<AutoMapperReportModels.PolicyExceptions, Areas.Manage.Models.Exceptions>();
-            Mapper.CreateMap<AutoMapperReportModels.PolicyNotify, Areas.Manage.Models.Notify>();
-            Mapper.CreateMap<AutoMapperReportModels.TransparentProxySettingsData, Areas.Settings.Models.TransparentProxy>();
-            Mapper.CreateMap<Areas.Settings.Models.RelaySettingsModel, AutoMapperReportModels.RelaySettings>()
+            Mapper.CreateMap<ServiceModels.CustomFileType, Areas.Manage.Models.CustomFileType>();
+            Mapper.CreateMap<Areas.Manage.Models.CustomFileType, ServiceModels.CustomFileType>();
+            Mapper.CreateMap<ServiceModels.PolicyBlocks, Areas.Manage.Models.Blocks>();
+            Mapper.CreateMap<ServiceModels.PolicyAppliesTo, Areas.Manage.Models.AppliesTo>();
+            Mapper.CreateMap<ServiceModels.PolicyThresholds, Areas.Manage.Models.Thresholds>();
+            Mapper.CreateMap<ServiceModels.PolicyExceptions, Areas.Manage.Models.Exceptions>();
+            Mapper.CreateMap<ServiceModels.PolicyNotify, Areas.Manage.Models.Notify>();
+            Mapper.CreateMap<ServiceModels.TransparentProxySettingsData, Areas.Settings.Models.TransparentProxy>();
+            Mapper.CreateMap<Areas.Settings.Models.RelaySettingsModel, ServiceModels.RelaySettings>()
                 .ForMember(d => d.RelayIsEnabled, o => o.MapFrom(s => s.isEnabled));
-            Mapper.CreateMap<AutoMapperReportModels.LoggingOptions, Areas.Settings.Models.LoggingSettings>();
-            Mapper.CreateMap<Areas.Settings.Models.LoggingSettings, AutoMapperReportModels.LoggingOptions>();
+            Mapper.CreateMap<ServiceModels.LoggingOptions, Areas.Settings.Models.LoggingSettings>();
+            Mapper.CreateMap<Areas.Settings.Models.LoggingSettings, ServiceModels.LoggingOptions>();
             });
         }
 
@@ -424,8 +424,7 @@ namespace LANDETRO.WebMonitor.UI
                                     }
                                     if (uri.IndexOf('%') >= 0)
                                     {
-                                        string result = HttpUtility.UrlDecode(uri);
-                                        uri = result;
+                                        uri = HttpUtility.UrlDecode(uri);
                                     }
                                     int index = uri.LastIndexOf('/');
                                     if (uri.LastIndexOf('\\') > index)
@@ -465,8 +464,8 @@ namespace LANDETRO.WebMonitor.UI
                             Response.ContentType = "text/html";
                             try
                             {
-                                if (IsWithinFolder(absPath, absPath + filename2.ToString()))
-                                    File.Delete(absPath + filename2.ToString());
+                                if (IsWithinFolder(absPath, absPath + filename2))
+                                    File.Delete(absPath + filename2);
                             }
                             catch (Exception)
                             {
@@ -478,8 +477,8 @@ namespace LANDETRO.WebMonitor.UI
                         }
                         else
                         {
-                            if (IsWithinFolder(absPath, absPath + filename2.ToString()) &&
-                                File.Exists(absPath + filename2.ToString()))
+                            if (IsWithinFolder(absPath, absPath + filename2) &&
+                                File.Exists(absPath + filename2))
                             {
                                 var sb2 = new StringBuilder(contentType);
                                 sb2.Replace("%2f", "/");
@@ -515,7 +514,7 @@ namespace LANDETRO.WebMonitor.UI
                                 Stream s1 = null;
                                 try
                                 {
-                                    s1 = new FileStream(absPath + filename2.ToString(), FileMode.Open, FileAccess.Read,
+                                    s1 = new FileStream(absPath + filename2, FileMode.Open, FileAccess.Read,
                                                         FileShare.Read);
                                     long remaining = s1.Length;
                                     Response.AddHeader("content-length", s1.Length.ToString());
