@@ -57,7 +57,7 @@ namespace LANDETRO.WebMonitor.UI.Services.DataProvider
         {
             var ids = new[]
             {
-                Tuple.Create("CategoryId", (long)filter.CategoryId), Tuple.Create("DomainId", filter.DomainId),
+                Tuple.Create("CategoryId", filter.CategoryId), Tuple.Create("DomainId", filter.DomainId),
                 Tuple.Create("SiteId", filter.SiteId), Tuple.Create("UserId", filter.UserId),
                 Tuple.Create("PolicyId", (long)filter.PolicyId), Tuple.Create("SearchTermId", (long)filter.SearchTermId),
                 Tuple.Create("SearchEngineId", (long)filter.SearchEngineId), Tuple.Create("Action", (long)filter.PolicyActionId),
