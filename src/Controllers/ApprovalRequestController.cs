@@ -15,7 +15,6 @@ namespace LANDETRO.WebMonitor.UI.Controllers
         public JsonResult Index(string BreachedURL, string BreachedPolicy, string BreacherEmail)
         {
             var response = new ResponceJson<string>(@"The URL approval request was succesfully sent.");
-            var responceString = JsonConvert.SerializeObject(response);
 
             return this.Json(response);
         }
