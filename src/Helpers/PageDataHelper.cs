@@ -23,9 +23,7 @@ namespace LANDETRO.WebMonitor.UI.Helpers
                 UpdatePageData(context, new PageData(), PageType.None);
             }
 
-            PageData pageData = context.Session["PageData"] as PageData;
-
-            return pageData;
+            return context.Session["PageData"] as PageData;
         }
 
         /// <summary>

@@ -1068,8 +1068,7 @@ namespace LANDETRO.WebMonitor.UI.Helpers
         private static string TrimProtocolFromUrl(string url)
         {
             var regex = new Regex(@"(https?://)?(www\.)?");
-            var trimmedUrl = regex.Replace(url, "", 1);
-            return trimmedUrl;
+            return regex.Replace(url, "", 1);
         }
     }
 }
