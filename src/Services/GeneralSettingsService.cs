@@ -346,7 +346,7 @@ namespace LANDETRO.WebMonitor.UI.Services
         /// </summary>
         public string GetAppInstallID()
         {
-            return Helpers.RegistryHelper.GetValue("SOFTWARE\\LANDETRO\\WebMonitor", "ID", Convert.ToString);
+            return Helpers.RegistryHelper.GetValue(InstallKey, "ID", Convert.ToString);
         }
 
         /// <summary>
