@@ -10,7 +10,7 @@ namespace LANDETRO.WebMonitor.UI.Areas.Settings.Models
         public bool Enabled { get; set; }
 
         [WebMonitorRequired]
-        [WebMonitorRange(1, 2147483647)]
+        [WebMonitorRange(1, int.MaxValue)]
         public int Size { get; set; }
         
         public string Path { get; set; }
