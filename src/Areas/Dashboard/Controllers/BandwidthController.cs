@@ -116,7 +116,7 @@ namespace LANDETRO.WebMonitor.UI.Areas.Dashboard.Controllers
             // that base shifted by the local UTC offset that applies at the point's own date.
             // Because the offset is looked up per point, a series that crosses a daylight-saving
             // change still lines up with the client-side chart axis.
-            Func<ChartData, double> timeScale =
+            Func<ChartData, double> toJsMilliseconds =
                 bcd =>
                     (bcd.Key -
                      Constants.JsMinDate.AddMinutes(TimeZone.CurrentTimeZone.GetUtcOffset(bcd.Key).TotalMinutes))
@@ -128,18 +128,18 @@ namespace LANDETRO.WebMonitor.UI.Areas.Dashboard.Controllers
                     // For all bandwidth, the time axis comes only from the download series, and
                     // the upload values are paired with it by position. The two series must hold
                     // the same buckets in the same order.
-                    timePoints = nuggets.DownloadChartData.Select(timeScale);
+                    timePoints = nuggets.DownloadChartData.Select(toJsMilliseconds);
                     downloadPoints = nuggets.DownloadChartData.Select(i => i.Value);
                     uploadPoints = nuggets.UploadChartData.Select(i => i.Value);
                     break;
                 case Models.BandwidthType.DownloadOnly:
-                    timePoints = nuggets.DownloadChartData.Select(timeScale);
+                    timePoints = nuggets.DownloadChartData.Select(toJsMilliseconds);
                     downloadPoints = nuggets.DownloadChartData.Select(i => i.Value);
                     break;
                 case Models.BandwidthType.UploadOnly:
                     // For upload only, the time axis comes from the upload series and the download
                     // points stay empty.
-                    timePoints = nuggets.UploadChartData.Select(timeScale);
+                    timePoints = nuggets.UploadChartData.Select(toJsMilliseconds);
                     uploadPoints = nuggets.UploadChartData.Select(i => i.Value);
                     break;
             }
