@@ -542,8 +542,8 @@ namespace LANDETRO.WebMonitor.UI.Areas.Dashboard.Controllers
             filter.SortColumn = sortColumn;
             filter.SortOrder = sortOrder;
 
-            var items_ = SearchTermsDataProvider.GetSearchTermLogData(filter);
-            items = items_.Select((s, i) => new SearchTermsLogGridViewModel
+            var logEntries = SearchTermsDataProvider.GetSearchTermLogData(filter);
+            items = logEntries.Select((s, i) => new SearchTermsLogGridViewModel
             {
                 Index = startIndex + i,
                 SearchTerm = s.SearchTerm,
@@ -769,8 +769,8 @@ namespace LANDETRO.WebMonitor.UI.Areas.Dashboard.Controllers
             // the local UTC offset in effect at that point. For example, with a +60 minute offset
             // a point is measured from JsMinDate plus one hour, so the chart's x values follow
             // local time across daylight-saving changes.
-            Func<ChartData, double> cdT = (acd) => (acd.Key - (Constants.JsMinDate.AddMinutes(TimeZone.CurrentTimeZone.GetUtcOffset(acd.Key).TotalMinutes))).TotalMilliseconds;
-            ViewBag.TimePoints = nuggets.SearchesChartData.Select(cdT);
+            Func<ChartData, double> toJsMilliseconds = (acd) => (acd.Key - (Constants.JsMinDate.AddMinutes(TimeZone.CurrentTimeZone.GetUtcOffset(acd.Key).TotalMinutes))).TotalMilliseconds;
+            ViewBag.TimePoints = nuggets.SearchesChartData.Select(toJsMilliseconds);
             ViewBag.SearchPoints = nuggets.SearchesChartData.Select(i => i.Value);
 
             return PartialView("SearchTermsGeneral", data);
@@ -866,8 +866,8 @@ namespace LANDETRO.WebMonitor.UI.Areas.Dashboard.Controllers
                 Details = Resources.Resources.ForCurrentMonth});
             ViewBag.Nuggets = nuggetsViewModel;
 
-            Func<ChartData, double> cdT = (acd) => (acd.Key - (Constants.JsMinDate.AddMinutes(TimeZone.CurrentTimeZone.GetUtcOffset(acd.Key).TotalMinutes))).TotalMilliseconds;
-            ViewBag.TimePoints = nuggets.FilteredActivityChartData.Select(cdT);
+            Func<ChartData, double> toJsMilliseconds = (acd) => (acd.Key - (Constants.JsMinDate.AddMinutes(TimeZone.CurrentTimeZone.GetUtcOffset(acd.Key).TotalMinutes))).TotalMilliseconds;
+            ViewBag.TimePoints = nuggets.FilteredActivityChartData.Select(toJsMilliseconds);
             ViewBag.FilteredPoints = nuggets.FilteredActivityChartData.Select(i => i.Value);
             if (!allowedOnly)
             {
@@ -930,7 +930,7 @@ namespace LANDETRO.WebMonitor.UI.Areas.Dashboard.Controllers
             // view gets no TimePoints. Any other scale, or one day or less, builds the chart.
             if (filter.TimeScale != TimeScale.Hour || filter.DateRange.TimeSpan <= TimeSpan.FromDays(1))
             {
-                Func<ChartData, double> cdT = (acd) => (acd.Key - (Constants.JsMinDate.AddMinutes(TimeZone.CurrentTimeZone.GetUtcOffset(acd.Key).TotalMinutes))).TotalMilliseconds;
+                Func<ChartData, double> toJsMilliseconds = (acd) => (acd.Key - (Constants.JsMinDate.AddMinutes(TimeZone.CurrentTimeZone.GetUtcOffset(acd.Key).TotalMinutes))).TotalMilliseconds;
                 switch (data.ActivityType)
                 {
                     case ActivityType.FilteredOnlyByPolicy:
@@ -946,7 +946,7 @@ namespace LANDETRO.WebMonitor.UI.Areas.Dashboard.Controllers
 
                 // The first series supplies the shared time axis, so the provider must return at
                 // least one series with data points.
-                ViewBag.TimePoints = chartFilteredActivityData.ElementAt(0).ChartData.Select(cdT);
+                ViewBag.TimePoints = chartFilteredActivityData.ElementAt(0).ChartData.Select(toJsMilliseconds);
                 this.ViewData["Series1Name"] = chartFilteredActivityData.ElementAt(0).Name;
                 this.ViewData["Series1Value"] = chartFilteredActivityData.ElementAt(0).ChartData.Select(i => i.Value);
                 // Series are numbered from 1 in ViewData: the element at index i becomes
@@ -1083,10 +1083,10 @@ namespace LANDETRO.WebMonitor.UI.Areas.Dashboard.Controllers
             filter.PageInfo = pageInfo;
             filter.SortColumn = SortColumn.SearchTerm;
             filter.SortOrder = SortOrder.Descending;
-            var filteredActivityStatistics = SearchTermsDataProvider.GetSearchStatistics(filter);
+            var searchStatistics = SearchTermsDataProvider.GetSearchStatistics(filter);
 
             float subTotal = 0;
-            var chData = filteredActivityStatistics.Select(s =>
+            var chData = searchStatistics.Select(s =>
             {
                 var percentage = (float)s.Percentage;
                 subTotal += percentage;
@@ -1364,16 +1364,16 @@ namespace LANDETRO.WebMonitor.UI.Areas.Dashboard.Controllers
             switch (activityData.PolicyAction)
             {
                 case PolicyAction.Blocked:
-                    filter.PolicyActionId = 2;
+                    filter.PolicyActionId = (int)RequestAction.Blocked;
                     break;
                 case PolicyAction.Limited:
-                    filter.PolicyActionId = 4;
+                    filter.PolicyActionId = (int)RequestAction.Limited;
                     break;
                 case PolicyAction.Warned:
-                    filter.PolicyActionId = 8;
+                    filter.PolicyActionId = (int)RequestAction.Warned;
                     break;
                 case PolicyAction.WarnedAndContinue:
-                    filter.PolicyActionId = 16;
+                    filter.PolicyActionId = (int)RequestAction.WarnedAndContinue;
                     break;
                 default:
                     filter.PolicyActionId = 0;
@@ -1383,13 +1383,13 @@ namespace LANDETRO.WebMonitor.UI.Areas.Dashboard.Controllers
             switch (activityData.PolicyType)
             {
                 case PolicyType.Filter:
-                    filter.PolicyTypeId = 1;
+                    filter.PolicyTypeId = (int)LANDETRO.WebMonitor.UI.Services.Models.PolicyType.Filter;
                     break;
                 case PolicyType.Security:
-                    filter.PolicyTypeId = 2;
+                    filter.PolicyTypeId = (int)LANDETRO.WebMonitor.UI.Services.Models.PolicyType.Security;
                     break;
                 case PolicyType.Download:
-                    filter.PolicyTypeId = 3;
+                    filter.PolicyTypeId = (int)LANDETRO.WebMonitor.UI.Services.Models.PolicyType.Download;
                     break;
                 default:
                     filter.PolicyTypeId = 0;
