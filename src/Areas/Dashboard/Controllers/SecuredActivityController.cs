@@ -473,24 +473,24 @@ namespace LANDETRO.WebMonitor.UI.Areas.Dashboard.Controllers
             // One-based row number of the first row on the page, e.g. page 3 with 10 rows per page
             // starts at 21.
             int startIndex = ((command.Page - 1) * command.PageSize) + 1;
-            IEnumerable f = null;
-            Filter filter1 = null;
+            IEnumerable items = null;
+            Filter activityFilter = null;
             int total = 0;
 
-            filter1 = ConvertActivityFilter(data);
-            filter1.DateRange = dateRange;
-            filter1.PageInfo = pageInfo;
-            filter1.SortColumn = sortColumn;
-            filter1.SortOrder = sortOrder;
+            activityFilter = ConvertActivityFilter(data);
+            activityFilter.DateRange = dateRange;
+            activityFilter.PageInfo = pageInfo;
+            activityFilter.SortColumn = sortColumn;
+            activityFilter.SortOrder = sortOrder;
             var mainGroupingType = ConvertSecuredActivityType(data.ActivityType);
-            var statistics = ActivityDataProvider.GetFilteredActivityStatistics(filter1, mainGroupingType, BlockedInfoType.NotSpecified);
+            var statistics = ActivityDataProvider.GetFilteredActivityStatistics(activityFilter, mainGroupingType, BlockedInfoType.NotSpecified);
 
             var securityFilter = ConvertSecurityFilter(data);
             securityFilter.DateRange = dateRange;
             securityFilter.PageInfo = pageInfo;
             securityFilter.SortColumn = SortColumn.SecurityBreached;
             securityFilter.SortOrder = sortOrder;
-            f = statistics.Select((u, i) =>
+            items = statistics.Select((u, i) =>
               {
                   return new ActivityEntityViewModel
                   {
@@ -505,13 +505,13 @@ namespace LANDETRO.WebMonitor.UI.Areas.Dashboard.Controllers
                   };
               });
 
-            total = ActivityDataProvider.GetFilteredCount(filter1);
+            total = ActivityDataProvider.GetFilteredCount(activityFilter);
 
 
 
             var gridModel = new GridModel
 {
-    Data = f,
+    Data = items,
     Total = total
 };
 
@@ -721,12 +721,10 @@ namespace LANDETRO.WebMonitor.UI.Areas.Dashboard.Controllers
         [GridAction(EnableCustomBinding = true)]
         public ActionResult GetSecuredActivityEventLog(GridCommand command, ActivityData data)
         {
-            var result = this.GetSecuredActivityEventLogForFilteredOnly(command, data);
-
-            return result;
+            return this.GetSecuredActivityEventLogForFilteredOnly(command, data);
         }
 
-        private ActionResult GetActivityGrid(ActivityData data, string p1, string p2)
+        private ActionResult GetActivityGrid(ActivityData data, string firstColumnName, string lastColumnName)
         {
             ActionResult result = null;
             switch (data.ActivityType)
@@ -763,20 +761,20 @@ namespace LANDETRO.WebMonitor.UI.Areas.Dashboard.Controllers
             var mainGroupingType = ConvertSecuredActivityType(data.ActivityType);
 
             var summary = ActivityDataProvider.GetFilteredActivityStatistics(filter, mainGroupingType, blockedInfoType);
-            float substractres = 0;
+            float subTotal = 0;
             // Sums the percentages while projecting; the sum is only filled once ToList runs the
             // projection, which happens before the check below.
             var dataList = summary.Select(s =>
             {
                 float value = (float)s.BreachedPercentage;
-                substractres += value;
+                subTotal += value;
                 return new KeyValuePair<string, float>(s.Name, value);
             }).ToList();
             // Same rule as the virus chart: anything under 100 percent becomes an Others slice,
             // e.g. rows totalling 92.5 leave 7.5.
-            if (substractres < 100)
+            if (subTotal < 100)
             {
-                dataList.Add(new KeyValuePair<string, float>("Others", 100 - substractres));
+                dataList.Add(new KeyValuePair<string, float>("Others", 100 - subTotal));
             }
             switch (data.GridType)
             {
@@ -1011,13 +1009,13 @@ namespace LANDETRO.WebMonitor.UI.Areas.Dashboard.Controllers
                 switch (activityData.PolicyAction)
                 {
                     case PolicyAction.Blocked:
-                        filter.PolicyActionId = 2;
+                        filter.PolicyActionId = (int)RequestAction.Blocked;
                         break;
                     case PolicyAction.Warned:
-                        filter.PolicyActionId = 8;
+                        filter.PolicyActionId = (int)RequestAction.Warned;
                         break;
                     case PolicyAction.WarnedAndContinue:
-                        filter.PolicyActionId = 16;
+                        filter.PolicyActionId = (int)RequestAction.WarnedAndContinue;
                         break;
                     default:
                         break;
@@ -1037,13 +1035,13 @@ namespace LANDETRO.WebMonitor.UI.Areas.Dashboard.Controllers
                 switch (activityData.PolicyType)
                 {
                     case PolicyType.Filter:
-                        filter.PolicyTypeId = 1;
+                        filter.PolicyTypeId = (int)Services.Models.PolicyType.Filter;
                         break;
                     case PolicyType.Security:
-                        filter.PolicyTypeId = 2;
+                        filter.PolicyTypeId = (int)Services.Models.PolicyType.Security;
                         break;
                     case PolicyType.Download:
-                        filter.PolicyTypeId = 3;
+                        filter.PolicyTypeId = (int)Services.Models.PolicyType.Download;
                         break;
                     default:
                         break;
