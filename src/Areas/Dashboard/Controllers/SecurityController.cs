@@ -165,7 +165,7 @@ namespace LANDETRO.WebMonitor.UI.Areas.Dashboard.Controllers
                 // slice, so the pie always sums to 100; with a NaN sum the comparison is false and
                 // no slice is added.
                 if (chartData.Sum(c => c.Value) < 100.0f)
-                    chartData.Add(new KeyValuePair<string, float>(Resources.Resources.Others, 100.0f - (float)chartData.Sum(c => c.Value)));
+                    chartData.Add(new KeyValuePair<string, float>(Resources.Resources.Others, 100.0f - chartData.Sum(c => c.Value)));
 
                 this.ViewBag.ChartData = chartData;
             }
@@ -248,7 +248,7 @@ namespace LANDETRO.WebMonitor.UI.Areas.Dashboard.Controllers
             // descending.
             if (command.SortDescriptors.Any())
             {
-                sortColumn = this.GetSortColumn(command.SortDescriptors[0].Member.ToString(), data.GridType);
+                sortColumn = this.GetSortColumn(command.SortDescriptors[0].Member, data.GridType);
                 sortOrder = SortingHelper.GetSortOrder(command.SortDescriptors[0].SortDirection);
             }
 
@@ -261,10 +261,10 @@ namespace LANDETRO.WebMonitor.UI.Areas.Dashboard.Controllers
             filter.SortColumn = sortColumn;
             filter.SortOrder = sortOrder;
 
-            var sds = SecurityDataProvider.GetSecurityStatistics(filter);
+            var statistics = SecurityDataProvider.GetSecurityStatistics(filter);
             var totalCount = SecurityDataProvider.GetTotalSecurityHits(filter);
             
-            var data1 = sds.Select((u, i) => new SecurityGridViewModel
+            var rows = statistics.Select((u, i) => new SecurityGridViewModel
             {
                 Index = startIndex + i,
                 ID = u.Id,
@@ -276,14 +276,14 @@ namespace LANDETRO.WebMonitor.UI.Areas.Dashboard.Controllers
                 Phishing = u.Phishing,
                 Users = u.Users
             });
-            GridModel temp = new GridModel
+            GridModel gridModel = new GridModel
             {
-                Data = data1,
+                Data = rows,
                 Total = SecurityDataProvider.GetCount(filter)
             };
 
             Response.Cache.SetNoStore(); 
-            return PartialView(temp);
+            return PartialView(gridModel);
         }
 
         [GridAction(EnableCustomBinding = true)]
@@ -296,7 +296,7 @@ namespace LANDETRO.WebMonitor.UI.Areas.Dashboard.Controllers
 
             if (command.SortDescriptors.Any())
             {
-                sortColumn = this.GetEventLogSortColumn(command.SortDescriptors[0].Member.ToString());
+                sortColumn = this.GetEventLogSortColumn(command.SortDescriptors[0].Member);
                 sortOrder = SortingHelper.GetSortOrder(command.SortDescriptors[0].SortDirection);
             }
 
@@ -310,7 +310,7 @@ namespace LANDETRO.WebMonitor.UI.Areas.Dashboard.Controllers
             // Event log rows are requested with the ReportUsers page type rather than the
             // dashboard one.
             var webRequests = SecurityDataProvider.GetWebRequests(filter, LANDETRO.WebMonitor.UI.Services.Models.PageType.ReportUsers);
-            var data1 = webRequests.Select((u, i) => new SecurityEventLogViewModel
+            var rows = webRequests.Select((u, i) => new SecurityEventLogViewModel
             {
                 Index = startIndex + i,
                 WebRequest = u.URL,
@@ -324,17 +324,17 @@ namespace LANDETRO.WebMonitor.UI.Areas.Dashboard.Controllers
 
             // The total is taken from the rows already fetched when the page shows it must be the
             // last one, and the count query runs only otherwise; webRequests is enumerated here
-            // and again when the grid renders data1.
+            // and again when the grid renders rows.
             int totalItems = PagingHelper.GetItemsCount(pageInfo, webRequests.Count(), () => SecurityDataProvider.GetCount(filter));
             
-            GridModel temp = new GridModel()
+            GridModel gridModel = new GridModel()
             {
-                Data = data1,
+                Data = rows,
                 Total = totalItems
             };
             
             // Unlike the other actions, this response does not disable caching.
-            return PartialView(temp);
+            return PartialView(gridModel);
         }
         #endregion
 
