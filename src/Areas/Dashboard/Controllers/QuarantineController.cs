@@ -124,10 +124,10 @@ namespace LANDETRO.WebMonitor.UI.Areas.Dashboard.Controllers
 			filter.SortOrder = sortOrder;
 
 			var items = QuarantineService.GetQuarantineStatistics(filter);
-			int pageIndex = command.PageSize * (command.Page - 1) + 1;
+			int startIndex = command.PageSize * (command.Page - 1) + 1;
 			var lines = items.Select((u, i) => new QuarantineGridLine
 			                                     	{
-														Id = pageIndex + i,
+														Id = startIndex + i,
 			                                     		Name = u.Name,
 			                                     		Quarantined = u.Quarantined,
 			                                     		Security = u.Security,
@@ -212,13 +212,13 @@ namespace LANDETRO.WebMonitor.UI.Areas.Dashboard.Controllers
 				switch (data.PolicyType.Value)
 				{
 					case PolicyType.Download:
-						filter.PolicyTypeId = 3;
+						filter.PolicyTypeId = (int)Services.Models.PolicyType.Download;
 						break;
 					case PolicyType.Filter:
-						filter.PolicyTypeId = 1;
+						filter.PolicyTypeId = (int)Services.Models.PolicyType.Filter;
 						break;
 					case PolicyType.Security:
-						filter.PolicyTypeId = 2;
+						filter.PolicyTypeId = (int)Services.Models.PolicyType.Security;
 						break;
                 }
 			}
