@@ -190,11 +190,11 @@ namespace LANDETRO.WebMonitor.UI.Areas.Dashboard.Controllers
             switch (data.ThresholdType)
             {
                 case ThresholdType.Time:
-                    filter.ThresholdTypeId = 1;
+                    filter.ThresholdTypeId = (int)Services.Models.ThresholdType.Time;
                     break;
                 case ThresholdType.Bandwidth:
                     {
-                        filter.ThresholdTypeId = 2;
+                        filter.ThresholdTypeId = (int)Services.Models.ThresholdType.Bandwidth;
                         break;
                     }
             }
