@@ -296,11 +296,11 @@ namespace LANDETRO.WebMonitor.UI.Areas.Dashboard.Controllers
 
             // Page is 1-based. For example, page 3 with a page size of 20 skips 40 items and takes
             // 20.
-            var streams = connections.Skip((command.Page - 1) * command.PageSize).Take(command.PageSize);
+            var pageConnections = connections.Skip((command.Page - 1) * command.PageSize).Take(command.PageSize);
 
             GridModel model = new GridModel
                                   {
-                                      Data = streams.Select((p,i) => new RealTimeProcess
+                                      Data = pageConnections.Select((p,i) => new RealTimeProcess
                                           {
                                               ID = p.ID,
                                               KillPass = p.KillPass,
