@@ -331,8 +331,8 @@ namespace LANDETRO.WebMonitor.UI.Areas.Dashboard.Controllers
                 {
                     // Builtin Users get full control, so a process running under another account
                     // can open the same global event.
-                    var allowBlankSid = new System.Security.Principal.SecurityIdentifier(System.Security.Principal.WellKnownSidType.BuiltinUsersSid, null);
-                    var ewar = new System.Security.AccessControl.EventWaitHandleAccessRule(allowBlankSid, System.Security.AccessControl.EventWaitHandleRights.FullControl, System.Security.AccessControl.AccessControlType.Allow);
+                    var builtinUsersSid = new System.Security.Principal.SecurityIdentifier(System.Security.Principal.WellKnownSidType.BuiltinUsersSid, null);
+                    var ewar = new System.Security.AccessControl.EventWaitHandleAccessRule(builtinUsersSid, System.Security.AccessControl.EventWaitHandleRights.FullControl, System.Security.AccessControl.AccessControlType.Allow);
                     var wSec = new System.Security.AccessControl.EventWaitHandleSecurity();
                     wSec.AddAccessRule(ewar);
                     bool createdNew = false;
