@@ -262,15 +262,15 @@ namespace LANDETRO.WebMonitor.UI.Areas.Home.Controllers
             switch (metric)
             {
                 case TopMetric.ByUsers:
-                    var topUsersbyCategory = topEntities
+                    var topUsersByApplication = topEntities
                         .Select(user => ConvertTopEntityByUsers(user)).ToList();
 
-                    return PartialView("TopEntitiesByUsers", topUsersbyCategory);
+                    return PartialView("TopEntitiesByUsers", topUsersByApplication);
                 case TopMetric.ByBandwidth:
-                    var topBandwidthByCategory = topEntities
+                    var topBandwidthByApplication = topEntities
                         .Select(user => ConvertTopEntityByBandwidth(user)).ToList();
 
-                    return PartialView("TopEntitiesByBandwidth", topBandwidthByCategory);
+                    return PartialView("TopEntitiesByBandwidth", topBandwidthByApplication);
                 default:
                     throw new ArgumentException("Invalid metric for TopWebApplications");
             }
@@ -395,7 +395,7 @@ namespace LANDETRO.WebMonitor.UI.Areas.Home.Controllers
 
             // The average uses the combined Bandwidth metric. The same filter object is then
             // reused, so each Metrics assignment must come before its own call.
-            var averageDownload = WebInsightsService.GetAverage(filter);
+            var averageBandwidth = WebInsightsService.GetAverage(filter);
 
             filter.Metrics = Services.Models.Metric.Download;
             var download = WebInsightsService.GetNuggetValue(filter).Total;
@@ -406,14 +406,14 @@ namespace LANDETRO.WebMonitor.UI.Areas.Home.Controllers
             WebInsightsService.GetNuggetValue(filter);
 
             // Today's figure is download plus upload.
-            var todayDownload = download + upload;
+            var todayBandwidth = download + upload;
             // The difference is absolute, so whether today is above or below the average is not
             // kept. ToSize returns the amount and its unit.
-            var difference = Converter.ToSize(Math.Abs(todayDownload - averageDownload));
+            var difference = Converter.ToSize(Math.Abs(todayBandwidth - averageBandwidth));
             var bandwidthStatus = new BandwidthOverview()
             {
-                TodayBandwidth = todayDownload,
-                AverageBandwidth = averageDownload,
+                TodayBandwidth = todayBandwidth,
+                AverageBandwidth = averageBandwidth,
                 Difference = new Tuple<double, string>(difference.Item1, difference.Item2.ToString())
             };
 
