@@ -37,29 +37,29 @@ namespace LANDETRO.WebMonitor.UI.Areas.Reports.Controllers
         {
             if (!string.IsNullOrEmpty(path) && System.IO.File.Exists(path))
             {
-                string format = string.Empty;
+                string contentType = string.Empty;
                 switch (exportType)
                 {
                     case ExportType.PDF:
-                        format = "application/pdf";
+                        contentType = "application/pdf";
                         break;
                     case ExportType.XLS:
-                        format = "application/vnd.ms-excel";
+                        contentType = "application/vnd.ms-excel";
                         break;
                     case ExportType.DOC:
-                        format = "application/msword";
+                        contentType = "application/msword";
                         break;
 
                     default:
                         break;
                 }
 
-                var fileName = path.Split('\\', '/');
-                var attachname = fileName[fileName.Length - 1];
+                var pathChunks = path.Split('\\', '/');
+                var fileName = pathChunks[pathChunks.Length - 1];
 
                 Response.AddHeader("content-disposition",
-                                   string.Format("attachment; filename=\"{0}\"",attachname));
-                return File(path, format);
+                                   string.Format("attachment; filename=\"{0}\"",fileName));
+                return File(path, contentType);
             }
             throw new HttpException(404, "File not found");        
         }
