@@ -51,7 +51,7 @@ namespace LANDETRO.WebMonitor.UI
                 var contentType = GetContentType(context);
                 var url = GetUrl(context);
                 var fileName = GetChachedFileName(context);
-                var cacheControl = GetContentDisposition(context);
+                var contentDisposition = GetContentDisposition(context);
                 var contentEncoding = GetContentEncoding(context);
 
                 Stream readStream = null;
@@ -74,7 +74,7 @@ namespace LANDETRO.WebMonitor.UI
                         context.Response.ContentType = Decode(contentType);
                         // set headers
                         context.Response.AddHeader("content-disposition",
-                                                   cacheControl);
+                                                   contentDisposition);
 
                         if (!string.IsNullOrEmpty(contentEncoding))
                             context.Response.AddHeader("content-encoding", contentEncoding);
@@ -141,12 +141,12 @@ namespace LANDETRO.WebMonitor.UI
                     else
                     {
                         context.Response.ContentType = "text/plain";
+                        Trace.WriteLine("Wrong or expired post request: " + physFilename, "WebMonWebLog");
                         context.Response.Write("Wrong or expired post request.\r\n" +
                            "Most likely your download was scanned long time ago and expired, " +
                            "please re-download it again.\r\n\r\n" +
                            "Information for support personnel:" + ISAServerUniqueID + "\r\n" +
-                           physFilename + "\r\n" +
-                           context.Request.Params.ToString() + "\r\n");
+                           fileName + "\r\n");
                         context.Response.Flush();
                         context.Response.Close();
                     }

@@ -54,16 +54,17 @@ namespace LANDETRO.WebMonitor.UI.Areas.Settings.Controllers
         /// Returns no content; the caller learns only whether the request succeeded.
         /// </summary>
         [AjaxOnly]
+        [HttpPost, ValidateAntiForgeryToken]
         public void UpdateAUState(bool active, AutoUpdateEntity type)
         {
 
             // The current settings are read first so that only the Enabled flag changes and the
             // interval and notification choice are written back as they were.
-            var tmpAutoUpdateSettingsBitDefender = 
+            var autoUpdateSettings = 
                 AutoUpdateSettingsService.GetAutoUpdateSettings(Helpers.Converter.ToEngineType(type));
 
-            tmpAutoUpdateSettingsBitDefender.Enabled = active;
-            AutoUpdateSettingsService.SetAutoUpdateSettings(tmpAutoUpdateSettingsBitDefender);
+            autoUpdateSettings.Enabled = active;
+            AutoUpdateSettingsService.SetAutoUpdateSettings(autoUpdateSettings);
         }
 
         [HttpGet]

@@ -86,10 +86,10 @@ namespace LANDETRO.WebMonitor.UI.Areas.Settings.Controllers
         public ActionResult Index()
         {
             GatewaySettings resultObject = new GatewaySettings();
-            LANDETRO.WebMonitor.UI.Services.GatewaySettings.GatewaySettingsData webSettings = GatewaySettingsService.GetGatewaySettings();
-            resultObject.IsActive = webSettings.Enabled;
+            LANDETRO.WebMonitor.UI.Services.GatewaySettings.GatewaySettingsData gatewaySettingsData = GatewaySettingsService.GetGatewaySettings();
+            resultObject.IsActive = gatewaySettingsData.Enabled;
             resultObject.AvailableDevices = GetAvaliableDevicesDescription();
-            resultObject.SelectedDevice = GetSelectedDevice(webSettings.IncomingInterface);
+            resultObject.SelectedDevice = GetSelectedDevice(gatewaySettingsData.IncomingInterface);
             // The view reads the policy list from ViewBag, so every path that renders Index must
             // set it.
             ViewBag.InterceptorFilteringPolicies = PoliciesStore.Value.GetPoliciesList();
@@ -106,20 +106,22 @@ namespace LANDETRO.WebMonitor.UI.Areas.Settings.Controllers
         {
             try
             {
-                // When model binding fails, the view is returned without AvailableDevices or the
-                // policy list being filled in.
+                // When model binding fails, AvailableDevices and the policy list are filled in
+                // before the view is returned.
                 if (!this.TryUpdateModel(gatewaySettings))
                 {
+                    gatewaySettings.AvailableDevices = GetAvaliableDevicesDescription();
+                    ViewBag.InterceptorFilteringPolicies = PoliciesStore.Value.GetPoliciesList();
                     return View(gatewaySettings);
                 }
-                LANDETRO.WebMonitor.UI.Services.GatewaySettings.GatewaySettingsData webSettings = GatewaySettingsService.GetGatewaySettings();
+                LANDETRO.WebMonitor.UI.Services.GatewaySettings.GatewaySettingsData gatewaySettingsData = GatewaySettingsService.GetGatewaySettings();
                 // Only Enabled and IncomingInterface are overwritten, and every other stored
                 // gateway setting is saved back unchanged.
-                webSettings.Enabled = gatewaySettings.IsActive;
-                webSettings.IncomingInterface = GetDeviceNameFromDescription(gatewaySettings.SelectedDevice);
+                gatewaySettingsData.Enabled = gatewaySettings.IsActive;
+                gatewaySettingsData.IncomingInterface = GetDeviceNameFromDescription(gatewaySettings.SelectedDevice);
                 ViewBag.InterceptorFilteringPolicies = PoliciesStore.Value.GetPoliciesList();
 
-                GatewaySettingsService.UpdateGatewaySettings(webSettings);
+                GatewaySettingsService.UpdateGatewaySettings(gatewaySettingsData);
                 gatewaySettings.AvailableDevices = GetAvaliableDevicesDescription();
                 
                 return View(gatewaySettings);
@@ -130,6 +132,7 @@ namespace LANDETRO.WebMonitor.UI.Areas.Settings.Controllers
                 // selector. AvailableDevices is set to an empty list when needed so the view can
                 // render.
                 this.ModelState.AddModelError("SelectedDevice", ex.Message);
+                ViewBag.InterceptorFilteringPolicies = PoliciesStore.Value.GetPoliciesList();
                 if (gatewaySettings.AvailableDevices == null)
                 {
                     gatewaySettings.AvailableDevices = new List<string>();
@@ -144,17 +147,17 @@ namespace LANDETRO.WebMonitor.UI.Areas.Settings.Controllers
         /// <summary>
         /// Gets selected filtering policy data by policy unique ID
         /// </summary>
-        /// <param name="policyId">Interceptor purist unique ID</param>
+        /// <param name="policyId">Interceptor policy unique ID</param>
         /// <returns>View of selected policy(Add, Edit)</returns>
         [HttpGet]
         public ActionResult GatewayFilteringPolicy(Guid policyId)
         {
-            InterceptorFilterPolicy defaultPolicy = null;
+            InterceptorFilterPolicy policy = null;
             // Guid.Empty opens the add form with defaults, and SubmitPolicy later treats that Id
             // as new and inserts the policy at the top.
             if (policyId == Guid.Empty)
             {
-                defaultPolicy = new InterceptorFilterPolicy()
+                policy = new InterceptorFilterPolicy()
                 {
                     Id = policyId,
                     Action = GatewayPolicyActionType.Allow,
@@ -167,10 +170,10 @@ namespace LANDETRO.WebMonitor.UI.Areas.Settings.Controllers
             }
             else
             {
-                defaultPolicy = PoliciesStore.Value.GetPolicy(policyId);
+                policy = PoliciesStore.Value.GetPolicy(policyId);
             }
             
-            return View("InterceptorFilteringPolicy",defaultPolicy);
+            return View("InterceptorFilteringPolicy",policy);
         }
 
         /// <summary>
@@ -190,10 +193,10 @@ namespace LANDETRO.WebMonitor.UI.Areas.Settings.Controllers
                 // This model and the ViewBag value are discarded by the redirect, and Index
                 // rebuilds them.
                 GatewaySettings resultObject = new GatewaySettings();
-                LANDETRO.WebMonitor.UI.Services.GatewaySettings.GatewaySettingsData webSettings = GatewaySettingsService.GetGatewaySettings();
-                resultObject.IsActive = webSettings.Enabled;
+                LANDETRO.WebMonitor.UI.Services.GatewaySettings.GatewaySettingsData gatewaySettingsData = GatewaySettingsService.GetGatewaySettings();
+                resultObject.IsActive = gatewaySettingsData.Enabled;
                 resultObject.AvailableDevices = GetAvaliableDevicesDescription();
-                resultObject.SelectedDevice = GetSelectedDevice(webSettings.IncomingInterface);
+                resultObject.SelectedDevice = GetSelectedDevice(gatewaySettingsData.IncomingInterface);
                 ViewBag.InterceptorFilteringPolicies = PoliciesStore.Value.GetPoliciesList();
 
                 return RedirectToAction("Index");

@@ -141,8 +141,7 @@ namespace LANDETRO.WebMonitor.UI.Areas.Settings.Controllers
                 }
             }
 
-            var res = Json(new { status = elements });
-            return res;
+            return Json(new { status = elements });
         }
 
         
@@ -166,6 +165,7 @@ namespace LANDETRO.WebMonitor.UI.Areas.Settings.Controllers
         }
 
         [AjaxOnly]
+        [HttpPost, ValidateAntiForgeryToken]
         public void UpdateAUState(bool active, AutoUpdateEntity type)
         {
             var engine = AutoUpdateService.GetAutoUpdateEngineData(type.ToEngineType());

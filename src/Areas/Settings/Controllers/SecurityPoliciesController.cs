@@ -441,15 +441,15 @@ namespace LANDETRO.WebMonitor.UI.Areas.Settings.Controllers
 		[HttpGet]
 		public ActionResult ThreatTrackSecurityDetails()
 		{
-			var apNotifications = PolicySettingsService.GetThreatTrackNotifications();
+			var threatTrackNotifications = PolicySettingsService.GetThreatTrackNotifications();
 
 			SecurityNotifications notifications = new SecurityNotifications()
 			{
-				NotifyAdministrators = apNotifications.NotifyAdministrators,
-				NotifyAdministratorsEmails = apNotifications.AdminNotificationEmails,
-				NotifyAdministratorsMessage = apNotifications.AdminMessage,
-				NotifyBreacher = apNotifications.NotifyUsers,
-				NotifyBreacherMessage = apNotifications.UserMessage
+				NotifyAdministrators = threatTrackNotifications.NotifyAdministrators,
+				NotifyAdministratorsEmails = threatTrackNotifications.AdminNotificationEmails,
+				NotifyAdministratorsMessage = threatTrackNotifications.AdminMessage,
+				NotifyBreacher = threatTrackNotifications.NotifyUsers,
+				NotifyBreacherMessage = threatTrackNotifications.UserMessage
 			};
 
 			return View(notifications);
@@ -565,7 +565,7 @@ namespace LANDETRO.WebMonitor.UI.Areas.Settings.Controllers
 									ID = ft.ID,
 									Name = ft.Name,
 									ProgressWindow = entityPolicyList.Any(e => e.ID == ft.ID) ? entityPolicyList.First(e => e.ID == ft.ID).ProgressWindow : false,
-									PolicyAction = entityPolicyList.Any(e => e.ID == ft.ID) && entityPolicyList.First(e => e.ID == ft.ID).IsScanned ? entityPolicyList.First(e => e.ID == ft.ID).PolicyAction : PolicyActionType.Allow,
+									PolicyAction = entityPolicyList.Any(e => e.ID == ft.ID) ? entityPolicyList.First(e => e.ID == ft.ID).PolicyAction : PolicyActionType.Allow,
 									IsScanned = entityPolicyList.Any(e => e.ID == ft.ID) ? entityPolicyList.First(e => e.ID == ft.ID).IsScanned : false
 								}
 				};
