@@ -74,21 +74,7 @@ namespace LANDETRO.WebMonitor.UI.Areas.Settings.Controllers
 
             model.ExpirationDate = DateTime.Now.AddYears(2);
 
-            var wizardData = new WizardData
-            {
-                Title = Resources.Resources.HttpsWizardPageTitle,
-                Pages = new[]
-                        {
-                            "WizardWelcome", 
-                            "WizardWarning",
-                            "WizardCreateCertificate", 
-                            "WizardCertificateChecks",
-                            "WizardExportCertificate"
-                        },
-                WizardModel = model
-            };
-
-            return PartialView("Wizard", wizardData);
+            return WizardView(model);
         }
 
         [HttpPost]
@@ -107,6 +93,14 @@ namespace LANDETRO.WebMonitor.UI.Areas.Settings.Controllers
                 return RedirectToAction("Index");
             }
 
+            return WizardView(httpsScanning);
+        }
+
+        /// <summary>
+        /// The wizard's pages over the given settings: the defaults, or the posted ones again.
+        /// </summary>
+        private PartialViewResult WizardView(HTTPSScanning model)
+        {
             var wizardData = new WizardData
             {
                 Title = Resources.Resources.HttpsWizardPageTitle,
@@ -118,7 +112,7 @@ namespace LANDETRO.WebMonitor.UI.Areas.Settings.Controllers
                             "WizardCertificateChecks",
                             "WizardExportCertificate"
                         },
-                WizardModel = httpsScanning
+                WizardModel = model
             };
 
             return PartialView("Wizard", wizardData);
