@@ -42,7 +42,8 @@ namespace LANDETRO.WebMonitor.UI
         protected void Page_Load(object sender, EventArgs e)
         {
             // Loads only on the first request. Postbacks and callbacks from the viewer control
-            // reuse the state the control already holds.
+            // reuse the state the control already holds, but not the page's subreport handler and
+            // tables: those are set again from the session.
             if (!IsPostBack && !IsCallback)
             {
                 try
@@ -99,6 +100,7 @@ namespace LANDETRO.WebMonitor.UI
                         // A null table list becomes empty so the subreport callback can run its
                         // lookups without a null check.
                         this.globalReportDataTables = reportData.Data ?? Enumerable.Empty<ReportDataTable>();
+                        HttpContext.Current.Session["ReportViewerTables" + reportId] = this.globalReportDataTables;
 
                         // Set display parameters
                         ReportViewerControl.ShowRefreshButton = false;
@@ -163,6 +165,11 @@ namespace LANDETRO.WebMonitor.UI
                     ReportViewerControl.Visible = false;
                 }
             }
+            else
+            {
+                this.globalReportDataTables = HttpContext.Current.Session["ReportViewerTables" + Request.Params["reportId"]] as IEnumerable<ReportDataTable>;
+                ReportViewerControl.LocalReport.SubreportProcessing += new SubreportProcessingEventHandler(this.SubreportProcessingEventHander);
+            }
         }
 
         /// <summary>
@@ -208,7 +215,7 @@ namespace LANDETRO.WebMonitor.UI
                                 // The segmentation value is compared as a string. For example, a
                                 // filter value of "7" keeps only rows whose SegmentationField is
                                 // "7".
-                                if (globalDataRow["SegmentationField"] != null && (string)globalDataRow["SegmentationField"] == segmentationFilter)
+                                if (!globalDataRow.IsNull("SegmentationField") && Convert.ToString(globalDataRow["SegmentationField"]) == segmentationFilter)
                                 {
                                     DataRow newRow = data.NewRow();
 

@@ -2,6 +2,7 @@ using LANDETRO.WebMonitor.UI.Services;
 using LANDETRO.WebMonitor.UI.Services.Models;
 using System;
 using System.Collections.Generic;
+using System.Net;
 using System.Web;
 using Stubs.Servers;
 
@@ -120,6 +121,14 @@ namespace LANDETRO.WebMonitor.UI.Helpers
             //Unfortunately, there's no "nice" Request object to lookup this information, but we can pull it out of the server variables if available
 
             string ipAddress = context.Request.UserHostAddress;
+
+            // Only a proxy on this machine is trusted to name the client: from anywhere else the
+            // header is the client's own claim.
+            IPAddress peer;
+            if (!IPAddress.TryParse(ipAddress, out peer) || !IPAddress.IsLoopback(peer))
+            {
+                return ipAddress;
+            }
 
             if (!String.IsNullOrWhiteSpace(context.Request.ServerVariables[forwardedForServerVariable]))
             {

@@ -94,16 +94,14 @@ namespace LANDETRO.WebMonitor.UI.Helpers
                 var client = new SmtpClient()
                 {
                     Host = notificationsSettings.SMTPServer,
-                    Port = notificationsSettings.SMTPPort
+                    Port = notificationsSettings.SMTPPort,
+                    EnableSsl = notificationsSettings.EnableSSL
                 };
 
                 // Only put the credentials when Authentication is needed
                 if (notificationsSettings.RequiresAuthentication)
                 {
                     client.Credentials = new System.Net.NetworkCredential(notificationsSettings.Username, notificationsSettings.Password);
-                    // SSL is enabled only together with authentication; without authentication
-                    // EnableSsl keeps its default.
-                    client.EnableSsl = notificationsSettings.EnableSSL;
                 }
 
                 client.Send(mail);

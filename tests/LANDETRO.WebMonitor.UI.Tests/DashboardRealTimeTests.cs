@@ -155,6 +155,26 @@ namespace LANDETRO.WebMonitor.UI.Tests
             controller.TerminateConnections(new[] { new RealTimeConnection { ID = 3, KillPass = 999 } });
 
             Assert.Equal(new long[] { 1, 3 }, Database.Query("SELECT Id FROM LiveConnections ORDER BY Id", r => r.GetInt64(0)).ToArray());
+
+            // From the page: its form's post terminates the checked connection; a bare link, none.
+            const string page = "/Dashboard/RealTimeTraffic/Index?TrafficType=ActiveConnections";
+            PageHost.Pages.NewSession();
+            PageHost.Pages.Execute("INSERT OR REPLACE INTO Users (Id, Name) VALUES (901, 'LANDETRO\\carol')");
+            PageHost.Pages.Execute("INSERT OR REPLACE INTO CategoryGroups (Id, Name) VALUES (901, 'General')");
+            PageHost.Pages.Execute("INSERT OR REPLACE INTO Categories (Id, Name, GroupId) VALUES (901, 'News', 901)");
+            PageHost.Pages.Execute("INSERT OR REPLACE INTO Sites (Id, Name) VALUES (901, 'site901.example')");
+            PageHost.Pages.Execute("INSERT OR REPLACE INTO Domains (Id, Name) VALUES (901, 'domain901.example')");
+            PageHost.Pages.Execute("DELETE FROM LiveConnections");
+            foreach (var id in new[] { 1, 2 })
+            {
+                PageHost.Pages.Execute("INSERT INTO LiveConnections (Id, KillPass, UserId, Ip, Url, SiteId, DomainId, CategoryId, StartTime, Status) VALUES (@p0, @p1, 901, '10.0.0.1', @p2, 901, 901, 901, @p3, 'Downloading')",
+                                       id, 100 + id, "http://www.news.example/page" + id, DateTime.Now.AddSeconds(-5).ToString("yyyy-MM-dd HH:mm:ss"));
+            }
+            PageHost.Pages.Send("GET", "/Dashboard/RealTimeTraffic/TerminateConnections?processes.Index=2&processes%5B2%5D.ID=2&processes%5B2%5D.KillPass=102");
+            Assert.Equal("reloaded", PageScript.Submit(page, "TerminateConnections", null, "processes.Index", "1"));
+            string after = PageHost.Pages.Send("GET", page);
+            Assert.DoesNotContain("news.example/page1", after);
+            Assert.Contains("news.example/page2", after);
         }
 
         // Quarantine
@@ -229,6 +249,18 @@ namespace LANDETRO.WebMonitor.UI.Tests
             Assert.Equal(new DateTime(2026, 12, 24, 18, 30, 0), rows[0].Item3);
             Assert.Equal(1, rows[1].Item2);
             Assert.Null(rows[1].Item3);
+
+            // From the page: its form's post deletes the checked item; a bare link deletes none.
+            PageHost.Pages.NewSession();
+            PageHost.Pages.Execute("INSERT OR REPLACE INTO Users (Id, Name) VALUES (901, 'LANDETRO\\carol')");
+            PageHost.Pages.Execute("DELETE FROM Quarantine");
+            PageHost.Pages.Execute("INSERT INTO Quarantine (Id, Time, UserId, Url) VALUES (1, @p0, 901, 'http://www.news.example/held1.exe'), (2, @p0, 901, 'http://www.news.example/held2.exe')",
+                                   DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"));
+            PageHost.Pages.Send("GET", "/Dashboard/Quarantine/ProcessAllQuarantineItems?deleteItems=true");
+            Assert.Equal("reloaded", PageScript.Submit("/Dashboard/Quarantine/Index", "ProcessQuarantineItems", null, "ids", "1", "deleteItems", "true"));
+            string page = PageHost.Pages.Send("GET", "/Dashboard/Quarantine/Index");
+            Assert.DoesNotContain("held1.exe", page);
+            Assert.Contains("held2.exe", page);
         }
 
         [Fact]

@@ -130,15 +130,22 @@ namespace LANDETRO.WebMonitor.UI.Tests
         {
             string path = Path.Combine(Path.GetTempPath(), "webmon-report.pdf");
             File.WriteAllText(path, "%PDF-1.4");
+            History("SurfTime", today, "PDF", path);
             var context = new ReportsHttpContext();
 
             var file = (FilePathResult)Reports<ReportsController>("Reports", "LoadFromDisk", context).LoadFromDisk(path, Areas.Reports.Models.ExportType.PDF);
             var missing = Assert.Throws<HttpException>(() => Reports<GeneralController>("General", "LoadFromDisk").LoadFromDisk(path + ".gone", Areas.Reports.Models.ExportType.XLS));
+            // A file that the server can read but that no report generated.
+            string config = Path.Combine(TestHost.WebRoot, "Web.config");
+            var foreign = Assert.Throws<HttpException>(() => Reports<ReportsController>("Reports", "LoadFromDisk").LoadFromDisk(config, Areas.Reports.Models.ExportType.PDF));
+            var foreignGeneral = Assert.Throws<HttpException>(() => Reports<GeneralController>("General", "LoadFromDisk").LoadFromDisk(config, Areas.Reports.Models.ExportType.PDF));
 
             Assert.Equal(path, file.FileName);
             Assert.Equal("application/pdf", file.ContentType);
             Assert.Equal("attachment; filename=\"webmon-report.pdf\"", context.Headers["content-disposition"]);
             Assert.Equal(404, missing.GetHttpCode());
+            Assert.Equal(404, foreign.GetHttpCode());
+            Assert.Equal(404, foreignGeneral.GetHttpCode());
         }
 
         [Fact]

@@ -159,11 +159,16 @@ namespace LANDETRO.WebMonitor.UI.Tests
             var result = SaveRule("This machine", "127.0.0.1", new AuthorizationAccess { ViewReports = true }, context);
             kernel.Get<ViewDashboardAuthorizeAttribute>().OnAuthorization(after);
             kernel.Get<ViewReportsAuthorizeAttribute>().OnAuthorization(reports);
+            // Another machine that names this one in its forwarded-for header gets no rule of it.
+            var remote = TestHost.Controller<AccessControlController>("Settings", "AccessControl", "Index", new RemoteContext());
+            var forwarded = new AuthorizationContext(remote.ControllerContext, action);
+            kernel.Get<ViewReportsAuthorizeAttribute>().OnAuthorization(forwarded);
 
             Assert.IsType<RedirectToRouteResult>(result);
             Assert.Null(before.Result);
             Assert.Equal("NotAuthorized", ((ViewResult)after.Result).ViewName);
             Assert.Null(reports.Result);
+            Assert.Equal("NotAuthorized", ((ViewResult)forwarded.Result).ViewName);
         }
 
         [Fact]
@@ -375,6 +380,24 @@ namespace LANDETRO.WebMonitor.UI.Tests
 
             public override HttpResponseBase Response { get { return response; } }
             public override HttpServerUtilityBase Server { get { return new DecodingServer(); } }
+        }
+
+        /// <summary>A request from another machine that names this one as the client it forwards.</summary>
+        private class RemoteContext : FakeHttpContext
+        {
+            private readonly HttpRequestBase request = new RemoteRequest();
+
+            public override HttpRequestBase Request { get { return request; } }
+        }
+
+        private class RemoteRequest : FakeHttpRequest
+        {
+            public RemoteRequest()
+            {
+                Headers["X-FORWARDED-FOR"] = "127.0.0.1";
+            }
+
+            public override string UserHostAddress { get { return "192.0.2.9"; } }
         }
 
         private class CachingResponse : FakeHttpResponse

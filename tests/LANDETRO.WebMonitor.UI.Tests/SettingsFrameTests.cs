@@ -106,6 +106,15 @@ namespace LANDETRO.WebMonitor.UI.Tests
             Assert.Equal(new[] { "WebMonitor Updates" }, model.FullUrlCategories);
             Assert.Equal(30, model.RetentionDays);
             Assert.Equal(10, model.DetailedRetentionDays);
+
+            // A viewer without the settings right is refused, as on the sibling settings pages.
+            FrameTests.StoreRule(new ServiceModels.AuthorizationAccess { ViewReports = true }, TestHost.AdminSid);
+            var gate = (ViewSettingsAuthorizeAttribute)typeof(LoggingController).GetCustomAttributes(typeof(ViewSettingsAuthorizeAttribute), true).Single();
+            TestHost.CreateKernel().Inject(gate);
+            var refused = Get<LoggingController>("Logging");
+            var authorization = new AuthorizationContext(refused.ControllerContext, new ReflectedControllerDescriptor(typeof(LoggingController)).FindAction(refused.ControllerContext, "Index"));
+            gate.OnAuthorization(authorization);
+            Assert.Equal("NotAuthorized", ((ViewResult)authorization.Result).ViewName);
         }
 
         [Fact]
@@ -209,7 +218,7 @@ namespace LANDETRO.WebMonitor.UI.Tests
         [Fact]
         public void TheTestMailGoesThroughTheServerWithTheStoredPassword()
         {
-            new GeneralSettingsService().UpdateNotificationsSettings(new ServiceModels.NotificationsSettings { Password = "stored" });
+            new GeneralSettingsService().UpdateNotificationsSettings(new ServiceModels.NotificationsSettings { SMTPServer = "127.0.0.1", Password = "stored" });
             var listener = new TcpListener(IPAddress.Loopback, 0);
             listener.Start();
             var port = ((IPEndPoint)listener.LocalEndpoint).Port;
@@ -224,10 +233,23 @@ namespace LANDETRO.WebMonitor.UI.Tests
 
             var sent = ((JsonResult)Get<NotificationsController>("Notifications").VerifyMailSettings(settings)).Data;
             string received = session.Result;
-            var refused = ((JsonResult)Get<NotificationsController>("Notifications").VerifyMailSettings(settings)).Data;
+            // Another server named in the form does not get the stored password.
+            var otherServer = new SettingsModels.NotificationsSettings { FromEmailAddress = settings.FromEmailAddress, AdministrativeEmails = settings.AdministrativeEmails, SMTPServer = "localhost", SMTPPort = port };
+            var refused = ((JsonResult)Get<NotificationsController>("Notifications").VerifyMailSettings(otherServer)).Data;
+            // SSL asked for without authentication: this server offers no TLS, so no mail goes in the clear.
+            var plainListener = new TcpListener(IPAddress.Loopback, 0);
+            plainListener.Start();
+            var plainSession = ServeOneMail(plainListener);
+            settings.EnableSSL = true;
+            settings.SMTPPort = ((IPEndPoint)plainListener.LocalEndpoint).Port;
+            var ssl = ((JsonResult)Get<NotificationsController>("Notifications").VerifyMailSettings(settings)).Data;
 
+            Assert.Equal(false, Value(ssl, "Success"));
+            Assert.Contains("STARTTLS", plainSession.Result);
+            Assert.DoesNotContain("RCPT TO", plainSession.Result);
             Assert.Equal(true, Value(sent, "Success"));
             Assert.Equal("stored", settings.Password);
+            Assert.Null(otherServer.Password);
             Assert.Contains("RCPT TO:<administrator@landetro.example>", received);
             Assert.Contains("Subject: " + Resource("NotificationsVerifyMailSettingsMailSubject"), received);
             Assert.Equal(false, Value(refused, "Success"));
@@ -600,8 +622,8 @@ namespace LANDETRO.WebMonitor.UI.Tests
         }
 
         /// <summary>
-        /// A one-message SMTP server on the listener: answers one session and returns what the
-        /// client sent; it gives up after ten seconds and closes the listener.
+        /// A one-message SMTP server without TLS on the listener: answers one session and returns
+        /// what the client sent; it gives up after ten seconds and closes the listener.
         /// </summary>
         private static Task<string> ServeOneMail(TcpListener listener)
         {
@@ -633,7 +655,7 @@ namespace LANDETRO.WebMonitor.UI.Tests
                                     received.AppendLine(line);
                                 }
                             }
-                            writer.WriteLine(line != null && line.StartsWith("QUIT") ? "221 bye" : "250 ok");
+                            writer.WriteLine(line != null && line.StartsWith("QUIT") ? "221 bye" : line != null && line.StartsWith("STARTTLS") ? "454 no TLS" : "250 ok");
                             if (line == null || line.StartsWith("QUIT"))
                             {
                                 break;

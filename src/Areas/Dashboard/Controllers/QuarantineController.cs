@@ -143,6 +143,7 @@ namespace LANDETRO.WebMonitor.UI.Areas.Dashboard.Controllers
 			return PartialView(grid);
 		}
 
+		[HttpPost, ValidateAntiForgeryToken]
 		public void ProcessQuarantineItems(IEnumerable<int> ids, bool deleteItems, string validUntil)
 		{
 			if (deleteItems)
@@ -155,6 +156,7 @@ namespace LANDETRO.WebMonitor.UI.Areas.Dashboard.Controllers
 			}
 		}
 
+		[HttpPost, ValidateAntiForgeryToken]
 		public void ProcessAllQuarantineItems(bool deleteItems, string validUntil)
 		{
 			if (deleteItems)

@@ -238,6 +238,7 @@ namespace LANDETRO.WebMonitor.UI.Areas.Dashboard.Controllers
         /// <summary>
         /// Connections are identified by the ID and KillPass values from RealTimeConnection.
         /// </summary>
+        [HttpPost, ValidateAntiForgeryToken]
         public void TerminateConnections(IEnumerable<RealTimeConnection> processes)
         {
             RealTimeTrafficDataProvider.TerminateConnections(processes);

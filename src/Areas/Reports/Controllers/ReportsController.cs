@@ -53,7 +53,8 @@ namespace LANDETRO.WebMonitor.UI.Areas.Reports.Controllers
 
         public ActionResult LoadFromDisk(string path, ExportType exportType)
         {
-            if (!string.IsNullOrEmpty(path) && System.IO.File.Exists(path))
+            // Only a file that the report scheduler generated, as the history lists it, is sent.
+            if (!string.IsNullOrEmpty(path) && System.IO.File.Exists(path) && this.ReportSettingsService.GetReportHistory().Any(h => h.Path == path))
             {
                 string contentType = string.Empty;
 

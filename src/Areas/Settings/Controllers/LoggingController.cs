@@ -10,6 +10,7 @@ namespace LANDETRO.WebMonitor.UI.Areas.Settings.Controllers
     using UI.Services;
     using Common.Extensions;
 
+    [ViewSettingsAuthorize]
     public class LoggingController : Infrastructure.ControllerBase
     {
         private IEnumerable<string> categories;

@@ -69,11 +69,14 @@ namespace LANDETRO.WebMonitor.UI.Areas.Settings.Controllers
         }
 
         [AjaxOnly]
+        [HttpPost, ValidateAntiForgeryToken]
         public ActionResult VerifyMailSettings(Models.NotificationsSettings notificationsSettings)
         {
             var storedPass = this.GeneralSettingsService.GetNotificationsServerPassword();
 
-            notificationsSettings.Password = notificationsSettings.Password ?? storedPass;
+            // The stored password is given only to the stored server, whose password it is.
+            bool storedServer = string.Equals(notificationsSettings.SMTPServer, this.GeneralSettingsService.GetNotificationsSettings().SMTPServer, StringComparison.OrdinalIgnoreCase);
+            notificationsSettings.Password = notificationsSettings.Password ?? (storedServer ? storedPass : null);
 
             string subject = Resources.NotificationsVerifyMailSettingsMailSubject;
             string body = Resources.NotificationsVerifyMailSettingsMailBody;

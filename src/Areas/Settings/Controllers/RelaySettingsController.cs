@@ -94,7 +94,7 @@ namespace LANDETRO.WebMonitor.UI.Areas.Settings.Controllers
                 {
                     if (!relayStatus.IsEncryptionKeyValid)
                     {
-                        return Json(new { status = 1, message = Resources.Resources.Enabled, encryptionKey = 1}, JsonRequestBehavior.AllowGet);
+                        return Json(new { status = 1, message = Resources.Resources.Enabled, encryptionKey = 2}, JsonRequestBehavior.AllowGet);
                     }
 
                     if (relayStatus.IsUpToDate)
