@@ -31,6 +31,10 @@ namespace LANDETRO.WebMonitor.UI
         /// Kept so the subreport callback can find tables by name after Page_Load has finished.
         /// </summary>
         private IEnumerable<ReportDataTable> globalReportDataTables;
+        /// <summary>
+        /// Where those tables are kept for the viewer's postbacks and callbacks, with the report's id.
+        /// </summary>
+        private const string TablesSessionKey = "ReportViewerTables";
 
         protected HtmlForm mainForm;
         protected ScriptManager ScriptManager1;
@@ -100,7 +104,7 @@ namespace LANDETRO.WebMonitor.UI
                         // A null table list becomes empty so the subreport callback can run its
                         // lookups without a null check.
                         this.globalReportDataTables = reportData.Data ?? Enumerable.Empty<ReportDataTable>();
-                        HttpContext.Current.Session["ReportViewerTables" + reportId] = this.globalReportDataTables;
+                        HttpContext.Current.Session[TablesSessionKey + reportId] = this.globalReportDataTables;
 
                         // Set display parameters
                         ReportViewerControl.ShowRefreshButton = false;
@@ -167,7 +171,7 @@ namespace LANDETRO.WebMonitor.UI
             }
             else
             {
-                this.globalReportDataTables = HttpContext.Current.Session["ReportViewerTables" + Request.Params["reportId"]] as IEnumerable<ReportDataTable>;
+                this.globalReportDataTables = HttpContext.Current.Session[TablesSessionKey + Request.Params["reportId"]] as IEnumerable<ReportDataTable>;
                 ReportViewerControl.LocalReport.SubreportProcessing += new SubreportProcessingEventHandler(this.SubreportProcessingEventHander);
             }
         }
